@@ -1,0 +1,7 @@
+namespace JALREVIO.Server.Identity;
+
+/// <summary>
+/// Derives from InvalidOperationException, so handlers catching that type also catch failed licence
+/// checks.
+/// </summary>
+public class LicenseException(string message) : InvalidOperationException(message);

@@ -1,0 +1,15 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore;
+using JALREVIO.Server.Data;
+
+#nullable disable
+
+namespace JALREVIO.Server.Migrations
+{
+    [DbContext(typeof(ApplicationDbContext))]
+    [Migration("20240910142102_Initial_V1.0")]
+    public partial class Initial_V10 : Migration
+    {
+    }
+}

@@ -1,0 +1,263 @@
+using System.Text.Json.Serialization;
+using JALREVIO.Shared.Entities;
+
+namespace JALREVIO.Shared.DTOs;
+
+
+/// <summary>
+/// User as sent to the frontend. Each XRight property is a view over the Rights list. Those
+/// properties are JsonIgnored, so only Rights is serialised.
+/// </summary>
+public class ApplicationUserDTO
+{
+  	/// <summary>
+  	/// The list is kept flat, one entry per right name such as "AdminRead".
+  	/// </summary>
+  	public List<string> Rights {get; set;} = new List<string>();  // Abweichend vom Default-Shema: Verbessert Troubleshooting und verhindert weirde Serialisierungsprobleme in Middleware
+    public string? Id {get;set;}
+    public string? Name {get;set;}
+    public string? Email {get;set;}
+    public string? LastEmailError {get;set;}
+    public int?     DepartmentId    { get; set; }   // Verantwortliche
+    public Department?  Department { get; set; }
+
+    public ApplicationUserDTO()
+    {
+
+    }
+
+    /// <summary>
+    /// A Write right alone still reports Full, because the getter checks Write before Read.
+    /// </summary>
+    [JsonIgnore]
+    public RightsSettings     AdminRight 
+      { 
+        get{
+          if (Rights.Contains("AdminWrite"))
+            return RightsSettings.Full;
+          if (Rights.Contains("AdminRead"))
+            return RightsSettings.Readonly;
+          
+          return RightsSettings.None;
+        }
+        set {
+
+
+          // The setters call Add without checking, so setting the same level twice adds a
+          // duplicate entry. Remove deletes only one occurrence, so after duplicates a right can
+          // survive a downgrade.
+          if (value == RightsSettings.Readonly)
+          {
+            Rights.Add("AdminRead");
+            Rights.Remove("AdminWrite");
+          }
+            else if (value == RightsSettings.Full)
+          {
+            // Full always adds the Read right too, so the Write right never stands alone after a
+            // set.
+            Rights.Add("AdminRead");
+            Rights.Add("AdminWrite");
+          }
+            else
+          {
+            // Any value other than Readonly or Full clears both rights.
+            Rights.Remove("AdminRead");
+            Rights.Remove("AdminWrite");
+          }
+        }
+    }
+    
+    [JsonIgnore]
+    public RightsSettings     MasterdataRight 
+      { 
+        get{
+          if (Rights.Contains("MasterdataWrite"))
+            return RightsSettings.Full;
+          if (Rights.Contains("MasterdataRead"))
+            return RightsSettings.Readonly;
+          
+          return RightsSettings.None;
+        }
+        set {
+
+
+          if (value == RightsSettings.Readonly)
+          {
+            Rights.Add("MasterdataRead");
+            Rights.Remove("MasterdataWrite");
+          }
+            else if (value == RightsSettings.Full)
+          {
+            Rights.Add("MasterdataRead");
+            Rights.Add("MasterdataWrite");
+          }
+            else
+          {
+            Rights.Remove("MasterdataRead");
+            Rights.Remove("MasterdataWrite");
+          }
+        }
+    }
+
+    [JsonIgnore]
+    public RightsSettings     PayingOfficeRight 
+      { 
+        get{
+          if (Rights.Contains("PayingOfficesWrite"))
+            return RightsSettings.Full;
+          if (Rights.Contains("PayingOfficesRead"))
+            return RightsSettings.Readonly;
+          
+          return RightsSettings.None;
+        }
+        set {
+          if (value == RightsSettings.Readonly)
+          {
+            Rights.Add("PayingOfficesRead");
+            Rights.Remove("PayingOfficesWrite");
+          }
+            else if (value == RightsSettings.Full)
+          {
+            Rights.Add("PayingOfficesRead");
+            Rights.Add("PayingOfficesWrite");
+          }
+            else
+          {
+            Rights.Remove("PayingOfficesRead");
+            Rights.Remove("PayingOfficesWrite");
+          }
+        }
+    }
+    
+    [JsonIgnore]
+    public RightsSettings     ChecklistsRight 
+      { 
+        get{
+          if (Rights.Contains("ChecklistsWrite"))
+            return RightsSettings.Full;
+          if (Rights.Contains("ChecklistsRead"))
+            return RightsSettings.Readonly;
+          
+          return RightsSettings.None;
+        }
+        set {
+
+
+          if (value == RightsSettings.Readonly)
+          {
+            Rights.Add("ChecklistsRead");
+            Rights.Remove("ChecklistsWrite");
+          }
+            else if (value == RightsSettings.Full)
+          {
+            Rights.Add("ChecklistsRead");
+            Rights.Add("ChecklistsWrite");
+          }
+            else
+          {
+            Rights.Remove("ChecklistsRead");
+            Rights.Remove("ChecklistsWrite");
+          }
+        }
+    }
+   
+    [JsonIgnore]
+    public RightsSettings     DefectsRight 
+      { 
+        get{
+          if (Rights.Contains("DefectsWrite"))
+            return RightsSettings.Full;
+          if (Rights.Contains("DefectsRead"))
+            return RightsSettings.Readonly;
+          
+          return RightsSettings.None;
+        }
+        set {
+         
+
+          if (value == RightsSettings.Readonly)
+          {
+            Rights.Add("DefectsRead");
+            Rights.Remove("DefectsWrite");
+          }
+            else if (value == RightsSettings.Full)
+          {
+            Rights.Add("DefectsRead");
+            Rights.Add("DefectsWrite");
+          }
+            else
+          {
+            Rights.Remove("DefectsRead");
+            Rights.Remove("DefectsWrite");
+          }
+        }
+    }
+
+       /// <summary>
+       /// Reads and writes the "Measures*" rights, even though the property is named Actions.
+       /// </summary>
+       [JsonIgnore]
+    public RightsSettings     ActionsRight 
+      { 
+        get{
+          if (Rights.Contains("MeasuresWrite"))
+            return RightsSettings.Full;
+          if (Rights.Contains("MeasuresRead"))
+            return RightsSettings.Readonly;
+          
+          return RightsSettings.None;
+        }
+        set {
+        
+
+          if (value == RightsSettings.Readonly)
+          {
+            Rights.Add("MeasuresRead");
+            Rights.Remove("MeasuresWrite");
+          }
+            else if (value == RightsSettings.Full)
+          {
+            Rights.Add("MeasuresRead");
+            Rights.Add("MeasuresWrite");
+          }
+            else
+          {
+            Rights.Remove("MeasuresRead");
+            Rights.Remove("MeasuresWrite");
+          }
+        }
+    }
+
+        [JsonIgnore]
+    public RightsSettings     EffectivenessRight 
+      { 
+        get{
+          if (Rights.Contains("EffectivenessWrite"))
+            return RightsSettings.Full;
+          if (Rights.Contains("EffectivenessRead"))
+            return RightsSettings.Readonly;
+          
+          return RightsSettings.None;
+        }
+        set {
+        
+
+          if (value == RightsSettings.Readonly)
+          {
+            Rights.Add("EffectivenessRead");
+            Rights.Remove("EffectivenessWrite");
+          }
+            else if (value == RightsSettings.Full)
+          {
+            Rights.Add("EffectivenessRead");
+            Rights.Add("EffectivenessWrite");
+          }
+            else
+          {
+            Rights.Remove("EffectivenessRead");
+            Rights.Remove("EffectivenessWrite");
+          }
+        }
+    }
+
+}  

@@ -1,0 +1,11 @@
+namespace JALREVIO.Shared.Entities;
+
+/// <summary>
+/// Numbers follow member order, so inserting a member shifts later values.
+/// </summary>
+public enum CategoryTypes
+{
+    facility,
+    function,
+    fireprotection
+}

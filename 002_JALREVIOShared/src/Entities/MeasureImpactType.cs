@@ -1,0 +1,18 @@
+using System.ComponentModel;
+
+namespace JALREVIO.Shared.Entities;
+
+/// <summary>
+/// Ordered from least to most severe, so the numbers 0 to 3 rise with severity.
+/// </summary>
+public enum MeasureImpactType
+{
+    [Description("Leichte Verletzung/Erkrankung")]
+    lowest, // Default (analog DB)
+    [Description("Mittlere Verletzung/Erkrankung")]
+    low,
+    [Description("Schwere Verletzung/Erkrankung")]
+    medium,
+    [Description("Möglicher Tod, Katastrophe")]
+    high
+}

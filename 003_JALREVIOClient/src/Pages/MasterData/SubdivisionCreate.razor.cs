@@ -1,0 +1,106 @@
+using JALREVIO.Client.Helpers;
+using JALREVIO.Client.Repository;
+using JALREVIO.Shared.Entities;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
+
+namespace JALREVIO.Client.Pages.MasterData
+{
+    /// <summary>
+    /// Creating entries requires MasterdataWrite. Read-only users cannot reach this route.
+    /// </summary>
+    [Authorize]
+    [Authorize(Roles = "MasterdataWrite")]
+    [Route("/subdivisions/create")]
+    public class SubdivisionCreate : BasePageComponent
+    {
+        #region ... Component Parameter ................................................
+
+        [CascadingParameter(Name = "MessageBox")]
+        protected IMessageBox MessageBox {  get; set; }
+
+        #endregion
+
+        #region ... Interface Blazor-Lifecycle-Methods ...................................
+
+        protected override async Task OnInitializedAsync()
+        {
+            try
+            {
+                // Each visit to the page starts with a fresh, empty entity.
+                subdivision = new Subdivision();
+                // Enables the form, which receives this flag through the IsLoading cascading
+                // value.
+                IsLoading = false;
+            }
+            catch (Exception ex)
+            {
+                await MessageBox.Show("Der Eintrag konnte nicht erstellt werden.", "Fehler");
+                IsLoading = false;
+            }
+        }
+
+        #endregion
+
+        #region ... Injected components ..................................................
+
+        [Inject] private NavigationManager nav { get; set; }
+        [Inject] private ISubdivisionsRepo repo { get; set; }
+
+        #endregion
+
+        #region ... privates Members .....................................................
+
+        private Subdivision subdivision = new Subdivision();
+
+        #endregion
+
+        #region ... Event handling .......................................................
+
+        private async Task onValidSubmit()
+        {
+            try
+            {
+                await repo.Create(subdivision);
+                // Marks the form unmodified after the save succeeds and before leaving, so the
+                // saved input no longer counts as unsaved changes. If the save fails, the page
+                // stays open with the input intact.
+                FormComponent.Form.EditContext.MarkAsUnmodified();
+                OnBack();
+            }
+            catch (Exception ex)
+            {
+                await MessageBox.Show("Der Eintrag konnte nicht gespeichert werden.", "Fehler");
+            }
+        }
+
+        #endregion
+
+        #region ... Rendering ............................................................
+
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
+        {
+            // Passes the loading state to the shared form under the name IsLoading.
+            builder.OpenComponent<CascadingValue<bool>>(0);
+            builder.AddComponentParameter(1, "Value", IsLoading);
+            builder.AddComponentParameter(2, "Name", "IsLoading");
+            builder.AddComponentParameter(3, "ChildContent", (RenderFragment)(content =>
+            {
+                content.OpenComponent<SubdivisionForm>(4);
+                content.AddComponentParameter(5, "Title", "Neue Funktion");
+                content.AddComponentParameter(6, "Subdivision", subdivision);
+                content.AddComponentParameter(7, "OnValidSubmit", EventCallback.Factory.Create(this, onValidSubmit));
+                content.AddComponentParameter(8, "OnCancel", EventCallback.Factory.Create(this, OnCancel));
+                content.AddComponentParameter(9, "OnBack", EventCallback.Factory.Create(this, OnBack));
+                // FormComponent gives onValidSubmit access to the form's edit context.
+                content.AddComponentReferenceCapture(10, value => FormComponent = (SubdivisionForm)value);
+                content.CloseComponent();
+            }));
+            builder.CloseComponent();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,178 @@
+using System.Linq.Expressions;
+using JALREVIO.Client.Pages.MasterData;
+using JALREVIO.Client.Repository;
+using JALREVIO.Client.Helpers;
+using JALREVIO.Shared.Entities;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Authorization;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
+using Radzen.Blazor;
+using Radzen;
+
+namespace JALREVIO.Client.Shared;
+
+/// <summary>
+/// Drop-down of member roles whose add button opens a dialog that creates a role, puts it first in
+/// the list and selects it.
+/// </summary>
+[Authorize]
+public class ExtendableRoleDropDown : ComponentBase
+{
+    [CascadingParameter(Name = "MessageBox")]
+    protected IMessageBox MessageBox { get; set; } = default!;
+
+    [CascadingParameter]
+    private EditContext? FormEditContext { get; set; }
+
+    [Parameter]
+    public int? Value { get; set; }
+
+    [Parameter]
+    public EventCallback<int?> ValueChanged { get; set; }
+
+    [Parameter]
+    public List<MemberRole>? Data { get; set; }
+
+    [Parameter]
+    public string ValueFieldName { get; set; } = null!;
+
+    [Parameter]
+    public bool Disabled { get; set; }
+
+    private MemberRole role = new MemberRole();
+    private int? currValue;
+    private bool shouldRender = true;
+    private RadzenDropDown<int?> dropDown = default!;
+
+    protected override Task OnParametersSetAsync()
+    {
+        // Renders again only when the parent passes a different Value, so unrelated parent
+        // re-renders leave the open drop-down and its filter alone.
+        shouldRender = (Value != currValue);
+        currValue = Value;
+        return base.OnParametersSetAsync();
+    }
+
+    protected override bool ShouldRender()
+    {
+        return shouldRender;
+    }
+
+    async Task onChange(object value)
+    {
+        // The user's own pick has to render even if the parent hands back the same Value.
+        shouldRender = true;
+        await ValueChanged.InvokeAsync((int?)value);
+    }
+
+    [Inject]
+    DialogService dlg { get; set; } = default!;
+    [Inject]
+    IIdentityRepo identityRepo { get; set; } = default!;
+    [Inject]
+    IMemberRolesRepo repo {  get; set; } = default!;
+
+    async Task onAddClick()
+    {
+        role = new MemberRole();
+        var result = await dlg.OpenAsync<MemberRoleForm>("Funktionenkatalog erweitern",
+            new Dictionary<string, object>()
+            {
+                {nameof(MemberRoleForm.Title), "Neue Funktion"},
+                {nameof(MemberRoleForm.IsDialog), true},
+                {nameof(MemberRoleForm.MemberRole), role},
+                {nameof(MemberRoleForm.OnValidSubmit), onValidSubmit},
+                {nameof(MemberRoleForm.OnCancel), onCancelWrapper},
+                {nameof(MemberRoleForm.OnBack), onCancelWrapper},
+            }, new DialogOptions { Width = "700px", Height = "530px" });
+    }
+
+    /// <summary>
+    /// Built as a plain Action, so the async body runs fire-and-forget: errors after the first
+    /// await reach only this catch, and no render is triggered automatically.
+    /// </summary>
+    EventCallback onValidSubmit => new EventCallback(null, new Action(async () =>
+    {
+        try
+        {
+            shouldRender = true;
+            var created = await repo.Create(role);
+            dlg.Close();
+            // The new entry goes to the front of the caller's list, so the caller must pass a
+            // non-null, mutable Data list it shares with this component.
+            Data!.Insert(0, created);
+            Value = created.Id;
+            // Runs before ValueChanged, so form validation sees the field as changed even while
+            // the parent has not yet stored the new id.
+            if (!string.IsNullOrEmpty(ValueFieldName))
+                FormEditContext?.NotifyFieldChanged(FormEditContext.Field(ValueFieldName));
+            await ValueChanged.InvokeAsync(created.Id);
+        }
+        catch (Exception)
+        {
+            // Any failure, including a failed create, shows a message and closes the dialog; the
+            // selection stays unchanged.
+            await MessageBox.Show("Die Funktion konnte nicht gespeichert werden.", "Fehler");
+            dlg.Close();
+        }
+    }));
+
+    EventCallback onCancelWrapper => new EventCallback(null, new Action(() =>
+    {
+        onCancel();
+    }));
+
+    private void onCancel()
+    {
+        dlg.Close();
+    }
+
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
+    {
+        builder.OpenElement(0, "div");
+        builder.AddAttribute(1, "class", "jalrevio-extendable-dropdown");
+        builder.AddAttribute(2, "Style", "width:100%; display: flex;");
+
+        // Points at this component's own Value so the drop-down gets a valid ValueExpression.
+        Expression<Func<int?>> valueExpression = () => Value;
+        builder.OpenComponent<RadzenDropDown<int?>>(3);
+        builder.AddComponentParameter(4, "Data", Data);
+        builder.AddComponentParameter(5, "TextProperty", "Description");
+        builder.AddComponentParameter(6, "ValueProperty", "Id");
+        builder.AddComponentParameter(7, "AllowClear", true);
+        builder.AddComponentParameter(8, "AllowFiltering", true);
+        builder.AddComponentParameter(9, "FilterCaseSensitivity", FilterCaseSensitivity.CaseInsensitive);
+        builder.AddComponentParameter(10, "Change", EventCallback.Factory.Create<object>(this, onChange));
+        builder.AddComponentParameter(11, "Style", "flex: 1;");
+        builder.AddComponentParameter(12, "Disabled", Disabled);
+        builder.AddComponentParameter(13, "Value", Value);
+        // Only keeps the local copy in step; the parent is told through Change, which calls
+        // onChange.
+        builder.AddComponentParameter(14, "ValueChanged", EventCallback.Factory.Create<int?>(this, newValue => Value = newValue));
+        builder.AddComponentParameter(15, "ValueExpression", valueExpression);
+        builder.AddComponentReferenceCapture(16, reference => dropDown = (RadzenDropDown<int?>)reference);
+        builder.CloseComponent();
+
+        // Shown only to users in the MasterdataWrite role and hidden while the control is
+        // disabled.
+        RenderFragment<AuthenticationState> addButton = context => childBuilder =>
+        {
+            childBuilder.OpenComponent<RadzenButton>(21);
+            childBuilder.AddComponentParameter(22, "Icon", "note_add");
+            childBuilder.AddComponentParameter(23, "ButtonStyle", ButtonStyle.Light);
+            childBuilder.AddComponentParameter(24, "Click", EventCallback.Factory.Create<MouseEventArgs>(this, onAddClick));
+            childBuilder.AddComponentParameter(25, "Visible", !Disabled);
+            childBuilder.CloseComponent();
+        };
+
+        builder.OpenComponent<AuthorizeView>(18);
+        builder.AddComponentParameter(19, "Roles", "MasterdataWrite");
+        builder.AddAttribute(20, "ChildContent", addButton);
+        builder.CloseComponent();
+
+        builder.CloseElement();
+    }
+}
