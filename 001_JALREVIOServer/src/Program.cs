@@ -2,7 +2,6 @@ using JALREVIO.Client;
 using JALREVIO.Server.Data;
 using JALREVIO.Server.Helpers;
 using JALREVIO.Server.Components;
-using JALREVIO.Server.Components.Account;
 using JALREVIO.Server.Identity;
 using JALREVIO.Server.Services;
 using JALREVIO.Server.Services.Cron;

@@ -1,8 +1,5 @@
 using JALREVIO.Server;
 using JALREVIO.Server.Services;
-using JALREVIO.Shared.Data;
-using JALREVIO.Shared.Data.Dsgvo;
-using JALREVIO.Shared.Models;
 
 namespace JALREVIO.Server.Components;
 

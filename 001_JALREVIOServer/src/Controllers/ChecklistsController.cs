@@ -10,7 +10,6 @@ using JALREVIO.Shared.FileEntries;
 using Serilog;
 using FluentValidation.Results;
 using Microsoft.EntityFrameworkCore;
-using JALREVIO.Shared.Checklists;
 using JALREVIO.Server.Services;
 
 namespace JALREVIO.Server.Controllers
@@ -399,7 +398,7 @@ namespace JALREVIO.Server.Controllers
                 switch (testeeScope)
                 {
                     //kontrola provoz. jednotky
-                    case TesteeScope.PayingOffice:
+                    case TesteeScope.payingoffice:
                         var payingOffice = await _ctx.PayingOffices.FindAsync(checklist.PayingOfficeId);
                         var payingOfficeLocation = await _ctx.Locations.FindAsync(payingOffice?.LocationId);
                         if (payingOffice != null && payingOfficeLocation != null)
@@ -412,7 +411,7 @@ namespace JALREVIO.Server.Controllers
                         }
                         break;
                     //kontrola místo
-                    case TesteeScope.Location:
+                    case TesteeScope.building:
                         var location = await _ctx.Locations.FindAsync(checklist.LocationId);
                         if (location != null)
                         {
@@ -420,7 +419,7 @@ namespace JALREVIO.Server.Controllers
                             location.LastChecklistId = checklist.Id;
                         }
                         break;
-                    case TesteeScope.Company:
+                    case TesteeScope.organisation:
                         var company = await _ctx.Company.FindAsync(1);
                         if (company != null)
                         {
@@ -753,11 +752,12 @@ namespace JALREVIO.Server.Controllers
         }
         private async Task<List<Checkpoint>> GetNewCheckpointsForArea(int checklistId, int areaId)
         {
-            var checkpoints = await _ctx.Checkpoints.AsNoTracking()
+            var checkpoints = await _ctx.Checkpoints
                 .FromSqlInterpolated($@"    SELECT 0 Id, No, Description, Mainarea, Text, Hint, Hazard, Action, Legal, Legal2, Omissible, t2.AreaId, {checklistId} ChecklistId, null Notes, null Response, null LastEdit, t1.Id QuestionId, t1.SubAreaId
     FROM   Questions AS t1
     INNER  JOIN AreasQuestions AS t2 ON  t1.Id = t2.QuestionId
     WHERE  t2.AreaId = {areaId}")
+                .AsNoTracking()
                 .ToListAsync();
             if (checkpoints.Count == 0)
             {

@@ -25,7 +25,7 @@ public class CompaniesController : ControllerBase
     {
         _ctx = context;
         _mapper = mapper;
-        _fileService = new FileService(context.TenantNo.Value, env.ContentRootPath, config.GetValue<string>("DocumentsPath")!);
+        _fileService = new FileService(context.TenantNo, env.ContentRootPath, config.GetValue<string>("DocumentsPath")!);
     }
 
 
@@ -194,7 +194,7 @@ public class CompaniesController : ControllerBase
         {
             // Only organisation scopes with derived areas are listed, the same filter
             // GenerateIncludedAreas uses.
-            var scopes = await _ctx.AreaScopes.Where(s => s.TesteeScope == "organisation" && s.HasDerivedAreas).Select(s => s.Id).ToListAsync();
+            var scopes = await _ctx.AreaScopes.Where(s => s.TesteeScope == TesteeScope.organisation && s.HasDerivedAreas).Select(s => s.Id).ToListAsync();
             var areas = await _ctx.Areas.AsNoTracking()
                 .Where(x => scopes.Contains(x.Scope) && x.Version == _ctx.DataVersion)
                 .ToListAsync();

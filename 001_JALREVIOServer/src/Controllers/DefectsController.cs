@@ -3,7 +3,6 @@ using JALREVIO.Client.Helpers;
 using JALREVIO.Server.Data;
 using JALREVIO.Shared.DTOs;
 using JALREVIO.Shared.Entities;
-using JALREVIO.Shared.Entities.Mtn;
 using JALREVIO.Shared.FileEntries;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;

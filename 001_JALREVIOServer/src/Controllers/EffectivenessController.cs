@@ -301,7 +301,7 @@ namespace JALREVIO.Server.Controllers
             Measure measure = new()
             {
                 No = await _ctx.GetNextSeqNo(SequenceType.Measures)!, // interfere with measures sequence, but ok
-                State = MeasureState.New,
+                State = MeasureState.Initial,
                 ResponsibleId = effectivenessDTO.ResultingMeasureResponsibleId,
                 ExecutorId = effectivenessDTO.ResultingMeasureExecutorId,
                 CopyToId = effectivenessDTO.ResultingMeasureCopyToId,

@@ -84,7 +84,7 @@ public class MeasuresController : ControllerBase
         {
             // Only closed measures can be chosen as the source of an effectiveness check.
             List<Measure> measures = await _ctx.Measures
-                                               .Where(x => x.State == MeasureState.Closed)
+                                               .Where(x => x.State == MeasureState.Defined)
                                                .Include(x => x.Responsible)
                                                .Include(x => x.Executor)
                                                .Include(x => x.CopyTo)
@@ -444,7 +444,7 @@ public class MeasuresController : ControllerBase
             }
 
             Log.Debug("Closing measure");
-            measure.State                    = MeasureState.Closed;
+            measure.State                    = MeasureState.Defined;
             measure.FinishedDate             = measureCloseDTO.FinishedDate;
             measure.FinishedRemark           = measureCloseDTO.FinishedRemark;
             measure.FinishedResponsibleId    = measureCloseDTO.FinishedResponsibleId;

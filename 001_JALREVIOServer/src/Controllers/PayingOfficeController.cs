@@ -2,7 +2,6 @@ using AutoMapper;
 using FluentValidation.Results;
 using JALREVIO.Client.Helpers;
 using JALREVIO.Server.Data;
-using JALREVIO.Server.Extensions;
 using JALREVIO.Server.Helpers;
 using JALREVIO.Shared.DTOs;
 using JALREVIO.Shared.Entities;
@@ -114,7 +113,6 @@ public class PayingOfficeController : ControllerBase
             .ThenInclude(x => x.Question)
             .Include(x => x.Responsible)
             .Include(x => x.IncludedAreas)
-            .Include(x => x.ShippingLocation)
             .Include(x => x.Location)
             .AsNoTracking()
             .FirstOrDefaultAsync(x => x.LocationId == id);
@@ -156,16 +154,14 @@ public class PayingOfficeController : ControllerBase
             }
 
             // No office exists yet for this location, so a default is built from the location and
-            // the current catalog version. Both LocationId and ShippingLocationId start as the
-            // location itself.
+            // the current catalog version. Description, responsible and department start as the
+            // location's.
             PO = new PayingOfficeDTO
             {
-                LocationId = location.Id, ShippingLocationId = location.Id,
-                ResponsibleName = location.Responsible?.Name,
-                ResponsibleEmail = location.Responsible?.Email,
-                ResponsiblePhone = location.Responsible?.Phone,
-                PayingOfficesChangeProperties = "",
-                Location = _mapper.Map<LocationDTO>(location),
+                LocationId = location.Id,
+                Description = location.Description,
+                ResponsibleId = location.ResponsibleId,
+                DepartmentId = location.DepartmentId,
                 Properties = propertiesDTO
             };
         }

@@ -9,7 +9,6 @@ using JALREVIO.Client.Helpers;
 using JALREVIO.Server.Helpers;
 using JALREVIO.Server.Data;
 using JALREVIO.Shared.Entities;
-using JALREVIO.Shared.Models;
 using Serilog;
 using AutoMapper;
 

@@ -168,11 +168,12 @@ public class ReportsController : ControllerBase
             return Forbid();
         }
 
-        // No primary id is set; the measure list covers more than one item.
+        // The primary id stays 0; the measure list covers more than one item.
         var result = await GenerateReportFile(
             new ReportContext
             {
                 ReportName = reportName,
+                PrimaryId = 0,
                 AuthorName = UserName,
                 TenantDescription = TenantDescription
             });

@@ -55,6 +55,65 @@ namespace JALREVIO.Server.Data
 
             base.OnConfiguring(optionsBuilder);
         }
+
+        protected override void OnModelCreating(ModelBuilder builder)
+        {
+            base.OnModelCreating(builder);
+
+            // Number sequences for GetNextSeqNo and the defect insert on closing a checklist.
+            builder.HasSequence("seqChecklists").StartsAt(1000);
+            builder.HasSequence("seqDefects").StartsAt(1000);
+            builder.HasSequence("seqEffectiveness").StartsAt(1000);
+            builder.HasSequence("seqMeasures").StartsAt(1000);
+
+            // Join tables are keyed by both foreign keys.
+            builder.Entity<AreasQuestions>().HasKey(x => new { x.AreaId, x.QuestionId });
+            builder.Entity<ChecklistsAreas>().HasKey(x => new { x.ChecklistId, x.AreaId });
+            builder.Entity<ChecklistsMembers>().HasKey(x => new { x.ChecklistId, x.PersonId });
+            builder.Entity<CheckpointsFileEntries>().HasKey(x => new { x.CheckpointId, x.FileEntryId });
+            builder.Entity<CompaniesAreas>().HasKey(x => new { x.CompanyId, x.AreaId });
+            builder.Entity<CompaniesCategories>().HasKey(x => new { x.CompanyId, x.CategoryId });
+            builder.Entity<CompaniesFileEntries>().HasKey(x => new { x.CompanyId, x.FileEntryId });
+            builder.Entity<DefectsFileEntries>().HasKey(x => new { x.DefectId, x.FileEntryId });
+            builder.Entity<EffectivenessFileEntries>().HasKey(x => new { x.EffectivenessId, x.FileEntryId });
+            builder.Entity<LocationsAreas>().HasKey(x => new { x.LocationId, x.AreaId });
+            builder.Entity<LocationsCategories>().HasKey(x => new { x.LocationId, x.CategoryId });
+            builder.Entity<LocationsFileEntries>().HasKey(x => new { x.LocationId, x.FileEntryId });
+            builder.Entity<MeasuresFileEntries>().HasKey(x => new { x.MeasureId, x.FileEntryId });
+            builder.Entity<PayingOfficesAreas>().HasKey(x => new { x.PayingOfficeId, x.AreaId });
+            builder.Entity<PayingOfficesProperties>().HasKey(x => new { x.PayingOfficeId, x.PropertyId });
+
+            // States and types are stored by name; the raw SQL in the controllers writes and
+            // compares these names.
+            builder.Entity<AreaScope>().Property(x => x.TesteeScope).HasConversion<string>();
+            builder.Entity<Checklist>().Property(x => x.State).HasConversion<string>();
+            builder.Entity<Checkpoint>().Property(x => x.Response).HasConversion<string>();
+            builder.Entity<Defect>().Property(x => x.State).HasConversion<string>();
+            builder.Entity<Effectiveness>().Property(x => x.State).HasConversion<string>();
+            builder.Entity<Measure>().Property(x => x.State).HasConversion<string>();
+            builder.Entity<PayingOfficeProperty>().Property(x => x.Type).HasConversion<string>();
+            builder.Entity<PayingOfficeProperty>().Property(x => x.RemarkType).HasConversion<string>();
+
+            // The review that created a measure is linked through Measure.CreatingEffectivenessId;
+            // Effectiveness.ResultingMeasureId is a plain column. The review that checks a measure
+            // is linked through Measure.EffectivenessId.
+            builder.Entity<Measure>()
+                .HasOne(x => x.CreatingEffectiveness)
+                .WithOne(x => x.ResultingMeasure)
+                .HasForeignKey<Measure>(x => x.CreatingEffectivenessId);
+            builder.Entity<Measure>()
+                .HasOne(x => x.Effectiveness)
+                .WithMany(x => x.Measures)
+                .HasForeignKey(x => x.EffectivenessId);
+
+            // A user bound to a department sees only that department's data; a user without a
+            // department sees all. Persons are not filtered, the person list shows all departments.
+            builder.Entity<Checklist>().HasQueryFilter(DepartmentFilter, x => DepartmentId == null || x.DepartmentId == DepartmentId);
+            builder.Entity<Company>().HasQueryFilter(DepartmentFilter, x => DepartmentId == null || x.DepartmentId == DepartmentId);
+            builder.Entity<Defect>().HasQueryFilter(DepartmentFilter, x => DepartmentId == null || x.DepartmentId == DepartmentId);
+            builder.Entity<Location>().HasQueryFilter(DepartmentFilter, x => DepartmentId == null || x.DepartmentId == DepartmentId);
+            builder.Entity<PayingOffice>().HasQueryFilter(DepartmentFilter, x => DepartmentId == null || x.DepartmentId == DepartmentId);
+        }
         public DbSet<AreaScope> AreaScopes { get; set; }
         public DbSet<Area> Areas { get; set; }
         public DbSet<Category> Categories { get; set; }

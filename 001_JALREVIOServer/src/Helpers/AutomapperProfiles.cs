@@ -24,13 +24,12 @@ namespace JALREVIO.Server.Helpers
 
             CreateMap<Location, LocationDTO>();
 
-            // The Facilities, FireProtectionTypes and Functions collections and their inner
-            // navigations must be loaded. A null collection throws instead of giving an empty
-            // list.
+            // The descriptions of the location's categories, one list per category type, joined
+            // by ", ". LocationsCategories and their Category must be loaded.
             CreateMap<Location, LocationIndexDTO>()
-                .ForMember(dest => dest.FacilitiesDescriptions, opt => opt.MapFrom(src => src.Facilities!.Select(lf => lf.Facility.Description)))
-                .ForMember(dest => dest.FireProtectionDescriptions, opt => opt.MapFrom(src => src.FireProtectionTypes!.Select(lft => lft.FireProtectionType.Description)))
-                .ForMember(dest => dest.FunctionsDescriptions, opt => opt.MapFrom(src => src.Functions!.Select(lf => lf.Function.Description)));
+                .ForMember(dest => dest.FacilitiesDescriptions, opt => opt.MapFrom(src => string.Join(", ", src.LocationsCategories.Where(lc => lc.Category!.Type == CategoryTypes.Facility).Select(lc => lc.Category!.Description))))
+                .ForMember(dest => dest.FireProtectionDescriptions, opt => opt.MapFrom(src => string.Join(", ", src.LocationsCategories.Where(lc => lc.Category!.Type == CategoryTypes.FireProtection).Select(lc => lc.Category!.Description))))
+                .ForMember(dest => dest.FunctionsDescriptions, opt => opt.MapFrom(src => string.Join(", ", src.LocationsCategories.Where(lc => lc.Category!.Type == CategoryTypes.Function).Select(lc => lc.Category!.Description))));
 
             CreateMap<Location, LocationSelectDTO>()
                 .ForMember(dest => dest.IncludedAreas, opt => opt.MapFrom(src => src.IncludedAreas!.Select(a => new IncludedAreaDTO { Id = a.Area.Id, Description = a.Area.Description })));
@@ -96,7 +95,7 @@ namespace JALREVIO.Server.Helpers
                 .ForMember(dest => dest.PayingOfficeId, opt => opt.MapFrom(src => (int?)null))
                 .ForMember(dest => dest.ParentList, opt => opt.Ignore())
                 .ForMember(dest => dest.Area, opt => opt.MapFrom(src => src.Area))
-                .ForMember(dest => dest.AreaQuestions, opt => opt.MapFrom(src => src.AreaQuestions));
+                .ForMember(dest => dest.AreaQuestions, opt => opt.MapFrom(src => src.Area == null ? null : src.Area.AreasQuestions.Select(aq => new AreaQuestionDTO { AreaId = aq.AreaId, QuestionId = aq.QuestionId, No = aq.Question.No, Description = aq.Question.Description })));
 
             // This flattens the join row between a paying office and a property into one property
             // DTO. Id takes the PropertyId, not the join row's key, so the DTO matches the shape
@@ -114,7 +113,7 @@ namespace JALREVIO.Server.Helpers
                 .ForMember(dest => dest.Parents, opt => opt.MapFrom(src => src.Property.Parents))
                 .ForMember(dest => dest.AreaId, opt => opt.MapFrom(src => src.Property.AreaId))
                 .ForMember(dest => dest.Area, opt => opt.MapFrom(src => src.Property.Area))
-                .ForMember(dest => dest.AreaQuestions, opt => opt.MapFrom(src => src.Property.AreaQuestions))
+                .ForMember(dest => dest.AreaQuestions, opt => opt.MapFrom(src => src.Property.Area == null ? null : src.Property.Area.AreasQuestions.Select(aq => new AreaQuestionDTO { AreaId = aq.AreaId, QuestionId = aq.QuestionId, No = aq.Question.No, Description = aq.Question.Description })))
                 .ForMember(dest => dest.RemarkType, opt => opt.MapFrom(src => src.Property.RemarkType))
                 .ForMember(dest => dest.RemarkHint, opt => opt.MapFrom(src => src.Property.RemarkHint))
                 .ForMember(dest => dest.Glossary, opt => opt.MapFrom(src => src.Property.Glossary))
@@ -177,7 +176,7 @@ namespace JALREVIO.Server.Helpers
                 .ForMember(dest => dest.CreatingEffectivenessReason, opt => opt.MapFrom(src => src.CreatingEffectiveness == null ? "" : src.CreatingEffectiveness.Remark))
                 .ForMember(dest => dest.CreatingEffectivenessResponsibleDescription, opt => opt.MapFrom(src => src.CreatingEffectiveness == null || src.CreatingEffectiveness.Responsible == null ? "" : src.CreatingEffectiveness.Responsible.Description))
                 .ForMember(dest => dest.EffectivenessNo, opt => opt.MapFrom(src => src.Effectiveness == null ? "" : src.Effectiveness.No))
-                .ForMember(dest => dest.EffectivenessStateDescription, opt => opt.MapFrom(src => src.Effectiveness == null ? "" : src.Effectiveness.State))
+                .ForMember(dest => dest.EffectivenessStateDescription, opt => opt.MapFrom(src => src.Effectiveness == null ? "" : src.Effectiveness.State.ToString()))
                 .ForMember(dest => dest.EffectivenessFinishedDate, opt => opt.MapFrom(src => src.Effectiveness == null ? null : src.Effectiveness.FinishedDate));
 
             CreateMap<Measure, MeasureExportDTO>()
@@ -187,9 +186,8 @@ namespace JALREVIO.Server.Helpers
                 .ForMember(dest => dest.CreatingEffectivenessReason, opt => opt.MapFrom(src => src.CreatingEffectiveness == null ? "" : src.CreatingEffectiveness.Remark))
                 .ForMember(dest => dest.CreatingEffectivenessResponsibleDescription, opt => opt.MapFrom(src => src.CreatingEffectiveness == null || src.CreatingEffectiveness.Responsible == null ? "" : src.CreatingEffectiveness.Responsible.Description));
                 
-            // EffectivenessResultDescription is the review state's ToString(), while the
-            // MeasureDTO map passes State to AutoMapper's own conversion. The two can render
-            // differently.
+            // EffectivenessResultDescription is the review state's ToString(), as in the
+            // MeasureDTO map.
             CreateMap<Measure, MeasureRTO>()
                 .ForMember(dest => dest.ScopeDescription, opt => opt.ConvertUsing<ScopeDescriptionConverter, int?>(src => src.Scope))
                 .ForMember(dest => dest.DefectDTOs, opt => opt.MapFrom(src => src.Defects))
@@ -217,6 +215,17 @@ namespace JALREVIO.Server.Helpers
                 .ForMember(dest => dest.Testees, opt => opt.MapFrom(src => src.Defects))
                 .ForMember(dest => dest.Attachments, opt => opt.MapFrom(src => src.MeasuresFileEntries));
             
+            // E-mail attachments of a measure; FileEntry must be loaded. Idx stays 0.
+            CreateMap<MeasuresFileEntries, AttachmentDTO>()
+                .ForMember(dest => dest.Id, opt => opt.MapFrom(src => src.FileEntryId))
+                .ForMember(dest => dest.ParentId, opt => opt.MapFrom(src => src.MeasureId))
+                .ForMember(dest => dest.Sort, opt => opt.MapFrom(src => src.FileEntry.Sort))
+                .ForMember(dest => dest.StorageLocation, opt => opt.MapFrom(src => src.FileEntry.StorageLocation))
+                .ForMember(dest => dest.Variant1StorageLocation, opt => opt.MapFrom(src => src.FileEntry.Variant1StorageLocation))
+                .ForMember(dest => dest.Variant2StorageLocation, opt => opt.MapFrom(src => src.FileEntry.Variant2StorageLocation))
+                .ForMember(dest => dest.Description, opt => opt.MapFrom(src => src.FileEntry.Description))
+                .ForMember(dest => dest.FileType, opt => opt.MapFrom(src => src.FileEntry.FileType));
+
             // Defects, file entries and EffectivenessId are ignored. Linking a measure to defects,
             // files or a review goes through other paths, not this mapping.
             CreateMap<MeasureDTO, Measure>()
@@ -238,15 +247,14 @@ namespace JALREVIO.Server.Helpers
             // measure's first defect, for example "Subdivision A: Measurement". Only the first
             // defect counts, so measures whose defects come from different checklists show one
             // subdivision. With no defects, no checklist or no subdivision, the bare measurement
-            // is used. The defect descriptions use the measure's IsFreeEvaluation and
-            // IsAdditionalDefect flags, not the checkpoint's, so they can differ from the other
-            // defect mappings. CompoundRisk is the highest risk across the measures, cast to
+            // is used. The defect descriptions follow the same rule as the other defect mappings
+            // (the checkpoint's IsFreeEvaluation and IsAdditionalDefect flags). CompoundRisk is the highest risk across the measures, cast to
             // nullable so that an empty Measures list gives null instead of throwing. Measures,
             // each measure's Defects and ResultingMeasure are read without null checks, so they
             // must be loaded before mapping.
             CreateMap<Effectiveness, EffectivenessExportDTO>()
                 .ForMember(dest => dest.MeasurementDescriptions, opt => opt.MapFrom(src => src.Measures!.Select(m => (m.Defects!=null && m.Defects!.Count > 0 && m.Defects![0].Checkpoint.Checklist!=null && m.Defects![0].Checkpoint.Checklist!.Subdivision != null ? m.Defects![0].Checkpoint.Checklist!.Subdivision!.Description + ": " : "")+ m.Measurement)))
-                .ForMember(dest => dest.DefectDescriptions, opt => opt.MapFrom(src => src.Measures!.SelectMany(m => m.Defects!, (m, d) => new {Measure = m, Defect = d}).Select(x => x.Measure.IsFreeEvaluation || x.Measure.IsAdditionalDefect ? x.Defect.Checkpoint.Notes : x.Defect.Checkpoint.Description)))
+                .ForMember(dest => dest.DefectDescriptions, opt => opt.MapFrom(src => src.Measures!.SelectMany(m => m.Defects!, (m, d) => new {Measure = m, Defect = d}).Select(x => x.Defect.Checkpoint.IsFreeEvaluation || x.Defect.Checkpoint.IsAdditionalDefect ? x.Defect.Checkpoint.Notes : x.Defect.Checkpoint.Description)))
                 .ForMember(dest => dest.CompoundRisk, opt => opt.MapFrom(src => src.Measures!.Max(m => (MeasureRiskType?)m.Risk)))
                 .ForMember(dest => dest.ResultingMeasurement, opt => opt.MapFrom(src => src.ResultingMeasure.Measurement));
                 
@@ -257,6 +265,12 @@ namespace JALREVIO.Server.Helpers
 
             // A null Response becomes ResponseTypeRTO.NA. Other values are cast by number, so the
             // RTO enum must keep the same numeric values as the entity's response type.
+            // Each member becomes the person's description and the role's description; a member
+            // without a role gets an empty string.
+            CreateMap<ChecklistsMembers, ChecklistMemberRTO>()
+                .ForMember(dest => dest.Description, opt => opt.MapFrom(src => src.Person.Description))
+                .ForMember(dest => dest.MemberRoleDescription, opt => opt.MapFrom(src => src.MemberRole != null ? src.MemberRole.Description : ""));
+
             CreateMap<Checkpoint, CheckpointRTO>()
                 .ForMember(dest => dest.Response, opt => opt.MapFrom(src => src.Response.HasValue ? (ResponseTypeRTO)src.Response : ResponseTypeRTO.NA));
 

@@ -1,3 +1,4 @@
+using System;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
@@ -12,16 +13,539 @@ namespace JALREVIO.Server.Migrations
     [Migration("20260311171336_DataMigration_DV01.02")]
     public class DataMigration_DV0102 : Migration {
         /// <summary>
-        /// Up is empty, so applying this migration changes no table, column, index or key. The only
-        /// effect on the database is the history row recording this migration id as applied.
+        /// Brings the schema from the V1.0 model to the DV01.02 model below: the new tables
+        /// (Subdivisions and the file-entry links), the new columns, the nullable
+        /// Checkpoints.QuestionId without foreign key, and CategoriesQuestions dropped. The data of
+        /// older rows is updated later by the DataMigration_DV01.03 scripts.
         /// </summary>
-        protected override void Up (MigrationBuilder migrationBuilder) {}
+        protected override void Up (MigrationBuilder migrationBuilder) {
+            migrationBuilder.DropForeignKey(
+                name: "FK_Checkpoints_Questions_QuestionId",
+                table: "Checkpoints");
+
+            migrationBuilder.DropTable(
+                name: "CategoriesQuestions");
+
+            migrationBuilder.DropIndex(
+                name: "IX_Checkpoints_QuestionId",
+                table: "Checkpoints");
+
+            migrationBuilder.AddColumn<bool>(
+                name: "MentalHealthRelated",
+                table: "Questions",
+                type: "bit",
+                nullable: false,
+                defaultValue: false);
+
+            migrationBuilder.AddColumn<int>(
+                name: "LastChecklistId",
+                table: "PayingOffices",
+                type: "int",
+                nullable: true);
+
+            migrationBuilder.AddColumn<string>(
+                name: "Version",
+                table: "PayingOffices",
+                type: "nvarchar(max)",
+                nullable: true);
+
+            migrationBuilder.AddColumn<string>(
+                name: "SubdivisionDescription",
+                table: "Measures",
+                type: "nvarchar(max)",
+                nullable: true);
+
+            migrationBuilder.AddColumn<int>(
+                name: "LastChecklistId",
+                table: "Locations",
+                type: "int",
+                nullable: true);
+
+            migrationBuilder.AddColumn<DateTime>(
+                name: "PayingOfficeLastCheck",
+                table: "Locations",
+                type: "datetime2",
+                nullable: true);
+
+            migrationBuilder.AddColumn<int>(
+                name: "PayingOfficeLastChecklistId",
+                table: "Locations",
+                type: "int",
+                nullable: true);
+
+            migrationBuilder.AddColumn<string>(
+                name: "Version",
+                table: "Locations",
+                type: "nvarchar(max)",
+                nullable: true);
+
+            migrationBuilder.AddColumn<int>(
+                name: "CheckpointId",
+                table: "Glossary",
+                type: "int",
+                nullable: true);
+
+            migrationBuilder.AddColumn<int>(
+                name: "UsageCounter",
+                table: "FileEntries",
+                type: "int",
+                nullable: false,
+                defaultValue: 0);
+
+            migrationBuilder.AddColumn<string>(
+                name: "Variant1StorageLocation",
+                table: "FileEntries",
+                type: "nvarchar(max)",
+                nullable: true);
+
+            migrationBuilder.AddColumn<string>(
+                name: "Variant2StorageLocation",
+                table: "FileEntries",
+                type: "nvarchar(max)",
+                nullable: true);
+
+            migrationBuilder.AddColumn<bool>(
+                name: "HasBoardMotion",
+                table: "Effectiveness",
+                type: "bit",
+                nullable: false,
+                defaultValue: false);
+
+            migrationBuilder.AddColumn<int>(
+                name: "MeasuresScope",
+                table: "Effectiveness",
+                type: "int",
+                nullable: true);
+
+            migrationBuilder.AddColumn<string>(
+                name: "MeasuresSubdivisionDescription",
+                table: "Effectiveness",
+                type: "nvarchar(max)",
+                nullable: true);
+
+            migrationBuilder.AddColumn<string>(
+                name: "MeasuresTesteeAddress",
+                table: "Effectiveness",
+                type: "nvarchar(max)",
+                nullable: true);
+
+            migrationBuilder.AddColumn<string>(
+                name: "MeasuresTesteeDescription",
+                table: "Effectiveness",
+                type: "nvarchar(max)",
+                nullable: true);
+
+            migrationBuilder.AddColumn<int>(
+                name: "LastChecklistId",
+                table: "Company",
+                type: "int",
+                nullable: true);
+
+            migrationBuilder.AddColumn<string>(
+                name: "Version",
+                table: "Company",
+                type: "nvarchar(max)",
+                nullable: true);
+
+            migrationBuilder.AlterColumn<int>(
+                name: "QuestionId",
+                table: "Checkpoints",
+                type: "int",
+                nullable: true,
+                oldClrType: typeof(int),
+                oldType: "int");
+
+            migrationBuilder.AddColumn<DateTime>(
+                name: "FinishedDate",
+                table: "Checklists",
+                type: "datetime2",
+                nullable: true);
+
+            migrationBuilder.AddColumn<int>(
+                name: "SubdivisionId",
+                table: "Checklists",
+                type: "int",
+                nullable: true);
+
+            migrationBuilder.AddColumn<string>(
+                name: "Version",
+                table: "Checklists",
+                type: "nvarchar(max)",
+                nullable: true);
+
+            migrationBuilder.AddColumn<int>(
+                name: "AreaId",
+                table: "Categories",
+                type: "int",
+                nullable: true);
+
+            migrationBuilder.CreateTable(
+                name: "DefectsFileEntries",
+                columns: table => new
+                {
+                    DefectId = table.Column<int>(type: "int", nullable: false),
+                    FileEntryId = table.Column<int>(type: "int", nullable: false)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_DefectsFileEntries", x => new { x.DefectId, x.FileEntryId });
+                    table.ForeignKey(
+                        name: "FK_DefectsFileEntries_Defects_DefectId",
+                        column: x => x.DefectId,
+                        principalTable: "Defects",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.Cascade);
+                    table.ForeignKey(
+                        name: "FK_DefectsFileEntries_FileEntries_FileEntryId",
+                        column: x => x.FileEntryId,
+                        principalTable: "FileEntries",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.Cascade);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "EffectivenessFileEntries",
+                columns: table => new
+                {
+                    EffectivenessId = table.Column<int>(type: "int", nullable: false),
+                    FileEntryId = table.Column<int>(type: "int", nullable: false),
+                    DefectId = table.Column<int>(type: "int", nullable: true),
+                    MeasureId = table.Column<int>(type: "int", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_EffectivenessFileEntries", x => new { x.EffectivenessId, x.FileEntryId });
+                    table.ForeignKey(
+                        name: "FK_EffectivenessFileEntries_Effectiveness_EffectivenessId",
+                        column: x => x.EffectivenessId,
+                        principalTable: "Effectiveness",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.Cascade);
+                    table.ForeignKey(
+                        name: "FK_EffectivenessFileEntries_FileEntries_FileEntryId",
+                        column: x => x.FileEntryId,
+                        principalTable: "FileEntries",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.Cascade);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "LocationsFileEntries",
+                columns: table => new
+                {
+                    LocationId = table.Column<int>(type: "int", nullable: false),
+                    FileEntryId = table.Column<int>(type: "int", nullable: false)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_LocationsFileEntries", x => new { x.LocationId, x.FileEntryId });
+                    table.ForeignKey(
+                        name: "FK_LocationsFileEntries_FileEntries_FileEntryId",
+                        column: x => x.FileEntryId,
+                        principalTable: "FileEntries",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.Cascade);
+                    table.ForeignKey(
+                        name: "FK_LocationsFileEntries_Locations_LocationId",
+                        column: x => x.LocationId,
+                        principalTable: "Locations",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.Cascade);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "MeasuresFileEntries",
+                columns: table => new
+                {
+                    MeasureId = table.Column<int>(type: "int", nullable: false),
+                    FileEntryId = table.Column<int>(type: "int", nullable: false),
+                    DefectId = table.Column<int>(type: "int", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_MeasuresFileEntries", x => new { x.MeasureId, x.FileEntryId });
+                    table.ForeignKey(
+                        name: "FK_MeasuresFileEntries_Defects_DefectId",
+                        column: x => x.DefectId,
+                        principalTable: "Defects",
+                        principalColumn: "Id");
+                    table.ForeignKey(
+                        name: "FK_MeasuresFileEntries_FileEntries_FileEntryId",
+                        column: x => x.FileEntryId,
+                        principalTable: "FileEntries",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.Cascade);
+                    table.ForeignKey(
+                        name: "FK_MeasuresFileEntries_Measures_MeasureId",
+                        column: x => x.MeasureId,
+                        principalTable: "Measures",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.Cascade);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Subdivisions",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "int", nullable: false)
+                        .Annotation("SqlServer:Identity", "1, 1"),
+                    Description = table.Column<string>(type: "nvarchar(max)", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Subdivisions", x => x.Id);
+                });
+
+            migrationBuilder.CreateIndex(
+                name: "IX_Glossary_CheckpointId",
+                table: "Glossary",
+                column: "CheckpointId");
+
+            migrationBuilder.CreateIndex(
+                name: "IX_Checklists_SubdivisionId",
+                table: "Checklists",
+                column: "SubdivisionId");
+
+            migrationBuilder.CreateIndex(
+                name: "IX_Categories_AreaId",
+                table: "Categories",
+                column: "AreaId");
+
+            migrationBuilder.CreateIndex(
+                name: "IX_DefectsFileEntries_FileEntryId",
+                table: "DefectsFileEntries",
+                column: "FileEntryId");
+
+            migrationBuilder.CreateIndex(
+                name: "IX_EffectivenessFileEntries_FileEntryId",
+                table: "EffectivenessFileEntries",
+                column: "FileEntryId");
+
+            migrationBuilder.CreateIndex(
+                name: "IX_LocationsFileEntries_FileEntryId",
+                table: "LocationsFileEntries",
+                column: "FileEntryId");
+
+            migrationBuilder.CreateIndex(
+                name: "IX_MeasuresFileEntries_DefectId",
+                table: "MeasuresFileEntries",
+                column: "DefectId");
+
+            migrationBuilder.CreateIndex(
+                name: "IX_MeasuresFileEntries_FileEntryId",
+                table: "MeasuresFileEntries",
+                column: "FileEntryId");
+
+            migrationBuilder.AddForeignKey(
+                name: "FK_Categories_Areas_AreaId",
+                table: "Categories",
+                column: "AreaId",
+                principalTable: "Areas",
+                principalColumn: "Id");
+
+            migrationBuilder.AddForeignKey(
+                name: "FK_Checklists_Subdivisions_SubdivisionId",
+                table: "Checklists",
+                column: "SubdivisionId",
+                principalTable: "Subdivisions",
+                principalColumn: "Id");
+
+            migrationBuilder.AddForeignKey(
+                name: "FK_Glossary_Checkpoints_CheckpointId",
+                table: "Glossary",
+                column: "CheckpointId",
+                principalTable: "Checkpoints",
+                principalColumn: "Id");
+        }
 
         /// <summary>
-        /// Down is empty as well, so reverting only removes the history row. Any data changed
-        /// outside this method stays as it is.
+        /// Reverts Up back to the V1.0 schema. The columns and tables added by Up are dropped with
+        /// their data.
         /// </summary>
-        protected override void Down (MigrationBuilder migrationBuilder) {}
+        protected override void Down (MigrationBuilder migrationBuilder) {
+            migrationBuilder.DropForeignKey(
+                name: "FK_Categories_Areas_AreaId",
+                table: "Categories");
+
+            migrationBuilder.DropForeignKey(
+                name: "FK_Checklists_Subdivisions_SubdivisionId",
+                table: "Checklists");
+
+            migrationBuilder.DropForeignKey(
+                name: "FK_Glossary_Checkpoints_CheckpointId",
+                table: "Glossary");
+
+            migrationBuilder.DropTable(
+                name: "DefectsFileEntries");
+
+            migrationBuilder.DropTable(
+                name: "EffectivenessFileEntries");
+
+            migrationBuilder.DropTable(
+                name: "LocationsFileEntries");
+
+            migrationBuilder.DropTable(
+                name: "MeasuresFileEntries");
+
+            migrationBuilder.DropTable(
+                name: "Subdivisions");
+
+            migrationBuilder.DropIndex(
+                name: "IX_Glossary_CheckpointId",
+                table: "Glossary");
+
+            migrationBuilder.DropIndex(
+                name: "IX_Checklists_SubdivisionId",
+                table: "Checklists");
+
+            migrationBuilder.DropIndex(
+                name: "IX_Categories_AreaId",
+                table: "Categories");
+
+            migrationBuilder.DropColumn(
+                name: "MentalHealthRelated",
+                table: "Questions");
+
+            migrationBuilder.DropColumn(
+                name: "LastChecklistId",
+                table: "PayingOffices");
+
+            migrationBuilder.DropColumn(
+                name: "Version",
+                table: "PayingOffices");
+
+            migrationBuilder.DropColumn(
+                name: "SubdivisionDescription",
+                table: "Measures");
+
+            migrationBuilder.DropColumn(
+                name: "LastChecklistId",
+                table: "Locations");
+
+            migrationBuilder.DropColumn(
+                name: "PayingOfficeLastCheck",
+                table: "Locations");
+
+            migrationBuilder.DropColumn(
+                name: "PayingOfficeLastChecklistId",
+                table: "Locations");
+
+            migrationBuilder.DropColumn(
+                name: "Version",
+                table: "Locations");
+
+            migrationBuilder.DropColumn(
+                name: "CheckpointId",
+                table: "Glossary");
+
+            migrationBuilder.DropColumn(
+                name: "UsageCounter",
+                table: "FileEntries");
+
+            migrationBuilder.DropColumn(
+                name: "Variant1StorageLocation",
+                table: "FileEntries");
+
+            migrationBuilder.DropColumn(
+                name: "Variant2StorageLocation",
+                table: "FileEntries");
+
+            migrationBuilder.DropColumn(
+                name: "HasBoardMotion",
+                table: "Effectiveness");
+
+            migrationBuilder.DropColumn(
+                name: "MeasuresScope",
+                table: "Effectiveness");
+
+            migrationBuilder.DropColumn(
+                name: "MeasuresSubdivisionDescription",
+                table: "Effectiveness");
+
+            migrationBuilder.DropColumn(
+                name: "MeasuresTesteeAddress",
+                table: "Effectiveness");
+
+            migrationBuilder.DropColumn(
+                name: "MeasuresTesteeDescription",
+                table: "Effectiveness");
+
+            migrationBuilder.DropColumn(
+                name: "LastChecklistId",
+                table: "Company");
+
+            migrationBuilder.DropColumn(
+                name: "Version",
+                table: "Company");
+
+            migrationBuilder.DropColumn(
+                name: "FinishedDate",
+                table: "Checklists");
+
+            migrationBuilder.DropColumn(
+                name: "SubdivisionId",
+                table: "Checklists");
+
+            migrationBuilder.DropColumn(
+                name: "Version",
+                table: "Checklists");
+
+            migrationBuilder.DropColumn(
+                name: "AreaId",
+                table: "Categories");
+
+            migrationBuilder.AlterColumn<int>(
+                name: "QuestionId",
+                table: "Checkpoints",
+                type: "int",
+                nullable: false,
+                defaultValue: 0,
+                oldClrType: typeof(int),
+                oldType: "int",
+                oldNullable: true);
+
+            migrationBuilder.CreateTable(
+                name: "CategoriesQuestions",
+                columns: table => new
+                {
+                    CategoryId = table.Column<int>(type: "int", nullable: false),
+                    QuestionId = table.Column<int>(type: "int", nullable: false)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_CategoriesQuestions", x => new { x.CategoryId, x.QuestionId });
+                    table.ForeignKey(
+                        name: "FK_CategoriesQuestions_Categories_CategoryId",
+                        column: x => x.CategoryId,
+                        principalTable: "Categories",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.Cascade);
+                    table.ForeignKey(
+                        name: "FK_CategoriesQuestions_Questions_QuestionId",
+                        column: x => x.QuestionId,
+                        principalTable: "Questions",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.Cascade);
+                });
+
+            migrationBuilder.CreateIndex(
+                name: "IX_Checkpoints_QuestionId",
+                table: "Checkpoints",
+                column: "QuestionId");
+
+            migrationBuilder.CreateIndex(
+                name: "IX_CategoriesQuestions_QuestionId",
+                table: "CategoriesQuestions",
+                column: "QuestionId");
+
+            migrationBuilder.AddForeignKey(
+                name: "FK_Checkpoints_Questions_QuestionId",
+                table: "Checkpoints",
+                column: "QuestionId",
+                principalTable: "Questions",
+                principalColumn: "Id",
+                onDelete: ReferentialAction.Cascade);
+        }
 
         /// <summary>
         /// The snapshot of the whole model as of this migration. Migrations compares against this

@@ -15,12 +15,75 @@ namespace JALREVIO.Server.Migrations;
 public class StoredProcedures_DV0103 : Migration
 {
     /// <summary>
-    /// Installs the five upsert procedures from .sql scripts, one resource per procedure. The names
+    /// Creates the tables new in DV01.03, then installs the five upsert procedures from .sql
+    /// scripts, one resource per procedure. The names
     /// are plain strings, so renaming or moving a script file means editing the matching string
     /// here or in Down.
     /// </summary>
     protected override void Up(MigrationBuilder migrationBuilder)
     {
+        // The tables that the DV01.03 model adds to DV01.02 (CompaniesFileEntries, EmailProtocol,
+        // EmailTemplates) are created first.
+        migrationBuilder.CreateTable(
+            name: "CompaniesFileEntries",
+            columns: table => new
+            {
+                CompanyId = table.Column<int>(type: "int", nullable: false),
+                FileEntryId = table.Column<int>(type: "int", nullable: false)
+            },
+            constraints: table =>
+            {
+                table.PrimaryKey("PK_CompaniesFileEntries", x => new { x.CompanyId, x.FileEntryId });
+                table.ForeignKey(
+                    name: "FK_CompaniesFileEntries_Company_CompanyId",
+                    column: x => x.CompanyId,
+                    principalTable: "Company",
+                    principalColumn: "Id",
+                    onDelete: ReferentialAction.Cascade);
+                table.ForeignKey(
+                    name: "FK_CompaniesFileEntries_FileEntries_FileEntryId",
+                    column: x => x.FileEntryId,
+                    principalTable: "FileEntries",
+                    principalColumn: "Id",
+                    onDelete: ReferentialAction.Cascade);
+            });
+
+        migrationBuilder.CreateTable(
+            name: "EmailProtocol",
+            columns: table => new
+            {
+                Id = table.Column<int>(type: "int", nullable: false)
+                    .Annotation("SqlServer:Identity", "1, 1"),
+                AdditionalInfo = table.Column<string>(type: "nvarchar(max)", nullable: true),
+                EventName = table.Column<string>(type: "nvarchar(max)", nullable: true),
+                Recipients = table.Column<string>(type: "nvarchar(max)", nullable: true),
+                SentDate = table.Column<DateTime>(type: "datetime2", nullable: false)
+            },
+            constraints: table =>
+            {
+                table.PrimaryKey("PK_EmailProtocol", x => x.Id);
+            });
+
+        migrationBuilder.CreateTable(
+            name: "EmailTemplates",
+            columns: table => new
+            {
+                Id = table.Column<int>(type: "int", nullable: false)
+                    .Annotation("SqlServer:Identity", "1, 1"),
+                Active = table.Column<bool>(type: "bit", nullable: false),
+                EventName = table.Column<string>(type: "nvarchar(max)", nullable: true),
+                FluidTemplate = table.Column<string>(type: "nvarchar(max)", nullable: true)
+            },
+            constraints: table =>
+            {
+                table.PrimaryKey("PK_EmailTemplates", x => x.Id);
+            });
+
+        migrationBuilder.CreateIndex(
+            name: "IX_CompaniesFileEntries_FileEntryId",
+            table: "CompaniesFileEntries",
+            column: "FileEntryId");
+
         // Each script runs as its own step of this migration. A failing script stops the later
         // ones, so Up can leave some procedures created and others missing.
         MigrationUtility.ExecSqlFromResource(migrationBuilder, typeof(StoredProcedures), "StoredProcedures.cre_sp_upsert_area.sql");
@@ -32,6 +95,7 @@ public class StoredProcedures_DV0103 : Migration
     /// <summary>
     /// Removes the same five procedures in the reverse order of Up. Each del_ script pairs with the
     /// cre_ script of the same suffix, so adding a procedure to Up needs its matching drop here.
+    /// The tables created by Up are dropped last.
     /// </summary>
     protected override void Down(MigrationBuilder migrationBuilder)
     {
@@ -40,6 +104,15 @@ public class StoredProcedures_DV0103 : Migration
         MigrationUtility.ExecSqlFromResource(migrationBuilder, typeof(StoredProcedures), "StoredProcedures.del_sp_upsert_areas_questions.sql");
         MigrationUtility.ExecSqlFromResource(migrationBuilder, typeof(StoredProcedures), "StoredProcedures.del_sp_upsert_category.sql");
         MigrationUtility.ExecSqlFromResource(migrationBuilder, typeof(StoredProcedures), "StoredProcedures.del_sp_upsert_area.sql");
+
+        migrationBuilder.DropTable(
+            name: "CompaniesFileEntries");
+
+        migrationBuilder.DropTable(
+            name: "EmailProtocol");
+
+        migrationBuilder.DropTable(
+            name: "EmailTemplates");
     }
     /// <summary>
     /// This is a snapshot of the full model as of this migration. Entity Framework diffs the next

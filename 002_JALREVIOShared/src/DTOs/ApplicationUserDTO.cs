@@ -27,16 +27,16 @@ public class ApplicationUserDTO
     }
 
     /// <summary>
-    /// A Write right alone still reports Full, because the getter checks Write before Read.
+    /// A Write right alone still reports ReadWrite, because the getter checks Write before Read.
     /// </summary>
     [JsonIgnore]
     public RightsSettings     AdminRight 
       { 
         get{
           if (Rights.Contains("AdminWrite"))
-            return RightsSettings.Full;
+            return RightsSettings.ReadWrite;
           if (Rights.Contains("AdminRead"))
-            return RightsSettings.Readonly;
+            return RightsSettings.Read;
           
           return RightsSettings.None;
         }
@@ -46,21 +46,21 @@ public class ApplicationUserDTO
           // The setters call Add without checking, so setting the same level twice adds a
           // duplicate entry. Remove deletes only one occurrence, so after duplicates a right can
           // survive a downgrade.
-          if (value == RightsSettings.Readonly)
+          if (value == RightsSettings.Read)
           {
             Rights.Add("AdminRead");
             Rights.Remove("AdminWrite");
           }
-            else if (value == RightsSettings.Full)
+            else if (value == RightsSettings.ReadWrite)
           {
-            // Full always adds the Read right too, so the Write right never stands alone after a
+            // ReadWrite always adds the Read right too, so the Write right never stands alone after a
             // set.
             Rights.Add("AdminRead");
             Rights.Add("AdminWrite");
           }
             else
           {
-            // Any value other than Readonly or Full clears both rights.
+            // Any value other than Read or ReadWrite clears both rights.
             Rights.Remove("AdminRead");
             Rights.Remove("AdminWrite");
           }
@@ -72,21 +72,21 @@ public class ApplicationUserDTO
       { 
         get{
           if (Rights.Contains("MasterdataWrite"))
-            return RightsSettings.Full;
+            return RightsSettings.ReadWrite;
           if (Rights.Contains("MasterdataRead"))
-            return RightsSettings.Readonly;
+            return RightsSettings.Read;
           
           return RightsSettings.None;
         }
         set {
 
 
-          if (value == RightsSettings.Readonly)
+          if (value == RightsSettings.Read)
           {
             Rights.Add("MasterdataRead");
             Rights.Remove("MasterdataWrite");
           }
-            else if (value == RightsSettings.Full)
+            else if (value == RightsSettings.ReadWrite)
           {
             Rights.Add("MasterdataRead");
             Rights.Add("MasterdataWrite");
@@ -104,19 +104,19 @@ public class ApplicationUserDTO
       { 
         get{
           if (Rights.Contains("PayingOfficesWrite"))
-            return RightsSettings.Full;
+            return RightsSettings.ReadWrite;
           if (Rights.Contains("PayingOfficesRead"))
-            return RightsSettings.Readonly;
+            return RightsSettings.Read;
           
           return RightsSettings.None;
         }
         set {
-          if (value == RightsSettings.Readonly)
+          if (value == RightsSettings.Read)
           {
             Rights.Add("PayingOfficesRead");
             Rights.Remove("PayingOfficesWrite");
           }
-            else if (value == RightsSettings.Full)
+            else if (value == RightsSettings.ReadWrite)
           {
             Rights.Add("PayingOfficesRead");
             Rights.Add("PayingOfficesWrite");
@@ -134,21 +134,21 @@ public class ApplicationUserDTO
       { 
         get{
           if (Rights.Contains("ChecklistsWrite"))
-            return RightsSettings.Full;
+            return RightsSettings.ReadWrite;
           if (Rights.Contains("ChecklistsRead"))
-            return RightsSettings.Readonly;
+            return RightsSettings.Read;
           
           return RightsSettings.None;
         }
         set {
 
 
-          if (value == RightsSettings.Readonly)
+          if (value == RightsSettings.Read)
           {
             Rights.Add("ChecklistsRead");
             Rights.Remove("ChecklistsWrite");
           }
-            else if (value == RightsSettings.Full)
+            else if (value == RightsSettings.ReadWrite)
           {
             Rights.Add("ChecklistsRead");
             Rights.Add("ChecklistsWrite");
@@ -166,21 +166,21 @@ public class ApplicationUserDTO
       { 
         get{
           if (Rights.Contains("DefectsWrite"))
-            return RightsSettings.Full;
+            return RightsSettings.ReadWrite;
           if (Rights.Contains("DefectsRead"))
-            return RightsSettings.Readonly;
+            return RightsSettings.Read;
           
           return RightsSettings.None;
         }
         set {
          
 
-          if (value == RightsSettings.Readonly)
+          if (value == RightsSettings.Read)
           {
             Rights.Add("DefectsRead");
             Rights.Remove("DefectsWrite");
           }
-            else if (value == RightsSettings.Full)
+            else if (value == RightsSettings.ReadWrite)
           {
             Rights.Add("DefectsRead");
             Rights.Add("DefectsWrite");
@@ -201,21 +201,21 @@ public class ApplicationUserDTO
       { 
         get{
           if (Rights.Contains("MeasuresWrite"))
-            return RightsSettings.Full;
+            return RightsSettings.ReadWrite;
           if (Rights.Contains("MeasuresRead"))
-            return RightsSettings.Readonly;
+            return RightsSettings.Read;
           
           return RightsSettings.None;
         }
         set {
         
 
-          if (value == RightsSettings.Readonly)
+          if (value == RightsSettings.Read)
           {
             Rights.Add("MeasuresRead");
             Rights.Remove("MeasuresWrite");
           }
-            else if (value == RightsSettings.Full)
+            else if (value == RightsSettings.ReadWrite)
           {
             Rights.Add("MeasuresRead");
             Rights.Add("MeasuresWrite");
@@ -233,21 +233,21 @@ public class ApplicationUserDTO
       { 
         get{
           if (Rights.Contains("EffectivenessWrite"))
-            return RightsSettings.Full;
+            return RightsSettings.ReadWrite;
           if (Rights.Contains("EffectivenessRead"))
-            return RightsSettings.Readonly;
+            return RightsSettings.Read;
           
           return RightsSettings.None;
         }
         set {
         
 
-          if (value == RightsSettings.Readonly)
+          if (value == RightsSettings.Read)
           {
             Rights.Add("EffectivenessRead");
             Rights.Remove("EffectivenessWrite");
           }
-            else if (value == RightsSettings.Full)
+            else if (value == RightsSettings.ReadWrite)
           {
             Rights.Add("EffectivenessRead");
             Rights.Add("EffectivenessWrite");

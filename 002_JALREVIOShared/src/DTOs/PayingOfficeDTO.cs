@@ -28,7 +28,7 @@ public class PayingOfficeDTO : IId
         .Where(x => x.Area is not null 
             && IsEnabled(x)
             && (x.Selected 
-                || x.Type == PayingOfficePropertyTypes.Void
+                || x.Type == PayingOfficePropertyTypes.Fixed
                 || x.Type == PayingOfficePropertyTypes.Subitem))
         .Select(x => x.Area)
         .DistinctBy(x => x.Id)

@@ -5,7 +5,7 @@ namespace JALREVIO.Shared.Entities;
 /// </summary>
 public enum CategoryTypes
 {
-    facility,
-    function,
-    fireprotection
+    Facility,
+    Function,
+    FireProtection
 }

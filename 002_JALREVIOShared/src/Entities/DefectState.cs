@@ -1,12 +1,18 @@
+using System.ComponentModel;
+
 namespace JALREVIO.Shared.Entities;
 
 /// <summary>
-/// Member order gives the stored numbers, from offen (0) to behoben (3).
+/// Stored by name; the SQL in the controllers writes and compares New, Measure and Closed.
 /// </summary>
 public enum DefectState
 {
-    offen,
-    zugewiesen,
-    Bearbeitung,
-    behoben
+    [Description("offen")]
+    New,
+    [Description("zugewiesen")]
+    Measure,
+    [Description("Bearbeitung")]
+    InProgress,
+    [Description("behoben")]
+    Closed
 }

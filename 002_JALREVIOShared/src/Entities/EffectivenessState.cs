@@ -3,16 +3,17 @@ using System.ComponentModel;
 namespace JALREVIO.Shared.Entities;
 
 /// <summary>
-/// Description holds the display text; renaming a member leaves the text as it is.
+/// Description holds the display text; renaming a member leaves the text as it is. Defined is the
+/// "not effective" result that raises a follow-up measure.
 /// </summary>
 public enum EffectivenessState
 {
     [Description("offen")]
-    offen, // Default (analog DB)
+    New, // Default (analog DB)
     [Description("wirksam")]
-    wirksam,
+    Effective,
     [Description("unwirksam")]
-    unwirksam,
+    Defined,
     [Description("Restrisiko akzeptiert")]
-    restrisiko
+    BoardDecision
 }

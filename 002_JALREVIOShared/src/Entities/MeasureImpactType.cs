@@ -8,11 +8,11 @@ namespace JALREVIO.Shared.Entities;
 public enum MeasureImpactType
 {
     [Description("Leichte Verletzung/Erkrankung")]
-    lowest, // Default (analog DB)
+    Minor, // Default (analog DB)
     [Description("Mittlere Verletzung/Erkrankung")]
-    low,
+    Manageable,
     [Description("Schwere Verletzung/Erkrankung")]
-    medium,
+    Critical,
     [Description("Möglicher Tod, Katastrophe")]
-    high
+    Catastrophic
 }

@@ -8,11 +8,11 @@ namespace JALREVIO.Shared.Entities;
 public enum MeasureProbabilityType
 {
     [Description("Sehr gering")]
-    lowest, // Default (analog DB)
+    Minor, // Default (analog DB)
     [Description("Gering")]
-    low,
+    LittleProbable,
     [Description("Mittel")]
-    medium,
+    Probable,
     [Description("Hoch")]
-    high
+    HighlyLikely
 }

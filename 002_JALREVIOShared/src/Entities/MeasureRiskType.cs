@@ -8,9 +8,9 @@ namespace JALREVIO.Shared.Entities;
 public enum MeasureRiskType
 {
     [Description("Niedrig")]
-    low, // Default (analog DB)
+    Low, // Default (analog DB)
     [Description("Mittel")]
-    medium,
+    Lift,
     [Description("Hoch")]
-    high
+    High
 }

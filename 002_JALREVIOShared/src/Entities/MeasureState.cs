@@ -1,12 +1,19 @@
+using System.ComponentModel;
+
 namespace JALREVIO.Shared.Entities;
 
 /// <summary>
-/// lowest value, offen, is the default; order runs through to kontrolliert (3).
+/// Stored by name. Initial is the default; Defined is a closed measure (the SQL of the
+/// effectiveness review compares Defined and Effective), Effective one checked by a review.
 /// </summary>
 public enum MeasureState
 {
-    offen, // Default (analog DB)
-    Bearbeitung,
-    abgeschlossen,
-    kontrolliert
+    [Description("offen")]
+    Initial, // Default (analog DB)
+    [Description("Bearbeitung")]
+    Responsible,
+    [Description("abgeschlossen")]
+    Defined,
+    [Description("kontrolliert")]
+    Effective
 }

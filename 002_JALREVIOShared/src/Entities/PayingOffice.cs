@@ -61,7 +61,7 @@ public class PayingOffice : IId, IDepartment
      public bool IsEnabled(PayingOfficeProperty prop)
     {
     if (String.IsNullOrEmpty(prop.Parents))
-      return prop.Type == PayingOfficePropertyTypes.Header
+      return prop.Type == PayingOfficePropertyTypes.Headline
               ||       PayingOfficesProperties.Where(x=>x.PropertyId == prop.Id).FirstOrDefault()!.Selected;
 
     // Parents is a ';'-separated list of No values. The list is wrapped in ';' so that "1.1" does

@@ -9,7 +9,7 @@ namespace JALREVIO.Client.Helpers;
 /// </summary>
 public interface IMessageBox
 {
-    Task Show(string message, string title);
+    Task Show(string message, string title = "Hinweis");
     Task<bool?> Confirm(string message, string title, ConfirmOptions opts);
     Task ShowImage(FileEntry fileEntry);
 }

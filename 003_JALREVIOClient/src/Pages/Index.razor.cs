@@ -1,6 +1,5 @@
 using System;
 
-using JALREVIO.Client.NoChangesPending;
 using JALREVIO.Client.Repository;
 using JALREVIO.Shared.Others;
 

@@ -1,5 +1,4 @@
 using JALREVIO.Client.Helpers;
-using static JALREVIO.Client.Pages.WO.Overviews.Reports;
 using JALREVIO.Client.Pages.WO;
 using System.Threading.Tasks;
 using System;
@@ -25,31 +24,30 @@ namespace JALREVIO.Client.Repository
             string controller;
             string baseFileName;
 
-            // Cases match on nameof of the Reports types, so renaming one of those types silently
-            // changes the accepted string.
+            // The report names are the names of the server's export actions.
             switch (reportName)
             {
-                case nameof(LocationsExport):
+                case "LocationsExport":
                     baseFileName = "Gebäudeliste";
                     controller = $"api/ExcelExports/LocationsExport/{baseFileName}";
                     break;
-                case nameof(ChecklistsExport):
+                case "ChecklistsExport":
                     baseFileName = "Gefährdungsbeurteilungen";
                     controller = $"api/ExcelExports/ChecklistsExport/{baseFileName}";
                     break;
-                case nameof(DefectsExport):
+                case "DefectsExport":
                     baseFileName = "Mängelliste";
                     controller = $"api/ExcelExports/DefectsExport/{baseFileName}";
                     break;
-                case nameof(MeasuresExport):
+                case "MeasuresExport":
                     baseFileName = "Maßnahmenliste";
                     controller = $"api/ExcelExports/MeasuresExport/{baseFileName}";
                     break;
-                case nameof(EffectivenessExport):
+                case "EffectivenessExport":
                     baseFileName = "Wirksamkeitskontrollen";
                     controller = $"api/ExcelExports/EffectivenessExport/{baseFileName}";
                     break;
-                case nameof(UsersExport):
+                case "UsersExport":
                     baseFileName = "Benutzer";
                     controller = $"api/ExcelExports/UsersExport/{baseFileName}";
                     break;

@@ -45,7 +45,7 @@ namespace JALREVIO.Client.Repository
         /// </summary>
         /// <param name="fileEntry"></param>
         /// <returns>the file stream</returns>
-        /// <exception cref="HttpResponseException">when unsuccessful, inspect HttpResponse in Data</exception>
+        /// <exception cref="HttpRequestException">when unsuccessful, StatusCode holds the HTTP status</exception>
         public async Task<Stream> GetFileStream(FileEntry fileEntry)
         {
             var url = GetFile(fileEntry);

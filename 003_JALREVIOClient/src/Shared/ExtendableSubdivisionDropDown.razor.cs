@@ -88,7 +88,7 @@ public class ExtendableSubdivisionDropDown : ComponentBase
             {
                 {nameof(SubdivisionForm.Title), "Neue Funktion"},
                 {nameof(SubdivisionForm.IsDialog), true},
-                {nameof(SubdivisionForm.SubDivision), item},
+                {nameof(SubdivisionForm.Subdivision), item},
                 {nameof(SubdivisionForm.OnValidSubmit), onValidSubmit},
                 {nameof(SubdivisionForm.OnCancel), onCancelWrapper},
                 {nameof(SubdivisionForm.OnBack), onCancelWrapper},

@@ -1,14 +1,12 @@
 using JALREVIO.Client.Helpers;
 using JALREVIO.Client.Repository;
 using JALREVIO.Shared.FileEntries;
-using JALREVIO.Shared.Users;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
 using Radzen;
 
-using static JALREVIO.Shared.FileMimeType;
 
 namespace JALREVIO.Client.Shared
 {

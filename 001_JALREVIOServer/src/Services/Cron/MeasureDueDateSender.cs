@@ -33,7 +33,7 @@ public sealed class MeasureDueDateSender : IRunDaily
         DateTime dateOnly = currentDate.Date;
         var pastDueMeasures = await _ctx.Measures
             .Where(m => m.TargetDate.HasValue && m.TargetDate.Value.Date <= dateOnly &&
-                        (m.State == MeasureState.Planned || m.State == MeasureState.InProgress))
+                        (m.State == MeasureState.Initial || m.State == MeasureState.Responsible))
             .Select(m => new { m.Id, m.TargetDate })
             .ToListAsync();
 

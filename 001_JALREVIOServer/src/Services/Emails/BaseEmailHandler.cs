@@ -192,7 +192,7 @@ namespace JALREVIO.Server.Services.Emails
 			{
 				return new MailboxAddress(name, email);
 			}
-			catch (ParseException)
+			catch (MimeKit.ParseException)
 			{
 				//ungültige Adressen sind kein Serverfehler – sie werden einzeln gemeldet und übersprungen
 				AddRejected(result, name, email, "Ungültige E-Mail-Adresse", isAddressError: true);

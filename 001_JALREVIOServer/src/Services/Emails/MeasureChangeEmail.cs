@@ -1,5 +1,4 @@
 using AutoMapper;
-using JALREVIO.Client.Services;
 using JALREVIO.Server.Data;
 using JALREVIO.Shared.DTOs;
 using Microsoft.AspNetCore.Http;

@@ -1,6 +1,5 @@
 using AutoMapper;
 using Fluid;
-using JALREVIO.Client.Services;
 using JALREVIO.Server.Data;
 using JALREVIO.Shared.DTOs;
 using JALREVIO.Shared.Entities;

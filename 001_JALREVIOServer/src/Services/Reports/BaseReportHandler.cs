@@ -129,9 +129,7 @@ public abstract class BaseReportHandler : IReportHandler
 
         // Interpolated SQL sends variant and Id as parameters, not as text pasted into the
         // command.
-        _ctx.Database.ExecuteSqlInterpolated($"UPDATE FileEntries \r\n" +
-                                             $"SET    Variant1StorageLocation = {variant} \r\n" +
-                                             $"WHERE  Id = {image.Id}");
+        _ctx.Database.ExecuteSqlInterpolated($"UPDATE FileEntries \r\nSET    Variant1StorageLocation = {variant} \r\nWHERE  Id = {image.Id}");
     }
 
     /// <summary>

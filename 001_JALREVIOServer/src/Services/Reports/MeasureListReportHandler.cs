@@ -40,7 +40,7 @@ public class MeasureListReportHandler(ApplicationDbContext ctx, IWebHostEnvironm
 		// Open and in-progress measures count as open; they carry the current responsible and
 		// executor.
 		var entities = await _ctx.Measures
-			.Where(x => x.State == MeasureStates.Open || x.State == MeasureStates.InProgress)
+			.Where(x => x.State == MeasureState.Initial || x.State == MeasureState.Responsible)
 			.Include(x => x.Responsible)
 			.Include(x => x.Executor)
 			.Include(x => x.Location)
@@ -54,10 +54,10 @@ public class MeasureListReportHandler(ApplicationDbContext ctx, IWebHostEnvironm
 
 	private async Task<List<MeasureRTO>> GetFinishedMeasures()
 	{
-		// Rejected measures are listed together with finished ones; this list loads the
+		// Checked measures are listed together with finished ones; this list loads the
 		// responsible and executor recorded at completion instead of the current ones.
 		var entities = await _ctx.Measures
-			.Where(x => x.State == MeasureStates.Finished || x.State == MeasureStates.Rejected)
+			.Where(x => x.State == MeasureState.Defined || x.State == MeasureState.Effective)
 			.Include(x => x.FinishedResponsible)
 			.Include(x => x.FinishedExecutor)
 			.Include(x => x.Location)

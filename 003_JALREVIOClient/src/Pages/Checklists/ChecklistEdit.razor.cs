@@ -94,9 +94,9 @@ public class ChecklistEdit : BasePageComponent
             // is rendered.
             checklistDTO = await repo.GetById(ChecklistId);
             // The page is read-only unless the user holds ChecklistsWrite, the checklist is not
-            // closed (Abgeschlossen) and it is the current version; any one of these failing
+            // closed and it is the current version; any one of these failing
             // disables the wizard.
-            readOnly = !user.IsInRole("ChecklistsWrite") || checklistDTO.State == ChecklistState.Abgeschlossen ||
+            readOnly = !user.IsInRole("ChecklistsWrite") || checklistDTO.State == ChecklistState.Closed ||
                 !checklistDTO.IsCurrentVersion;
 
             // Awaited on its own before the parallel batch, so a failure here skips every other

@@ -1,7 +1,6 @@
 using BlazorPro.Spinkit;
 using FluentValidation;
 using JALREVIO.Client.Helpers;
-using JALREVIO.Client.Services;
 using JALREVIO.Client.Shared;
 using JALREVIO.Shared.DTOs;
 using JALREVIO.Shared.Entities;
@@ -120,8 +119,8 @@ namespace JALREVIO.Client.Pages.Checklists
                 // back to the company's areas.
                 var adders = areaScope?.TesteeScope switch
                 {
-                    TesteeScope.PayingOffice => ChecklistDTO.PayingOfficeSelectDTO?.IncludedAreas,
-                    TesteeScope.Location => ChecklistDTO.LocationSelectDTO?.IncludedAreas,
+                    TesteeScope.payingoffice => ChecklistDTO.PayingOfficeSelectDTO?.IncludedAreas,
+                    TesteeScope.building => ChecklistDTO.LocationSelectDTO?.IncludedAreas,
                     _ => CompanyDTO?.IncludedAreas
                 };
 
@@ -195,7 +194,7 @@ namespace JALREVIO.Client.Pages.Checklists
 
                 // A company checklist has no picker. The testee data is copied from CompanyDTO,
                 // and every top-level area is preselected.
-                if (ChecklistDTO.TesteeScope == TesteeScope.Company)
+                if (ChecklistDTO.TesteeScope == TesteeScope.organisation)
                 {
                     //
                     // Copy relevant information from the company
@@ -571,7 +570,7 @@ namespace JALREVIO.Client.Pages.Checklists
             // Only the picker for the current testee kind is rendered, and each branch uses its
             // own range of sequence numbers. If TesteeScope matches none of the three branches,
             // the column stays empty.
-            if (ChecklistDTO.TesteeScope == TesteeScope.PayingOffice)
+            if (ChecklistDTO.TesteeScope == TesteeScope.payingoffice)
             {
                 builder.OpenElement(42, "label");
                 builder.AddMarkupContent(43, "Auswahl Geschäftsstelle");
@@ -594,7 +593,7 @@ namespace JALREVIO.Client.Pages.Checklists
                 builder.CloseComponent();
                 builder.CloseElement();
             }
-            else if (ChecklistDTO.TesteeScope == TesteeScope.Location)
+            else if (ChecklistDTO.TesteeScope == TesteeScope.building)
             {
                 builder.OpenElement(59, "label");
                 builder.AddMarkupContent(60, "Auswahl Gebäude");
@@ -617,7 +616,7 @@ namespace JALREVIO.Client.Pages.Checklists
                 builder.CloseComponent();
                 builder.CloseElement();
             }
-            else if (ChecklistDTO.TesteeScope == TesteeScope.Company)
+            else if (ChecklistDTO.TesteeScope == TesteeScope.organisation)
             {
                 builder.OpenElement(76, "label");
                 builder.AddMarkupContent(77, "Unternehmen");
@@ -712,8 +711,8 @@ namespace JALREVIO.Client.Pages.Checklists
             builder.AddAttribute(3, "class", "col-sm-12");
             builder.OpenComponent<SelectableItemList<IncludedAreaDTO>>(4);
             builder.AddComponentParameter(5, "FieldName", "ChecklistItems");
-            builder.AddComponentParameter(6, "Items", selectableAreas);
-            builder.AddComponentParameter(7, "Title", "Kategorie");
+            builder.AddComponentParameter(6, "SelectableItems", selectableAreas);
+            builder.AddComponentParameter(7, "Heading", "Kategorie");
             builder.AddComponentParameter(8, "EmptyText", "Kein Objekt für die Beurteilung ausgewählt");
             builder.AddComponentParameter(9, "Disabled", Disabled);
             builder.CloseComponent();

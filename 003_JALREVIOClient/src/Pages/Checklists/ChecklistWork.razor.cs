@@ -14,10 +14,7 @@ using JALREVIO.Client.Helpers;
 using JALREVIO.Shared.DTOs;
 using JALREVIO.Client.Repository;
 using JALREVIO.Client.Shared;
-using JALREVIO.Client.Shared.Components;
-using JALREVIO.Shared.Common;
 using Microsoft.AspNetCore.Authorization;
-using JALREVIO.Client.Controls;
 using System.Security.Claims;
 using BlazorPro.Spinkit;
 
@@ -105,7 +102,7 @@ namespace JALREVIO.Client.Pages.Checklists
             builder.AddContent(10, "Beurteilung: ");
             builder.AddContent(11, checklist.No);
             builder.AddContent(12, " ");
-            builder.AddContent(13, checklist.State == ChecklistState.Approved ? " (abgeschlossen)" : "");
+            builder.AddContent(13, checklist.State == ChecklistState.Closed ? " (abgeschlossen)" : "");
             builder.CloseElement();
             builder.CloseElement();
 
@@ -186,7 +183,7 @@ namespace JALREVIO.Client.Pages.Checklists
 
                 checklist = await repo.GetCheckpoints(ChecklistId);
 
-                disabled = disabled || (checklist.State == ChecklistState.Approved);
+                disabled = disabled || (checklist.State == ChecklistState.Closed);
 
                 // Picks the editable or the view-only list once at load; it is not picked again
                 // when the state changes later.
@@ -283,14 +280,14 @@ namespace JALREVIO.Client.Pages.Checklists
             }
 
             // Every checkpoint whose SubAreaId names an area now on the page is reset to
-            // NotChecked and locked, since its rating is given by that sub-area's own checkpoints.
+            // unanswered (null) and locked, since its rating is given by that sub-area's own checkpoints.
             // Each call passes over all checkpoints again, so ones locked before stay locked.
             foreach (var checkpoint in checklist.Checkpoints)
             {
                 if (checkpoint.SubAreaId.HasValue &&
                     checklist.Areas.Any(area => area.AreaId == checkpoint.SubAreaId))
                 {
-                    checkpoint.Response = ResponseType.NotChecked;
+                    checkpoint.Response = null;
                     checkpoint.Locked = true;
                 }
             }

@@ -1,10 +1,6 @@
 using Blazored.FluentValidation;
 using FluentValidation;
-using JALREVIO.Client.Services;
-using JALREVIO.Client.Services.Api;
 using JALREVIO.Shared.Entities;
-using JALREVIO.Shared.Validators;
-using JALREVIO.Shared.ViewModels.Checklists;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;

@@ -432,7 +432,7 @@ public class DefectIndex : BasePageComponent
                 {
                     // Only open defects get a checkbox, so only they can be handed to a new
                     // measure.
-                    if (data.State == DefectState.Open)
+                    if (data.State == DefectState.New)
                     {
                         cell.OpenComponent<RadzenCheckBox<bool>>(160);
                         cell.AddComponentParameter(161, "Value", data.Selected);

@@ -15,6 +15,10 @@ namespace JALREVIO.Client.Pages.DefectsAndMeasures
     public partial class MeasureCloseDlg
     {
         [Parameter] public MeasureDTO measureDTO { get; set; } = new MeasureDTO();
+        /// <summary>
+        /// When given (CloseDialog), the dialog fills this instance and closes with true.
+        /// </summary>
+        [Parameter] public MeasureCloseDTO? Dto { get; set; }
         [Inject] private AuthenticationStateProvider auth { get; set; } = null!;
         [Inject] private DialogService dlg { get; set; } = null!;
         [Inject] private IPersonsRepo persRepo { get; set; } = null!;
@@ -34,7 +38,7 @@ namespace JALREVIO.Client.Pages.DefectsAndMeasures
 
             // Recipients start from the measure's own executor, responsible and copy-to, so the
             // dialog opens with the current assignment and all notices off.
-            item = new MeasureCloseDTO();
+            item = Dto ?? new MeasureCloseDTO();
             item.FinishedExecutorId = measureDTO.ExecutorId;
             item.FinishedExecutorEmail = measureDTO.ExecutorEmail;
             item.FinishedResponsibleId = measureDTO.ResponsibleId;
@@ -58,9 +62,9 @@ namespace JALREVIO.Client.Pages.DefectsAndMeasures
             item.FinishedResponsibleDescription = getDescription(item.FinishedResponsibleId);
             item.FinishedCopyToDescription = getDescription(item.FinishedCopyToId);
 
-            // Returns the filled DTO as the dialog result; the cancel button closes with false
-            // instead, so callers must check the result type before using it.
-            dlg.Close(item);
+            // Returns the filled DTO as the dialog result, or true when the caller passed its own
+            // Dto; the cancel button closes with false instead.
+            dlg.Close(Dto is null ? item : true);
         }
         private string getDescription(int? persId)
         {

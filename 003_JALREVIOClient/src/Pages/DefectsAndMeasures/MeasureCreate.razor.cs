@@ -8,13 +8,13 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.Authorization;
+using System.Net;
 using System.Security.Claims;
 using System.Text.Json;
 using Blazored.FluentValidation;
 using FluentValidation;
 using Radzen;
 using Radzen.Blazor;
-using JALREVIO.Client.FormValidation;
 namespace JALREVIO.Client.Pages.DefectsAndMeasures;
 
 [Authorize]
@@ -31,7 +31,7 @@ public class MeasureCreate() : BasePageComponent
 
     private MeasureDTO measureDTO = new MeasureDTO();
     private List<Person> allPersons = new();
-    private List<Location> allLocs = new();
+    private List<JALREVIO.Shared.Entities.Location> allLocs = new();
     private List<PayingOfficeDTO> allPOs = new();
     private List<MemberRole> allMemberRoles = new();
 
@@ -111,23 +111,23 @@ public class MeasureCreate() : BasePageComponent
     {
         try 
         {          
-            // A null result means the create call failed without throwing; the repository's
-            // message is shown when it has one.
-            var result = await repo.Create(measureDTO);
-            if (result == null)
-            {
-                await MessageBox.Show(
-                    repo.ResultMessage ?? "Maßnahme konnte nicht erstellt werden.",
-                    "Hinweis");
-            }
-            else
-                nav.NavigateTo("/measures");
+            await repo.Create(measureDTO);
+            // Marked unmodified before leaving, so the unsaved-changes check lets the navigation
+            // through.
+            FormComponent!.Form.EditContext!.MarkAsUnmodified();
+            nav.NavigateTo("/measures");
         }
-        catch (HttpRequestException ex) when ((int?)ex.StatusCode == StatusCodes.Status403Forbidden)
+        catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.Forbidden)
         {
             await MessageBox.Show("Keine Berechtigung.", "Hinweis");    
         }
-    
+        catch (HttpRequestException ex)
+        {
+            // The server's text is shown when it sent one.
+            await MessageBox.Show(
+                string.IsNullOrWhiteSpace(ex.Message) ? "Maßnahme konnte nicht erstellt werden." : ex.Message,
+                "Hinweis");
+        }
         catch (Exception)
         {
             await MessageBox.Show("Maßnahme konnte nicht erstellt werden.", "Hinweis");

@@ -6,10 +6,10 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
+using System.Net;
 using System.Security.Claims;
 using Blazored.FluentValidation;
 using FluentValidation;
-using JALREVIO.Client.FormValidation;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components.Authorization;
 using Radzen;
@@ -36,7 +36,7 @@ namespace JALREVIO.Client.Pages.DefectsAndMeasures
         private bool readOnly = true;
         private List<Department> allDepts = new();
         private List<Person> allPersons = new();
-        private List<Location> allLocs = new();
+        private List<JALREVIO.Shared.Entities.Location> allLocs = new();
         private List<PayingOfficeDTO> allPOs = new();
         private List<MemberRole> allMemberRoles = new();
 
@@ -74,10 +74,10 @@ namespace JALREVIO.Client.Pages.DefectsAndMeasures
                 ClaimsPrincipal user = state?.User;
                 measureDTO = await repo.GetById(MeasureId);
                 // The form is read-only for users without MeasuresWrite and for measures that are
-                // closed or deleted, even when the user may write.
+                // closed (Defined, or Effective once checked), even when the user may write.
                 readOnly = (!user.IsInRole("MeasuresWrite")) ||
-                    (measureDTO.State == MeasureState.CLOSED) ||
-                    (measureDTO.State == MeasureState.DELETED);      
+                    (measureDTO.State == MeasureState.Defined) ||
+                    (measureDTO.State == MeasureState.Effective);      
                 // Defects already linked to the measure are marked as selected so the selection
                 // table shows them ticked.
                 foreach (var defect in measureDTO.DefectDTOs)
@@ -96,28 +96,53 @@ namespace JALREVIO.Client.Pages.DefectsAndMeasures
         {
             try
             {
-                // The update goes to the id from the route, not to an id carried inside the DTO.
-                var result = await repo.Update(MeasureId, measureDTO);
-                if (result == null)
-                {
-                    await MessageBox.Show(
-                        repo.ResultMessage ?? "Maßnahme konnte nicht geändert werden.",
-                        "Fehler");
-                }
-                else
-                    nav.NavigateTo("/measures");
+                // measureDTO was loaded by the route id, so its Id addresses the same measure.
+                await repo.Update(measureDTO);
+                // Marked unmodified before leaving, so the unsaved-changes check lets the
+                // navigation through.
+                FormComponent!.Form.EditContext!.MarkAsUnmodified();
+                nav.NavigateTo("/measures");
             }
-            catch (HttpRequestException ex) when ((int?)ex.StatusCode == StatusCodes.Status400BadRequest)
+            catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.BadRequest)
             {
                 await MessageBox.Show("Problem während der Datenübertragung.", "Fehler");
             }
-            catch (HttpRequestException ex) when ((int?)ex.StatusCode == StatusCodes.Status403Forbidden)
+            catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.Forbidden)
             {
                 await MessageBox.Show("Keine Berechtigung.", "Fehler");    
+            }
+            catch (HttpRequestException ex)
+            {
+                // The server's text is shown when it sent one.
+                await MessageBox.Show(
+                    string.IsNullOrWhiteSpace(ex.Message) ? "Maßnahme konnte nicht geändert werden." : ex.Message,
+                    "Fehler");
             }
             catch (Exception)
             {
                 await MessageBox.Show("Maßnahme konnte nicht geändert werden.", "Fehler");
+            }
+        }
+
+        /// <summary>
+        /// Same close flow as on the measures list: the dialog fills the DTO, Close sends it, and
+        /// the page returns to the list. Changes not yet saved in the form are dropped.
+        /// </summary>
+        async Task OnMeasureClose()
+        {
+            MeasureCloseDTO dto = new MeasureCloseDTO();
+            var box = await dlg.OpenAsync<CloseDialog>("Maßnahme abschließen",
+                new Dictionary<string, object>() { { "Dto", dto } },
+                new DialogOptions() { Width = "600px", Height = "300px", Resizable = true, Draggable = true,
+                    ShowClose = true, CloseDialogOnOverlayClick = false, CloseDialogOnEsc = false });
+            if (box == true)
+            {
+                await ModalTaskWithErrorMessage(async () =>
+                {
+                    await repo.Close(MeasureId, dto);
+                    FormComponent!.Form.EditContext!.MarkAsUnmodified();
+                    nav.NavigateTo("/measures");
+                }, "Der Abschluss konnte nicht durchgeführt werden.");
             }
         }
     }

@@ -709,9 +709,9 @@ namespace JALREVIO.Client.Pages.DefectsAndMeasures
             builder.AddComponentParameter(15, "Icon", "done");
             builder.AddComponentParameter(16, "ButtonType", ButtonType.Button);
             builder.AddComponentParameter(17, "ButtonStyle", ButtonStyle.Secondary);
-            // Closing is only offered while the measure is Open, and the button is hidden entirely
+            // Closing is only offered while the measure is Initial (offen), and the button is hidden entirely
             // in read-only mode.
-            builder.AddComponentParameter(18, "Disabled", MeasureDTO.State != MeasureState.Open);
+            builder.AddComponentParameter(18, "Disabled", MeasureDTO.State != MeasureState.Initial);
             builder.AddComponentParameter(19, "Visible", !Disabled);
             builder.AddComponentParameter(20, "Click", EventCallback.Factory.Create<MouseEventArgs>(this, onMeasureClose));
             builder.AddComponentParameter(21, "IsBusy", closeBusy);
@@ -799,9 +799,9 @@ namespace JALREVIO.Client.Pages.DefectsAndMeasures
 
             builder.OpenComponent<RadzenStepsItem>(12);
             builder.AddComponentParameter(13, "Text", "Erledigung");
-            // The completion tab is shown only once the measure is Done or Checked. Before that it
+            // The completion tab is shown only once the measure is Defined or Effective. Before that it
             // has no data to display.
-            builder.AddComponentParameter(14, "Visible", MeasureDTO.State == MeasureState.Done || MeasureDTO.State == MeasureState.Checked);
+            builder.AddComponentParameter(14, "Visible", MeasureDTO.State == MeasureState.Defined || MeasureDTO.State == MeasureState.Effective);
             builder.AddAttribute(15, "ChildContent", (RenderFragment)renderCompletionStep);
             builder.CloseComponent();
         }
@@ -1232,9 +1232,9 @@ namespace JALREVIO.Client.Pages.DefectsAndMeasures
             builder.CloseElement();
             builder.CloseElement();
 
-            // Effectiveness results are shown only for Checked measures that are linked to an
+            // Effectiveness results are shown only for Effective (checked) measures that are linked to an
             // effectiveness record. Without it, the details textarea takes the full height.
-            bool showEffectiveness = MeasureDTO.State == MeasureState.Checked && MeasureDTO.EffectivenessId.HasValue;
+            bool showEffectiveness = MeasureDTO.State == MeasureState.Effective && MeasureDTO.EffectivenessId.HasValue;
 
             builder.OpenElement(26, "div");
             builder.AddAttribute(27, "class", showEffectiveness ? "row" : "row this-fullsize-textarea");

@@ -128,12 +128,12 @@ namespace JALREVIO.Client.Pages.DefectsAndMeasures
         }
 
         /// <summary>
-        /// Only Open and InWork measures count as editable. Every other state is treated as
+        /// Only Initial and Responsible measures count as editable. Every other state is treated as
         /// read-only in the row buttons.
         /// </summary>
         static bool isEditable(MeasureDTO item)
         {
-            return item.State == MeasureState.Open || item.State == MeasureState.InWork;
+            return item.State == MeasureState.Initial || item.State == MeasureState.Responsible;
         }
 
         async Task onDeleteRow(MeasureDTO item)
@@ -668,10 +668,10 @@ namespace JALREVIO.Client.Pages.DefectsAndMeasures
 
         RenderFragment StateTemplate(MeasureDTO data) => builder =>
         {
-            // The checkbox appears only for Finished measures in effectiveness mode. It writes
+            // The checkbox appears only for Defined (closed) measures in effectiveness mode. It writes
             // `Selected` straight onto the DTO. That is the flag onEffectivenessAction filters on,
             // and the flag the header button's Disabled state reads.
-            if (data.State == MeasureState.Finished && ForEffectiveness == true)
+            if (data.State == MeasureState.Defined && ForEffectiveness == true)
             {
                 builder.OpenComponent<RadzenCheckBox<bool>>(0);
                 builder.AddComponentParameter(1, "Value", data.Selected);

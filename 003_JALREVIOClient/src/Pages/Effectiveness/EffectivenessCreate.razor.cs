@@ -3,10 +3,10 @@ using JALREVIO.Client.Helpers;
 using JALREVIO.Client.Repository;
 using JALREVIO.Shared.DTOs;
 using JALREVIO.Shared.Entities;
-using JALREVIO.Shared.Extensions;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
+using Radzen;
 
 namespace JALREVIO.Client.Pages.Effectiveness
 {
@@ -95,23 +95,21 @@ namespace JALREVIO.Client.Pages.Effectiveness
         {
             try
             {
-                var answer = await MessageBox.Show("Möchten Sie die Wirksamkeitskontrolle anlegen?", "Bestätigung", MessageButton.YesNo);
+                var answer = await MessageBox.Confirm("Möchten Sie die Wirksamkeitskontrolle anlegen?", "Bestätigung",
+                    new ConfirmOptions() { OkButtonText = "Ja", CancelButtonText = "Nein" });
                 if (answer == true)
                 {
-                    // The DTO is stored as EffectivenessToView before the hand-over keys are
-                    // removed and before the server call, so it is already stored even if Add then
-                    // throws.
-                    local.SetItem(ApplicationConstants.EffectivenessToView, effectivenessDTO);
+                    // The hand-over keys are removed before the server call, so they are gone
+                    // even if Create then throws.
+                    local.Remove("MeasuresToEffectiveness");
+                    local.Remove("DefectToEffectiveness");
 
-                    local.RemItem("MeasuresToEffectiveness");
-                    local.RemItem("DefectToEffectiveness");
+                    await repo.Create(effectivenessDTO);
 
-                    var newEffectivennes = await repo.Add(effectivenessDTO);
-
-                    // Navigation to the edit page happens only when the server returned a
-                    // FriendlyId; otherwise the user stays on this page.
-                    if (!String.IsNullOrWhiteSpace(newEffectivennes.FriendlyId))
-                        nav.NavigateTo($"effectiveness/edit/{newEffectivennes.EffectivenessId}");
+                    // The server returns no id, so the page goes back to the list; marked
+                    // unmodified first, so the unsaved-changes check lets the navigation through.
+                    FormComponent!.Form.EditContext!.MarkAsUnmodified();
+                    nav.NavigateTo("/effectiveness");
                 }
             }
             catch (HttpRequestException ex)

@@ -4,11 +4,11 @@ using JALREVIO.Client.Helpers;
 using JALREVIO.Client.Repository;
 using JALREVIO.Shared.DTOs;
 using JALREVIO.Shared.Entities;
-using JALREVIO.Shared.Extensions;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Rendering;
+using Radzen;
 
 namespace JALREVIO.Client.Pages.Effectiveness
 {
@@ -65,10 +65,10 @@ namespace JALREVIO.Client.Pages.Effectiveness
                 var user = authState?.User;
 
                 effectivenessDTO = await repo.GetById(EffectivenessId);
-                // Editing needs both the EffectivenessWrite role and a check in the Open state; a
+                // Editing needs both the EffectivenessWrite role and a check in the New (offen) state; a
                 // closed check is read-only even for writers.
                 readOnly = !user.IsInRole("EffectivenessWrite") 
-                    || effectivenessDTO.State != EffectivenessState.Open;
+                    || effectivenessDTO.State != EffectivenessState.New;
 
                 // Every measure already linked to the check is marked as selected, so the wizard
                 // shows it as chosen.
@@ -90,23 +90,24 @@ namespace JALREVIO.Client.Pages.Effectiveness
         {
             try
             {
-                // Only selected measures are checked. If any of them is still Open, saving stops
+                // Only selected measures are checked. If any of them is still Initial (offen), saving stops
                 // before the confirmation prompt.
                 var selectedMeasures = effectivenessDTO.MeasureDTOs.Where(x => x.Selected == true).ToList();
-                if (selectedMeasures.Any(x => x.MeasureState == MeasureState.Open))
+                if (selectedMeasures.Any(x => x.State == MeasureState.Initial))
                 {
                     await MessageBox.Show("Es kann keine Wirksamkeitskontrolle für eine Maßnahme mit dem Status 'Offen' angelegt werden.", "Überprüfung") ;
                     return;
                 }
 
-                var answer = await MessageBox.Show(@"Wollen Sie die Wirksamkeitskontrolle ändern?", "Bestätigung", MessageButton.YesNo);
+                var answer = await MessageBox.Confirm(@"Wollen Sie die Wirksamkeitskontrolle ändern?", "Bestätigung",
+                    new ConfirmOptions() { OkButtonText = "Ja", CancelButtonText = "Nein" });
                 if (answer == true)
                 { 
                     await repo.Update(effectivenessDTO);
                 }
                 // The wizard is closed whether the user confirmed or declined, so answering "No"
                 // also leaves the form without saving.
-                await FormComponent.Cancel();
+                OnCancel();
             }
             catch (HttpRequestException ex)
             {

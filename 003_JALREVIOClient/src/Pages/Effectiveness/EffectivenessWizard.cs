@@ -415,7 +415,7 @@ namespace JALREVIO.Client.Pages.Effectiveness
             attachments.RemoveAt(i);
             if (Form?.EditContext != null)
             {
-                Form.EditContext.NotifyFieldChanged(Form.EditContext.Field(nameof(EffectivenessDTO.MeasuresFileEntries)));
+                Form.EditContext.NotifyFieldChanged(Form.EditContext.Field(nameof(EffectivenessDTO.EffectivenessFileEntries)));
                 Form.EditContext.NotifyValidationStateChanged();
             }
         }
@@ -512,8 +512,8 @@ namespace JALREVIO.Client.Pages.Effectiveness
 
                 stepsBuilder.OpenComponent<RadzenStepsItem>(9);
                 stepsBuilder.AddComponentParameter(10, "Text", "Folgemaßnahme");
-                // The follow-up measure tab can be opened only while the result is NotEffective.
-                stepsBuilder.AddComponentParameter(11, "Disabled", EffectivenessDTO!.State != EffectivenessState.NotEffective);
+                // The follow-up measure tab can be opened only while the result is Defined (not effective).
+                stepsBuilder.AddComponentParameter(11, "Disabled", EffectivenessDTO!.State != EffectivenessState.Defined);
                 stepsBuilder.AddAttribute(12, "ChildContent", (RenderFragment)renderResultingMeasureStep);
                 stepsBuilder.CloseComponent();
             }));
@@ -826,9 +826,9 @@ namespace JALREVIO.Client.Pages.Effectiveness
             builder.AddContent(65, "Beschreibung der Folgemaßnahme");
             builder.OpenComponent<RadzenTextArea>(66);
             builder.AddComponentParameter(67, "Style", "width: 100%; height: 80%");
-            // The text area is disabled unless the result is NotEffective. Separately, it is
+            // The text area is disabled unless the result is Defined (not effective). Separately, it is
             // read-only once a follow-up exists or the form is disabled.
-            builder.AddComponentParameter(68, "Disabled", EffectivenessDTO.State != EffectivenessState.NotEffective);
+            builder.AddComponentParameter(68, "Disabled", EffectivenessDTO.State != EffectivenessState.Defined);
             builder.AddComponentParameter(69, "ReadOnly", resultingReadOnly);
             builder.AddComponentParameter(70, "Placeholder", defaultMeasurement);
             builder.AddComponentParameter(71, "Value", EffectivenessDTO.ResultingMeasurement);

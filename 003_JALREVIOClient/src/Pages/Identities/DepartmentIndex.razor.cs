@@ -2,7 +2,6 @@ using Blazored.FluentValidation;
 using JALREVIO.Client.Helpers;
 using JALREVIO.Client.Repository;
 using JALREVIO.Shared.Entities;
-using JALREVIO.Shared.Exceptions;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;

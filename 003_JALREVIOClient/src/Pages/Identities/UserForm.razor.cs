@@ -399,8 +399,8 @@ namespace JALREVIO.Client.Pages.Identities
                 // Each item consumes three sequence numbers (component, text, value), so item
                 // starts are spaced by three: 0, 3 and 6.
                 renderRightsItem(items, 0, "Keine", RightsSettings.None);
-                renderRightsItem(items, 3, "nur Lesen", RightsSettings.ReadOnly);
-                renderRightsItem(items, 6, "Vollzugriff", RightsSettings.FullAccess);
+                renderRightsItem(items, 3, "nur Lesen", RightsSettings.Read);
+                renderRightsItem(items, 6, "Vollzugriff", RightsSettings.ReadWrite);
             }));
             builder.CloseComponent();
             builder.CloseElement();

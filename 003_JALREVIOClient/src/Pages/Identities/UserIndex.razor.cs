@@ -144,7 +144,7 @@ namespace JALREVIO.Client.Pages.Identities
 
         private string RightName(RightsSettings right) {
             // Any value other than Full or ReadOnly, including ones added later, shows as "Keine".
-            return right == RightsSettings.Full ? "Vollzugriff" : right == RightsSettings.ReadOnly ? "Nur lesen" : "Keine";
+            return right == RightsSettings.ReadWrite ? "Vollzugriff" : right == RightsSettings.Read ? "Nur lesen" : "Keine";
         }
         #endregion
 

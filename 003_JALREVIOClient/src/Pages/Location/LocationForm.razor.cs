@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using JALREVIO.Client.Helpers;
 using JALREVIO.Client.Shared;
 using Microsoft.AspNetCore.Components.Authorization;
-using JALREVIO.Client.Services;
 
 namespace JALREVIO.Client.Pages.Location
 {

@@ -247,7 +247,7 @@ public partial class LocationWizard : ComponentBase, IFormComponent
 				if (LocationDTO is not null) { LocationDTO.LocationsFileEntries.Add(new LocationsFileEntries() { LocationId = LocationDTO.Id, FileEntry = file }); }
 				attachments.Add(new Disableable<FileEntry>() { Disabled = false, Item = file });
 				// Notify the form so validation reruns after the attachment list changed.
-				Form?.EditContext?.NotifyFieldChanged(Form.EditContext.Field(nameof(JALREVIO.Shared.DTOs.LocationDTO.MeasuresFileEntries)));
+				Form?.EditContext?.NotifyFieldChanged(Form.EditContext.Field(nameof(JALREVIO.Shared.DTOs.LocationDTO.LocationsFileEntries)));
 				Form?.EditContext?.NotifyValidationStateChanged();
 			}
 		}
@@ -267,7 +267,7 @@ public partial class LocationWizard : ComponentBase, IFormComponent
 		if (index >= 0) { LocationDTO.LocationsFileEntries.RemoveAt(index); }
 		index = attachments.FindIndex(x => x.Item == fileEntry);
 		attachments.RemoveAt(index);
-		Form?.EditContext?.NotifyFieldChanged(Form.EditContext.Field(nameof(JALREVIO.Shared.DTOs.LocationDTO.MeasuresFileEntries)));
+		Form?.EditContext?.NotifyFieldChanged(Form.EditContext.Field(nameof(JALREVIO.Shared.DTOs.LocationDTO.LocationsFileEntries)));
 		Form?.EditContext?.NotifyValidationStateChanged();
 	}
 

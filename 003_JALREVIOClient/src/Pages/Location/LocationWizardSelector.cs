@@ -61,6 +61,20 @@ namespace JALREVIO.Client.Pages.Location
             return SelectableCategories.Find(x => x.Item.Id == selectableCategory.Item.ParentCategoryId) != null;
         }
 
+        private bool HasSelectableParent(Selectable<Category> selectableCategory)
+        {
+            // Only a parent in this list that has its own switch (no heading) counts.
+            return HasParent(selectableCategory) && !IsParentHeading(selectableCategory);
+        }
+
+        private bool IsDisabled(Selectable<Category> selectableCategory)
+        {
+            // Sub-categories are locked while their parent's switch is off; children of headings
+            // stay enabled.
+            return HasSelectableParent(selectableCategory)
+                && !SelectableCategories.Find(x => x.Item.Id == selectableCategory.Item.ParentCategoryId)!.Selected;
+        }
+
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             // Title

@@ -95,6 +95,28 @@ public partial class LocationIndex : BasePageComponent {
         }
     }
 
+    private async Task onDeleteRow(LocationIndexDTO item) {
+        try {
+            var result = await MessageBox.Confirm(
+                $"Wollen Sie das Gebäude \"{item.Description}\" wirklich löschen?", "Löschen bestätigen",
+                new() { OkButtonText = "Ja", CancelButtonText = "Nein" });
+
+            // Only an explicit Yes deletes. The row is removed only after the server delete
+            // succeeded.
+            if (result == true) {
+                IsLoading = true;
+                await repo.Delete(item.Id);
+                items.Remove(item);
+                await Grid.Reload();
+                IsLoading = false;
+            }
+        }
+        catch (Exception) {
+            await MessageBox.Show("Das Gebäude konnte nicht gelöscht werden.", "Fehler");
+            IsLoading = false;
+        }
+    }
+
     #endregion
 
     #region "Reportfunktionen"

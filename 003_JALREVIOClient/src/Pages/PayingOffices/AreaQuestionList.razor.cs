@@ -35,8 +35,8 @@ namespace JALREVIO.Client.Pages.PayingOffices
             builder.OpenComponent<GenericList<AreaQuestionDTO>>(0);
             // The collection is passed through unchanged; how null or empty lists render is
             // decided by GenericList.
-            builder.AddComponentParameter(1, "Items", ItemList);
-            builder.AddComponentParameter(2, "ItemTemplate", itemTemplate);
+            builder.AddComponentParameter(1, "List", ItemList);
+            builder.AddComponentParameter(2, "ElementTemplate", itemTemplate);
             builder.CloseComponent();
         }
     }

@@ -317,11 +317,11 @@ public class PayingOfficeWizard : ComponentBase, IFormComponent
                 PayingOfficeDTO.DepartmentId = currentUserDeptId;
             }
 
-            // These are the requirements for every office: Default properties with no parents and
+            // These are the requirements for every office: Fixed properties with no parents and
             // with an area, ordered by the area's sort. They are recomputed whenever parameters
             // are set.
             fixedProperties = [.. PayingOfficeDTO.Properties
-                             .Where(x => x.Type == PayingOfficePropertyTypes.Default && x.Parents.Length==0 && x.AreaId.HasValue)
+                             .Where(x => x.Type == PayingOfficePropertyTypes.Fixed && x.Parents.Length==0 && x.AreaId.HasValue)
                              .OrderBy(x => x.Area.Sort)];
         }
 
@@ -434,14 +434,14 @@ public class PayingOfficeWizard : ComponentBase, IFormComponent
         // returns normally.
         if (step == 4)
         {
-            // This keeps properties that are selected, Default or SelectDefault, that have an
-            // area, and that the DTO reports as enabled. Root Default properties are left out,
+            // This keeps properties that are selected, Fixed or Subitem, that have an
+            // area, and that the DTO reports as enabled. Root Fixed properties are left out,
             // because the second accordion already lists them as fixedProperties. DistinctBy keeps
             // only the first property per Area.No, so each area appears once.
             selectedPropertiesWithAreas =
             [
                 .. PayingOfficeDTO.Properties
-                    .Where(x => (x.Selected || x.Type == PayingOfficePropertyTypes.Default || x.Type == PayingOfficePropertyTypes.SelectDefault) && x.AreaId.HasValue && PayingOfficeDTO.IsEnabled(x) && !(x.Type == PayingOfficePropertyTypes.Default && x.Parents.Length == 0))
+                    .Where(x => (x.Selected || x.Type == PayingOfficePropertyTypes.Fixed || x.Type == PayingOfficePropertyTypes.Subitem) && x.AreaId.HasValue && PayingOfficeDTO.IsEnabled(x) && !(x.Type == PayingOfficePropertyTypes.Fixed && x.Parents.Length == 0))
                     .DistinctBy(x => x.Area.No)
                     .OrderBy(x => x.Area.Sort),
             ];

@@ -108,7 +108,7 @@ public class PayingOfficeWizardStep : ComponentBase
             builder.AddAttribute(11, "class", "col-sm-auto ms-2 d-flex");
             // Fixed entries show a tick and cannot be toggled; Text and Headline get an empty
             // placeholder so their text lines up with the others.
-            if (prop.Type == PayingOfficePropertyTypes.Fixed || prop.Type == PayingOfficePropertyTypes.FixedSubItem)
+            if (prop.Type == PayingOfficePropertyTypes.Fixed || prop.Type == PayingOfficePropertyTypes.Subitem)
             {
                 builder.OpenComponent<RadzenIcon>(12);
                 builder.AddAttribute(13, "Icon", "done");
@@ -137,7 +137,7 @@ public class PayingOfficeWizardStep : ComponentBase
             builder.CloseElement();
 
             builder.OpenElement(23, "div");
-            builder.AddAttribute(24, "class", "col " + (prop.Type == PayingOfficePropertyTypes.FixedSubItem ? "this-subitem-indent" : ""));
+            builder.AddAttribute(24, "class", "col " + (prop.Type == PayingOfficePropertyTypes.Subitem ? "this-subitem-indent" : ""));
 
             builder.OpenComponent<TextWithGlossary>(25);
             builder.AddAttribute(26, "Text", prop.Description);
@@ -145,9 +145,9 @@ public class PayingOfficeWizardStep : ComponentBase
             builder.AddAttribute(28, "Class", prop.Type == PayingOfficePropertyTypes.Text ? "this-text" : prop.Type == PayingOfficePropertyTypes.Headline ? "this-headline" : "");
             builder.CloseComponent();
 
-            // The remark box only appears for text remarks, and is made read-only rather than
+            // The remark box only appears for remarks of type Always, and is made read-only rather than
             // disabled when the step is locked.
-            if (prop.RemarkType == PayingOfficePropertyRemarkTypes.Text)
+            if (prop.RemarkType == PayingOfficePropertyRemarkTypes.Always)
             {
                 builder.OpenComponent<ValidationMessage<string>>(29);
                 builder.AddAttribute(30, "For", (Expression<Func<string>>)(() => prop.Remark));
