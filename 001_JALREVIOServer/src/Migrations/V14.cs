@@ -448,7 +448,7 @@ namespace JALREVIO.Server.Migrations
 INSERT INTO AreaScopes (Id, Description, Sort, TesteeScope, HasDerivedAreas)
 VALUES (1, N'Geschäftsstelle', 10, N'payingoffice', 1),
        (2, N'Gebäude', 20, N'building', 1),
-       (3, N'Unternehmen', 30, N'organisation', 1);
+       (3, N'Organisation', 30, N'organisation', 1);
 SET IDENTITY_INSERT AreaScopes OFF;");
 
             // The Fluid templates of the three measure e-mails; the handlers read the active
@@ -456,6 +456,7 @@ SET IDENTITY_INSERT AreaScopes OFF;");
             migrationBuilder.InsertData(
                 table: "EmailTemplates",
                 columns: new[] { "Active", "EventName", "FluidTemplate" },
+                columnTypes: new[] { "bit", "nvarchar(max)", "nvarchar(max)" },
                 values: new object[,]
                 {
                     { true, "MeasureChangeEmail", MeasureChangeEmailTemplate },

@@ -1,5 +1,5 @@
 -- Areas of catalogue version 01.03. Scope is the id of the AreaScopes row:
--- 1 = payingoffice (Geschäftsstelle), 2 = building (Gebäude), 3 = organisation (Unternehmen).
+-- 1 = payingoffice (Geschäftsstelle), 2 = building (Gebäude), 3 = organisation (Organisation).
 -- Area No '32' is the cash centre area (see LocationsController, PayingOfficeController).
 EXEC dbo.sp_upsert_area @Version = N'01.03', @No = N'01',   @Description = N'Organisation des Arbeitsschutzes', @Scope = 3, @Sort = 10;
 EXEC dbo.sp_upsert_area @Version = N'01.03', @No = N'02',   @Description = N'Unterweisung und Qualifikation',   @Scope = 3, @Sort = 20;
