@@ -73,8 +73,10 @@ namespace JALREVIO.Server.Helpers
                 .ForMember(dest => dest.Remark, opt => opt.MapFrom(src => src.Remark))
                 .ForMember(dest => dest.Selected, opt => opt.MapFrom(src => src.Selected));
 
+            // The DTO works out its IncludedAreas from Properties itself.
             CreateMap<PayingOffice, PayingOfficeDTO>()
-                .ForMember(dest => dest.Properties, opt => opt.MapFrom(src => src.PayingOfficesProperties));
+                .ForMember(dest => dest.Properties, opt => opt.MapFrom(src => src.PayingOfficesProperties))
+                .ForMember(dest => dest.IncludedAreas, opt => opt.Ignore());
 
             // IncludedAreas becomes id and description pairs. Area.Description is asserted
             // non-null.

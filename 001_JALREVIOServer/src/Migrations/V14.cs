@@ -23,8 +23,7 @@ namespace JALREVIO.Server.Migrations
                 table: "Subdivisions",
                 type: "nvarchar(250)",
                 maxLength: 250,
-                nullable: false,
-                defaultValue: "",
+                nullable: true,
                 oldClrType: typeof(string),
                 oldType: "nvarchar(max)",
                 oldNullable: true);
@@ -134,8 +133,7 @@ namespace JALREVIO.Server.Migrations
                 table: "Persons",
                 type: "nvarchar(250)",
                 maxLength: 250,
-                nullable: false,
-                defaultValue: "",
+                nullable: true,
                 oldClrType: typeof(string),
                 oldType: "nvarchar(max)",
                 oldNullable: true);
@@ -232,8 +230,7 @@ namespace JALREVIO.Server.Migrations
                 table: "MemberRoles",
                 type: "nvarchar(250)",
                 maxLength: 250,
-                nullable: false,
-                defaultValue: "",
+                nullable: true,
                 oldClrType: typeof(string),
                 oldType: "nvarchar(max)",
                 oldNullable: true);
@@ -355,8 +352,7 @@ namespace JALREVIO.Server.Migrations
                 table: "Effectiveness",
                 type: "nvarchar(50)",
                 maxLength: 50,
-                nullable: false,
-                defaultValue: "",
+                nullable: true,
                 oldClrType: typeof(string),
                 oldType: "nvarchar(max)",
                 oldNullable: true);
@@ -366,8 +362,7 @@ namespace JALREVIO.Server.Migrations
                 table: "Effectiveness",
                 type: "nvarchar(250)",
                 maxLength: 250,
-                nullable: false,
-                defaultValue: "",
+                nullable: true,
                 oldClrType: typeof(string),
                 oldType: "nvarchar(max)",
                 oldNullable: true);
@@ -377,8 +372,7 @@ namespace JALREVIO.Server.Migrations
                 table: "Effectiveness",
                 type: "nvarchar(600)",
                 maxLength: 600,
-                nullable: false,
-                defaultValue: "",
+                nullable: true,
                 oldClrType: typeof(string),
                 oldType: "nvarchar(max)",
                 oldNullable: true);
@@ -388,8 +382,7 @@ namespace JALREVIO.Server.Migrations
                 table: "Effectiveness",
                 type: "nvarchar(250)",
                 maxLength: 250,
-                nullable: false,
-                defaultValue: "",
+                nullable: true,
                 oldClrType: typeof(string),
                 oldType: "nvarchar(max)",
                 oldNullable: true);
@@ -513,7 +506,8 @@ SET IDENTITY_INSERT AreaScopes OFF;");
                 nullable: true,
                 oldClrType: typeof(string),
                 oldType: "nvarchar(250)",
-                oldMaxLength: 250);
+                oldMaxLength: 250,
+                oldNullable: true);
 
             migrationBuilder.AlterColumn<string>(
                 name: "Version",
@@ -622,7 +616,8 @@ SET IDENTITY_INSERT AreaScopes OFF;");
                 nullable: true,
                 oldClrType: typeof(string),
                 oldType: "nvarchar(250)",
-                oldMaxLength: 250);
+                oldMaxLength: 250,
+                oldNullable: true);
 
             migrationBuilder.AlterColumn<string>(
                 name: "Firstname",
@@ -711,7 +706,8 @@ SET IDENTITY_INSERT AreaScopes OFF;");
                 nullable: true,
                 oldClrType: typeof(string),
                 oldType: "nvarchar(250)",
-                oldMaxLength: 250);
+                oldMaxLength: 250,
+                oldNullable: true);
 
             migrationBuilder.AlterColumn<string>(
                 name: "TesteeDescription",
@@ -820,7 +816,8 @@ SET IDENTITY_INSERT AreaScopes OFF;");
                 nullable: true,
                 oldClrType: typeof(string),
                 oldType: "nvarchar(50)",
-                oldMaxLength: 50);
+                oldMaxLength: 50,
+                oldNullable: true);
 
             migrationBuilder.AlterColumn<string>(
                 name: "MeasuresTesteeDescription",
@@ -829,7 +826,8 @@ SET IDENTITY_INSERT AreaScopes OFF;");
                 nullable: true,
                 oldClrType: typeof(string),
                 oldType: "nvarchar(250)",
-                oldMaxLength: 250);
+                oldMaxLength: 250,
+                oldNullable: true);
 
             migrationBuilder.AlterColumn<string>(
                 name: "MeasuresTesteeAddress",
@@ -838,7 +836,8 @@ SET IDENTITY_INSERT AreaScopes OFF;");
                 nullable: true,
                 oldClrType: typeof(string),
                 oldType: "nvarchar(600)",
-                oldMaxLength: 600);
+                oldMaxLength: 600,
+                oldNullable: true);
 
             migrationBuilder.AlterColumn<string>(
                 name: "MeasuresSubdivisionDescription",
@@ -847,7 +846,8 @@ SET IDENTITY_INSERT AreaScopes OFF;");
                 nullable: true,
                 oldClrType: typeof(string),
                 oldType: "nvarchar(250)",
-                oldMaxLength: 250);
+                oldMaxLength: 250,
+                oldNullable: true);
             // End of generated schema changes.
         }
 

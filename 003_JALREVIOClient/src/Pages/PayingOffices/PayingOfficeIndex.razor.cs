@@ -85,7 +85,7 @@ public partial class PayingOfficeIndex : BasePageComponent
             if (conf == true)
             {
                 IsLoading = true;
-                await repo.Delete(item.Id);
+                await repo.Delete(item.LocationId!.Value);
                 // The grid is bound to this list, so the row is dropped locally and the grid
                 // reloaded instead of fetching the list again.
                 items.Remove(item);
@@ -114,7 +114,8 @@ public partial class PayingOfficeIndex : BasePageComponent
     {
         await ModalTaskWithErrorMessage(async () =>
         {
-            var reportUrl = rpt.GetReportUrl(reportName, item.Id, "payingoffice");
+            // The report is addressed by the paying office's location, not by its own id.
+            var reportUrl = rpt.GetReportUrl(reportName, item.LocationId ?? -1, "payingoffice");
             await js.TriggerFileDownloadAsync("", reportUrl);
         }, "Der Bericht konnte nicht erstellt werden.");
     }

@@ -1,0 +1,312 @@
+using System.Net;
+using System.Net.Http.Json;
+using JALREVIO.Client.Helpers;
+using JALREVIO.Client.Repository;
+using JALREVIO.Shared.DTOs;
+using JALREVIO.Shared.Entities;
+using JALREVIO.Shared.FileEntries;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.EntityFrameworkCore;
+using SkiaSharp;
+
+namespace JALREVIO.Tests;
+
+/// <summary>J10 company, J11 buildings, J12 paying offices, J18 attachments, through the running program.</summary>
+public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTests.Host>
+{
+	/// <summary>Test host with its own documents folder, a small catalogue and a user for these jobs.</summary>
+	public class Host : TestHost
+	{
+		public string Documents { get; } = Path.Combine(Path.GetTempPath(), $"jalrevio-docs-{Guid.NewGuid():N}");
+		private Task<HttpClient>? _writer;
+
+		public Host() => Settings["DocumentsPath"] = Documents;
+
+		/// <summary>Signed in with the master data and paying office roles; the catalogue is inserted on first use.</summary>
+		public Task<HttpClient> Writer() => _writer ??= Start();
+
+		private async Task<HttpClient> Start()
+		{
+			await WithDb(async (db, _) =>
+			{
+				db.AreaScopes.AddRange(
+					new AreaScope { Id = 1, Description = "Gebäude", TesteeScope = TesteeScope.building, HasDerivedAreas = true },
+					new AreaScope { Id = 2, Description = "Organisation", TesteeScope = TesteeScope.organisation, HasDerivedAreas = true },
+					new AreaScope { Id = 3, Description = "Geschäftsstelle", TesteeScope = TesteeScope.payingoffice, HasDerivedAreas = true },
+					new AreaScope { Id = 4, Description = "Gebäude (frei)", TesteeScope = TesteeScope.building, HasDerivedAreas = false });
+				db.Areas.AddRange(
+					new Area { Id = 10, Version = "01.03", No = "10", Description = "Brandschutz", Scope = 1, Sort = 1 },
+					new Area { Id = 11, Version = "01.03", No = "11", Description = "Verkehrswege", Scope = 1, Sort = 2 },
+					new Area { Id = 12, Version = "01.03", No = "12", Description = "Aufzüge", Scope = 1, Sort = 3 },
+					new Area { Id = 13, Version = "01.03", No = "13", Description = "Sonderbereich", Scope = 4, Sort = 4 },
+					new Area { Id = 20, Version = "01.03", No = "20", Description = "Betriebsärztliche Betreuung", Scope = 2, Sort = 5 },
+					new Area { Id = 21, Version = "01.03", No = "21", Description = "Erste Hilfe", Scope = 2, Sort = 6 },
+					new Area { Id = 31, Version = "01.03", No = "31", Description = "Schalterraum", Scope = 3, Sort = 7 },
+					new Area { Id = 32, Version = "01.03", No = "32", Description = "Cash-Center", Scope = 3, Sort = 8 });
+				db.Categories.AddRange(
+					new Category { Id = 100, Version = "01.03", Description = "Brandmeldeanlage", Type = CategoryTypes.FireProtection, ForLocations = true, AreaId = 10 },
+					new Category { Id = 101, Version = "01.03", Description = "Aufzug", Type = CategoryTypes.Facility, ForLocations = true, AreaId = 12 },
+					new Category { Id = 200, Version = "01.03", Description = "Betriebsarzt", Type = CategoryTypes.Function, ForCompanies = true, AreaId = 20 });
+				db.PayingOfficePropertyCatalog.AddRange(
+					new PayingOfficeProperty { Id = 300, Version = "01.03", No = "1", Type = PayingOfficePropertyTypes.Fixed, Description = "Schalter", AreaId = 31, Sort = 1 },
+					new PayingOfficeProperty { Id = 301, Version = "01.03", No = "32", Type = PayingOfficePropertyTypes.Option, Description = "Cash-Center", AreaId = 32, Sort = 2 });
+				return await db.SaveChangesAsync();
+			});
+			return await SignedInClient("Objektpflege", null, "MasterdataRead", "MasterdataWrite", "PayingOfficesRead", "PayingOfficesWrite");
+		}
+	}
+
+	private static HttpService Service(HttpClient client) => new(client, new AnonHttpClient(client));
+
+	private async Task<LocationDTO> NewLocation(HttpClient client, string name, params int[] categories)
+	{
+		var dto = new LocationDTO { Description = name, HasPayingOffice = true, HasCashCenter = true,
+			LocationsCategories = categories.Select(c => new LocationsCategories { CategoryId = c }).ToList() };
+		return await new LocationsRepo(Service(client)).Create(dto);
+	}
+
+	private static int[] Ids(IEnumerable<IncludedAreaDTO> areas) => areas.Select(a => a.Id).Order().ToArray();
+
+	[Fact]
+	public async Task J10_company_edit_saves_categories_and_attachments_and_refuses_an_empty_name()
+	{
+		var client = await host.Writer();
+		var repo = new CompaniesRepo(Service(client));
+		var company = await repo.GetById(1);
+		Assert.Equal(200, Assert.Single(await repo.GetAllCategories()).Id);
+
+		company.Description = "Stadtsparkasse";
+		company.CompaniesCategories = [new CompaniesCategories { CompanyId = 1, CategoryId = 200 }];
+		var upload = await new FileRepo(Service(client)).SendFile(new TestFile("Organigramm.pdf", "application/pdf", [1, 2, 3]));
+		company.CompaniesFileEntries = [new CompaniesFileEntries { CompanyId = 1, FileEntry = new FileEntry { DisplayFilename = upload.DisplayFilename, StorageLocation = upload.StorageLocation, FileType = upload.FileType } }];
+		await repo.Update(company);
+
+		var saved = await repo.GetById(1);
+		Assert.Equal("Stadtsparkasse", saved.Description);
+		Assert.Equal(200, Assert.Single(saved.CompaniesCategories).CategoryId);
+		Assert.StartsWith(Path.Combine("Companies", "ID0000000001"), Assert.Single(saved.CompaniesFileEntries).FileEntry!.StorageLocation);
+
+		saved.Description = "";
+		Assert.Equal(HttpStatusCode.BadRequest, (await client.PutAsJsonAsync("api/Companies/1", saved, TestHost.Json)).StatusCode);
+	}
+
+	[Fact]
+	public async Task J11_building_is_created_listed_edited_and_deleted_and_a_nameless_one_is_refused()
+	{
+		var client = await host.Writer();
+		var repo = new LocationsRepo(Service(client));
+		Assert.Equal([100, 101], (await repo.GetAllCategories()).Select(c => c.Id).Order());
+
+		var created = await NewLocation(client, "Hauptstelle Markt 1", 100);
+		Assert.True(created.Id > 0);
+		var row = (await repo.GetIndexList()).Single(x => x.Id == created.Id);
+		Assert.Equal("Brandmeldeanlage", row.FireProtectionDescriptions);
+
+		var loc = await repo.GetById(created.Id);
+		loc.CityAddress = "Musterstadt";
+		loc.LocationsCategories = [new LocationsCategories { LocationId = loc.Id, CategoryId = 101 }];
+		await repo.Update(loc);
+		row = (await repo.GetIndexList()).Single(x => x.Id == created.Id);
+		Assert.Equal(("Musterstadt", "Aufzug", ""), (row.CityAddress, row.FacilitiesDescriptions, row.FireProtectionDescriptions));
+
+		await repo.Delete(created.Id);
+		Assert.DoesNotContain(await repo.GetIndexList(), x => x.Id == created.Id);
+
+		var answer = await client.PostAsJsonAsync("api/Locations", new LocationDTO { Description = "" }, TestHost.Json);
+		Assert.Equal(HttpStatusCode.BadRequest, answer.StatusCode);
+	}
+
+	[Fact]
+	public async Task J12_paying_office_is_created_by_building_listed_edited_and_deleted_from_the_list()
+	{
+		var client = await host.Writer();
+		var repo = new PayingOfficeRepo(Service(client));
+		var first = await NewLocation(client, "Filiale Bahnhof");
+		var second = await NewLocation(client, "Filiale Rathaus");
+
+		// Edit by building: with no office yet the building's data and the catalogue come back.
+		var po = await repo.GetByLocationId(second.Id);
+		Assert.Equal((0, "Filiale Rathaus"), (po.Id, po.Description));
+		Assert.Equal([300, 301], po.Properties.Select(p => p.Id).Order());
+		await repo.Create(po);
+		await repo.Create(await repo.GetByLocationId(first.Id));
+		Assert.Equal([300, 301], (await repo.GetEmpty()).Properties.Select(p => p.Id).Order());
+
+		var list = await repo.GetList();
+		var item = list.Single(x => x.LocationId == first.Id);
+		po = await repo.GetById(item.Id);
+		po.Remark = "Tresor im Keller";
+		await repo.Update(po);
+		Assert.Equal("Tresor im Keller", (await repo.GetByLocationId(first.Id)).Remark);
+
+		// What PayingOfficeIndex.onDeleteRow sends for the list entry: exactly that office goes.
+		await repo.Delete(item.LocationId!.Value);
+		list = await repo.GetList();
+		Assert.DoesNotContain(list, x => x.LocationId == first.Id);
+		Assert.Contains(list, x => x.LocationId == second.Id);
+		Assert.Equal(HttpStatusCode.NotFound, (await client.DeleteAsync($"api/PayingOffice/{first.Id}")).StatusCode);
+	}
+
+	[Fact]
+	public async Task J18_attachment_is_uploaded_shown_and_downloaded_with_a_ticket()
+	{
+		var client = await host.Writer();
+		var http = Service(client);
+		var files = new FileRepo(http);
+		var upload = await files.SendFile(new TestFile("Grundriss.png", "image/png", Png(300, 200)));
+		Assert.True(upload.Uploaded);
+		Assert.StartsWith("incoming", upload.StorageLocation);
+
+		var loc = await NewLocation(client, "Filiale Nord");
+		loc.LocationsFileEntries.Add(new LocationsFileEntries { LocationId = loc.Id, FileEntry = new FileEntry { DisplayFilename = upload.DisplayFilename, StorageLocation = upload.StorageLocation, FileType = upload.FileType } });
+		await new LocationsRepo(http).Update(loc);
+		var file = Assert.Single((await new LocationsRepo(http).GetById(loc.Id)).LocationsFileEntries).FileEntry!;
+
+		using var image = await files.GetFileStream(new FileEntry { StorageLocation = file.Variant1StorageLocation });
+		Assert.NotNull(SKBitmap.Decode(image));
+
+		var ticket = (await http.Post<object, string>("api/DownloadTicket", null)).Response;
+		var download = await host.CreateClient().GetAsync($"{files.GetDownloadUrl(file)}&ticket={Uri.EscapeDataString(ticket)}");
+		Assert.Equal(HttpStatusCode.OK, download.StatusCode);
+		Assert.Equal(Png(300, 200), await download.Content.ReadAsByteArrayAsync());
+
+		Assert.Equal(HttpStatusCode.BadRequest, (await client.GetAsync("api/File/GetFile?storageLocation=..%2F..%2Fjalrevio.lic")).StatusCode);
+	}
+
+	[Fact]
+	public async Task Areas_are_derived_from_the_chosen_categories_within_scopes_with_derived_areas()
+	{
+		var client = await host.Writer();
+		async Task<int[]> BuildingAreas(int id) => Ids((await new LocationsRepo(Service(client)).GetSelectList()).Single(x => x.Id == id).IncludedAreas);
+
+		// 10 comes with category 100, 11 has no category; 12 needs category 101, 13's scope derives nothing.
+		var loc = await NewLocation(client, "Verwaltung", 100);
+		Assert.Equal([10, 11], await BuildingAreas(loc.Id));
+		loc.LocationsCategories = [];
+		await new LocationsRepo(Service(client)).Update(loc);
+		Assert.Equal([11], await BuildingAreas(loc.Id));
+
+		var companies = new CompaniesRepo(Service(client));
+		Assert.Equal([20, 21], Ids(await companies.GetAllCatalogAreas()));
+		var company = await companies.GetById(1);
+		company.Description = "Stadtsparkasse";
+		company.CompaniesCategories = [];
+		await companies.Update(company);
+		Assert.Equal([21], Ids((await companies.GetById(1)).IncludedAreas));
+		company.CompaniesCategories = [new CompaniesCategories { CompanyId = 1, CategoryId = 200 }];
+		await companies.Update(company);
+		Assert.Equal([20, 21], Ids((await companies.GetById(1)).IncludedAreas));
+	}
+
+	[Fact]
+	public async Task Building_flags_and_cash_center_follow_its_paying_office()
+	{
+		var client = await host.Writer();
+		var locations = new LocationsRepo(Service(client));
+		var repo = new PayingOfficeRepo(Service(client));
+		var loc = await NewLocation(client, "Filiale Süd");
+		async Task<(bool, bool)> Flags()
+		{
+			var row = (await locations.GetIndexList()).Single(x => x.Id == loc.Id);
+			return (row.HasPayingOffice, row.IsPayingOfficeValid);
+		}
+		Assert.Equal((true, false), await Flags());
+
+		// The cash-center property (area No 32) follows the building, whatever the client sends.
+		var po = await repo.GetByLocationId(loc.Id);
+		Assert.True(po.Properties.Single(p => p.Id == 301).Selected);
+		po.Properties.Single(p => p.Id == 301).Selected = false;
+		await repo.Create(po);
+		Assert.Equal((true, true), await Flags());
+		Assert.True((await repo.GetByLocationId(loc.Id)).Properties.Single(p => p.Id == 301).Selected);
+
+		loc = await locations.GetById(loc.Id);
+		loc.HasCashCenter = false;
+		await locations.Update(loc);
+		Assert.False((await repo.GetByLocationId(loc.Id)).Properties.Single(p => p.Id == 301).Selected);
+
+		await repo.Delete(loc.Id);
+		Assert.Equal((true, false), await Flags());
+	}
+
+	[Fact]
+	public async Task Building_that_checklists_refer_to_is_not_deleted()
+	{
+		var client = await host.Writer();
+		var loc = await NewLocation(client, "Lager");
+		await host.WithDb(async (db, _) =>
+		{
+			db.Checklists.Add(new Checklist { No = "GBU-1", Version = "01.03", LocationId = loc.Id });
+			return await db.SaveChangesAsync();
+		});
+
+		var answer = await client.DeleteAsync($"api/Locations/{loc.Id}");
+		Assert.Equal(HttpStatusCode.Conflict, answer.StatusCode);
+		Assert.Equal("Checklists", await answer.Content.ReadFromJsonAsync<string>());
+		Assert.Equal(HttpStatusCode.OK, (await client.GetAsync($"api/Locations/{loc.Id}")).StatusCode);
+	}
+
+	[Fact]
+	public async Task Upload_stores_one_non_empty_file_and_an_image_gets_a_small_jpeg_variant()
+	{
+		var client = await host.Writer();
+		using var form = new MultipartFormDataContent
+		{
+			{ new ByteArrayContent([]), "files", "leer.txt" },
+			{ new ByteArrayContent([1]), "files", "zweite.txt" },
+		};
+		var answer = await client.PostAsync("api/File", form);
+		Assert.Equal(HttpStatusCode.Created, answer.StatusCode);
+		var results = (await answer.Content.ReadFromJsonAsync<List<UploadResult>>(TestHost.Json))!;
+		Assert.Equal([(false, ErrorFileUpload.LengthZero), (false, ErrorFileUpload.MaxAllowedFilesExceeded)], results.Select(r => (r.Uploaded, r.ErrorCode)));
+
+		var upload = await new FileRepo(Service(client)).SendFile(new TestFile("Luftbild.png", "image/png", Png(3000, 1000)));
+		var loc = await NewLocation(client, "Neubau");
+		loc.LocationsFileEntries.Add(new LocationsFileEntries { LocationId = loc.Id, FileEntry = new FileEntry { DisplayFilename = upload.DisplayFilename, StorageLocation = upload.StorageLocation, FileType = upload.FileType } });
+		await new LocationsRepo(Service(client)).Update(loc);
+		var file = Assert.Single((await new LocationsRepo(Service(client)).GetById(loc.Id)).LocationsFileEntries).FileEntry!;
+
+		Assert.EndsWith("_small.png", file.Variant1StorageLocation);
+		using var small = SKCodec.Create(Path.Combine(host.Documents, "T01", file.Variant1StorageLocation!));
+		Assert.Equal((SKEncodedImageFormat.Jpeg, 2400, 800), (small.EncodedFormat, small.Info.Width, small.Info.Height));
+	}
+
+	[Fact]
+	public async Task Download_needs_a_fresh_ticket_from_the_same_host()
+	{
+		var client = await host.Writer();
+		var http = Service(client);
+		var upload = await new FileRepo(http).SendFile(new TestFile("Hausordnung.txt", "text/plain", [65, 66]));
+		var url = "api/File/GetDownload?storageLocation=" + Uri.EscapeDataString(upload.StorageLocation);
+		async Task<HttpStatusCode> Download(string ticket, string hostName = "localhost")
+		{
+			using var request = new HttpRequestMessage(HttpMethod.Get, $"{url}&ticket={ticket}");
+			request.Headers.Host = hostName;
+			return (await host.CreateClient().SendAsync(request)).StatusCode;
+		}
+
+		Assert.Equal(HttpStatusCode.Unauthorized, await Download(""));
+		var ticket = (await http.Post<object, string>("api/DownloadTicket", null)).Response;
+		Assert.Equal(HttpStatusCode.Unauthorized, await Download(ticket, "fremd.example"));
+		Assert.Equal(HttpStatusCode.OK, await Download(ticket));
+		host.Clock.UtcNow += TimeSpan.FromSeconds(61);
+		Assert.Equal(HttpStatusCode.Unauthorized, await Download(ticket));
+	}
+
+	private static byte[] Png(int width, int height)
+	{
+		using var bitmap = new SKBitmap(width, height);
+		bitmap.Erase(SKColors.CornflowerBlue);
+		using var data = SKImage.FromBitmap(bitmap).Encode(SKEncodedImageFormat.Png, 100);
+		return data.ToArray();
+	}
+
+	private sealed class TestFile(string name, string contentType, byte[] content) : IBrowserFile
+	{
+		public string Name => name;
+		public DateTimeOffset LastModified => DateTimeOffset.Now;
+		public long Size => content.Length;
+		public string ContentType => contentType;
+		public Stream OpenReadStream(long maxAllowedSize = 512000, CancellationToken cancellationToken = default) => new MemoryStream(content);
+	}
+}
