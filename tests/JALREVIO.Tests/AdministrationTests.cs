@@ -15,6 +15,7 @@ namespace JALREVIO.Tests;
 /// J3 change password, J5-J9 administration through the client's repositories over the running
 /// program, then the rules these jobs rest on (roles, department filter, validator rule sets, lockout).
 /// </summary>
+[Collection(nameof(AdministrationTests))]
 public class AdministrationTests(TestHost host) : IClassFixture<TestHost>
 {
 	HttpService Http(HttpClient client) => new(client, new AnonHttpClient(host.CreateClient()));
@@ -214,6 +215,7 @@ public class AdministrationTests(TestHost host) : IClassFixture<TestHost>
 	}
 
 	/// <summary>Own host: the five failed sign-ins count against the login rate limit of 20 a minute.</summary>
+	[Collection(nameof(AdministrationTests))]
 	public class Lockout(TestHost host) : IClassFixture<TestHost>
 	{
 		[Fact]

@@ -150,6 +150,7 @@ public class MailTests(MailTests.MailTestHost host, MailTests.RejectingHost reje
 		Assert.EndsWith($"/measures/edit/{saved.Id}", sent.TextBody.Trim());
 		var attachment = Assert.Single(sent.Attachments.OfType<MimePart>());
 		Assert.Equal("application/pdf", attachment.ContentType.MimeType);
+		Assert.EndsWith("_Mängelfoto.pdf", attachment.FileName);
 		// accepted addresses clear an earlier error; the protocol lists who got the mail
 		Assert.Null((await Db(host, db => db.Persons.SingleAsync(p => p.Id == carla))).LastEmailError);
 		Assert.Equal("anna@example.com, Bearbeiter@example.com; CC: carla@example.com",
@@ -171,20 +172,23 @@ public class MailTests(MailTests.MailTestHost host, MailTests.RejectingHost reje
 	}
 
 	[Fact]
-	public async Task J16_a_rejected_recipient_is_kept_on_the_person_and_answered_with_550()
+	public async Task J16_a_rejected_recipient_is_kept_on_person_and_account_and_answered_with_550()
 	{
-		var (client, anna, bernd, _) = await Start(rejecting, "Melder");
+		// the signed-in editor's account has the rejected address too
+		var (client, anna, bernd, _) = await Start(rejecting, "abgelehnt");
 		var measure = new MeasureDTO { Measurement = "Feuerlöscher prüfen", ExecutorId = anna, ResponsibleId = bernd,
-			SendEmailExecutor = true, SendEmailResponsible = true };
+			SendEmailExecutor = true, SendEmailResponsible = true, SendEmailEditor = true };
 
 		var answer = await client.PostAsJsonAsync("api/Measures", measure, TestHost.Json);
 
 		Assert.Equal(550, (int)answer.StatusCode);
 		Assert.Equal("Verantwortlich, Bernd: 550 5.1.1 Mailbox unknown", await answer.Content.ReadAsStringAsync());
 		Assert.EndsWith(": 550 5.1.1 Mailbox unknown", (await Db(rejecting, db => db.Persons.SingleAsync(p => p.Id == bernd))).LastEmailError);
+		Assert.EndsWith(": 550 5.1.1 Mailbox unknown\"", await client.GetStringAsync("api/Identities/MyLastEmailError"));
 		Assert.Null((await Db(rejecting, db => db.Persons.SingleAsync(p => p.Id == anna))).LastEmailError);
-		Assert.Equal("anna@example.com; Abgelehnt: abgelehnt@example.com",
-			(await Db(rejecting, db => db.EmailProtocol.SingleAsync())).Recipients);
+		var protocol = await Db(rejecting, db => db.EmailProtocol.SingleAsync());
+		Assert.Equal("anna@example.com; Abgelehnt: abgelehnt@example.com", protocol.Recipients);
+		Assert.True((DateTime.UtcNow - protocol.SentDate).Duration() < TimeSpan.FromMinutes(1));
 	}
 
 	[Fact]
@@ -208,11 +212,11 @@ public class MailTests(MailTests.MailTestHost host, MailTests.RejectingHost reje
 		var anonymous = host.CreateClient();
 
 		Assert.Equal(HttpStatusCode.OK, (await anonymous.GetAsync("api/Cron/CronDaily")).StatusCode);
-		Assert.Equal(new[] { "Maßnahme M-902 ist überfällig", $"Maßnahme {due.No} ist überfällig" }, host.Smtp.ReceivedEmail.Select(m => m.Subject).Order());
+		Assert.Equal(new[] { "Maßnahme M-902 ist überfällig", $"Maßnahme {due.No} ist überfällig" }.Order(), host.Smtp.ReceivedEmail.Select(m => m.Subject).Order());
 		var first = Mail(host.Smtp.ReceivedEmail.Single(m => m.Subject.Contains(due.No!)));
 		Assert.Equal("carla@example.com", Assert.Single(first.Cc.Mailboxes).Address);
 		Assert.Equal($"Maßnahme {due.No} ist fällig: Gestern fällig", first.TextBody.Trim());
-		Assert.Equal("Prüfbericht.pdf", Assert.Single(first.Attachments.OfType<MimePart>()).FileName[^15..]);
+		Assert.EndsWith("_Prüfbericht.pdf", Assert.Single(first.Attachments.OfType<MimePart>()).FileName);
 		Assert.Contains($"MeasureId:{due.Id}_DueDate:{DateTime.Today.AddDays(-1):yyyy-MM-dd}",
 			await Db(host, db => db.EmailProtocol.Where(p => p.EventName == "MeasurePastDueEmail").Select(p => p.AdditionalInfo).ToListAsync()));
 

@@ -1,12 +1,22 @@
+using System.Data.Common;
 using System.Net;
 using System.Net.Http.Json;
+using System.Reflection;
 using JALREVIO.Client.Helpers;
 using JALREVIO.Client.Repository;
 using JALREVIO.Shared.DTOs;
 using JALREVIO.Shared.Entities;
 using JALREVIO.Shared.FileEntries;
 using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.TestHost;
+using Microsoft.Data.SqlClient;
+using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Diagnostics;
+using Microsoft.Extensions.Caching.Memory;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Internal;
 using SkiaSharp;
 
 namespace JALREVIO.Tests;
@@ -20,7 +30,19 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 		public string Documents { get; } = Path.Combine(Path.GetTempPath(), $"jalrevio-docs-{Guid.NewGuid():N}");
 		private Task<HttpClient>? _writer;
 
+		public TestClock Clock { get; } = new();
+
 		public Host() => Settings["DocumentsPath"] = Documents;
+
+		protected override void ConfigureWebHost(IWebHostBuilder builder)
+		{
+			base.ConfigureWebHost(builder);
+			builder.ConfigureTestServices(services =>
+			{
+				services.Configure<MemoryCacheOptions>(o => o.Clock = Clock);
+				services.ConfigureDbContext<TestDbContext>(o => o.AddInterceptors(new ForeignKeyErrorAsOnSqlServer()));
+			});
+		}
 
 		/// <summary>Signed in with the master data and paying office roles; the catalogue is inserted on first use.</summary>
 		public Task<HttpClient> Writer() => _writer ??= Start();
@@ -53,6 +75,37 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 				return await db.SaveChangesAsync();
 			});
 			return await SignedInClient("Objektpflege", null, "MasterdataRead", "MasterdataWrite", "PayingOfficesRead", "PayingOfficesWrite");
+		}
+	}
+
+	public class TestClock : ISystemClock
+	{
+		public DateTimeOffset UtcNow { get; set; } = DateTimeOffset.UtcNow;
+	}
+
+	/// <summary>
+	/// Where SQL Server answers a foreign key violation with error 547 (read by the program), SQLite, the SQL Server
+	/// stand-in, raises its own error; this turns the one into the other.
+	/// </summary>
+	private sealed class ForeignKeyErrorAsOnSqlServer : DbCommandInterceptor
+	{
+		public override Task CommandFailedAsync(DbCommand command, CommandErrorEventData eventData, CancellationToken cancellationToken = default)
+			=> eventData.Exception is SqliteException { SqliteExtendedErrorCode: 787 } ? throw SqlServerError(547, eventData.Exception.Message) : Task.CompletedTask;
+
+		private static SqlException SqlServerError(int number, string message)
+		{
+			const BindingFlags Internal = BindingFlags.NonPublic | BindingFlags.Instance;
+			var ctor = typeof(SqlError).GetConstructors(Internal).OrderBy(c => c.GetParameters().Length).First();
+			var error = ctor.Invoke(ctor.GetParameters().Select((p, i) => i switch
+			{
+				0 => number,
+				4 => message,
+				_ => p.ParameterType == typeof(string) ? "" : p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null,
+			}).ToArray());
+			var errors = (SqlErrorCollection)Activator.CreateInstance(typeof(SqlErrorCollection), nonPublic: true)!;
+			typeof(SqlErrorCollection).GetMethod("Add", Internal)!.Invoke(errors, [error]);
+			return (SqlException)typeof(SqlException).GetMethod("CreateException", BindingFlags.NonPublic | BindingFlags.Static,
+				[typeof(SqlErrorCollection), typeof(string)])!.Invoke(null, [errors, ""])!;
 		}
 	}
 
@@ -98,7 +151,6 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 		Assert.Equal([100, 101], (await repo.GetAllCategories()).Select(c => c.Id).Order());
 
 		var created = await NewLocation(client, "Hauptstelle Markt 1", 100);
-		Assert.True(created.Id > 0);
 		var row = (await repo.GetIndexList()).Single(x => x.Id == created.Id);
 		Assert.Equal("Brandmeldeanlage", row.FireProtectionDescriptions);
 
@@ -148,12 +200,12 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 	}
 
 	[Fact]
-	public async Task J18_attachment_is_uploaded_shown_and_downloaded_with_a_ticket()
+	public async Task J18_image_is_uploaded_shown_as_small_jpeg_and_downloaded_with_a_ticket()
 	{
 		var client = await host.Writer();
 		var http = Service(client);
 		var files = new FileRepo(http);
-		var upload = await files.SendFile(new TestFile("Grundriss.png", "image/png", Png(300, 200)));
+		var upload = await files.SendFile(new TestFile("Luftbild.png", "image/png", Png(3000, 1000)));
 		Assert.True(upload.Uploaded);
 		Assert.StartsWith("incoming", upload.StorageLocation);
 
@@ -162,13 +214,15 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 		await new LocationsRepo(http).Update(loc);
 		var file = Assert.Single((await new LocationsRepo(http).GetById(loc.Id)).LocationsFileEntries).FileEntry!;
 
-		using var image = await files.GetFileStream(new FileEntry { StorageLocation = file.Variant1StorageLocation });
-		Assert.NotNull(SKBitmap.Decode(image));
+		// Moved from incoming on save; the small variant has at most 2400 px and is a JPEG.
+		Assert.EndsWith("_small.png", file.Variant1StorageLocation);
+		using var image = SKCodec.Create(await files.GetFileStream(new FileEntry { StorageLocation = file.Variant1StorageLocation }));
+		Assert.Equal((SKEncodedImageFormat.Jpeg, 2400, 800), (image.EncodedFormat, image.Info.Width, image.Info.Height));
 
-		var ticket = (await http.Post<object, string>("api/DownloadTicket", null)).Response;
+		var ticket = (await http.Post<object, string>("api/DownloadTicket", null!)).Response;
 		var download = await host.CreateClient().GetAsync($"{files.GetDownloadUrl(file)}&ticket={Uri.EscapeDataString(ticket)}");
 		Assert.Equal(HttpStatusCode.OK, download.StatusCode);
-		Assert.Equal(Png(300, 200), await download.Content.ReadAsByteArrayAsync());
+		Assert.Equal(Png(3000, 1000), await download.Content.ReadAsByteArrayAsync());
 
 		Assert.Equal(HttpStatusCode.BadRequest, (await client.GetAsync("api/File/GetFile?storageLocation=..%2F..%2Fjalrevio.lic")).StatusCode);
 	}
@@ -181,21 +235,21 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 
 		// 10 comes with category 100, 11 has no category; 12 needs category 101, 13's scope derives nothing.
 		var loc = await NewLocation(client, "Verwaltung", 100);
-		Assert.Equal([10, 11], await BuildingAreas(loc.Id));
+		Assert.Equal(new[] { 10, 11 }, await BuildingAreas(loc.Id));
 		loc.LocationsCategories = [];
 		await new LocationsRepo(Service(client)).Update(loc);
-		Assert.Equal([11], await BuildingAreas(loc.Id));
+		Assert.Equal(new[] { 11 }, await BuildingAreas(loc.Id));
 
 		var companies = new CompaniesRepo(Service(client));
-		Assert.Equal([20, 21], Ids(await companies.GetAllCatalogAreas()));
+		Assert.Equal(new[] { 20, 21 }, Ids(await companies.GetAllCatalogAreas()));
 		var company = await companies.GetById(1);
 		company.Description = "Stadtsparkasse";
 		company.CompaniesCategories = [];
 		await companies.Update(company);
-		Assert.Equal([21], Ids((await companies.GetById(1)).IncludedAreas));
+		Assert.Equal(new[] { 21 }, Ids((await companies.GetById(1)).IncludedAreas));
 		company.CompaniesCategories = [new CompaniesCategories { CompanyId = 1, CategoryId = 200 }];
 		await companies.Update(company);
-		Assert.Equal([20, 21], Ids((await companies.GetById(1)).IncludedAreas));
+		Assert.Equal(new[] { 20, 21 }, Ids((await companies.GetById(1)).IncludedAreas));
 	}
 
 	[Fact]
@@ -242,12 +296,12 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 
 		var answer = await client.DeleteAsync($"api/Locations/{loc.Id}");
 		Assert.Equal(HttpStatusCode.Conflict, answer.StatusCode);
-		Assert.Equal("Checklists", await answer.Content.ReadFromJsonAsync<string>());
+		Assert.Equal("Checklists", await answer.Content.ReadAsStringAsync());
 		Assert.Equal(HttpStatusCode.OK, (await client.GetAsync($"api/Locations/{loc.Id}")).StatusCode);
 	}
 
 	[Fact]
-	public async Task Upload_stores_one_non_empty_file_and_an_image_gets_a_small_jpeg_variant()
+	public async Task Upload_stores_one_file_per_request_and_no_empty_one()
 	{
 		var client = await host.Writer();
 		using var form = new MultipartFormDataContent
@@ -259,16 +313,7 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 		Assert.Equal(HttpStatusCode.Created, answer.StatusCode);
 		var results = (await answer.Content.ReadFromJsonAsync<List<UploadResult>>(TestHost.Json))!;
 		Assert.Equal([(false, ErrorFileUpload.LengthZero), (false, ErrorFileUpload.MaxAllowedFilesExceeded)], results.Select(r => (r.Uploaded, r.ErrorCode)));
-
-		var upload = await new FileRepo(Service(client)).SendFile(new TestFile("Luftbild.png", "image/png", Png(3000, 1000)));
-		var loc = await NewLocation(client, "Neubau");
-		loc.LocationsFileEntries.Add(new LocationsFileEntries { LocationId = loc.Id, FileEntry = new FileEntry { DisplayFilename = upload.DisplayFilename, StorageLocation = upload.StorageLocation, FileType = upload.FileType } });
-		await new LocationsRepo(Service(client)).Update(loc);
-		var file = Assert.Single((await new LocationsRepo(Service(client)).GetById(loc.Id)).LocationsFileEntries).FileEntry!;
-
-		Assert.EndsWith("_small.png", file.Variant1StorageLocation);
-		using var small = SKCodec.Create(Path.Combine(host.Documents, "T01", file.Variant1StorageLocation!));
-		Assert.Equal((SKEncodedImageFormat.Jpeg, 2400, 800), (small.EncodedFormat, small.Info.Width, small.Info.Height));
+		Assert.All(results, r => Assert.Null(r.StorageLocation));
 	}
 
 	[Fact]
@@ -286,7 +331,7 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 		}
 
 		Assert.Equal(HttpStatusCode.Unauthorized, await Download(""));
-		var ticket = (await http.Post<object, string>("api/DownloadTicket", null)).Response;
+		var ticket = (await http.Post<object, string>("api/DownloadTicket", null!)).Response;
 		Assert.Equal(HttpStatusCode.Unauthorized, await Download(ticket, "fremd.example"));
 		Assert.Equal(HttpStatusCode.OK, await Download(ticket));
 		host.Clock.UtcNow += TimeSpan.FromSeconds(61);

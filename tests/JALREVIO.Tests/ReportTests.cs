@@ -3,6 +3,7 @@ using System.Net;
 using System.Net.Http.Json;
 using JALREVIO.Client.Repository;
 using JALREVIO.Shared.Entities;
+using JALREVIO.Shared.FileEntries;
 using JALREVIO.Shared.Others;
 using UglyToad.PdfPig;
 
@@ -14,9 +15,23 @@ public class ReportHost : TestHost
 {
 	private readonly Lazy<Task<ReportData>> _data;
 
-	public ReportHost() => _data = new(Seed);
+	/// <summary>Documents folder of this host; the reports read the pictures of checkpoints and measures from it.</summary>
+	public string Documents { get; } = Path.Combine(Path.GetTempPath(), $"jalrevio-reports-{Guid.NewGuid():N}");
+
+	public ReportHost()
+	{
+		_data = new(Seed);
+		Settings["DocumentsPath"] = Documents;
+	}
 
 	public Task<ReportData> Data => _data.Value;
+
+	protected override void Dispose(bool disposing)
+	{
+		base.Dispose(disposing);
+		if (disposing && Directory.Exists(Documents))
+			Directory.Delete(Documents, true);
+	}
 
 	private Task<ReportData> Seed() => WithDb(async (db, _) =>
 	{
@@ -81,11 +96,24 @@ public class ReportHost : TestHost
 		};
 		finishedMeasure.Defects.Add(new Defect { No = "D-1002", State = DefectState.Closed, Scope = office.Id, Checkpoint = officeCheckpoint, PayingOfficeId = payingOffice.Id, TesteeDescription = "Stadtkasse Nord" });
 		db.Measures.AddRange(openMeasure, finishedMeasure);
+		openMeasure.MeasuresFileEntries.Add(new MeasuresFileEntries { FileEntry = Picture("Measures/ID0000000001/fluchtweg.png", "Foto Fluchtweg") });
+		exit.CheckpointsFileEntries.Add(new CheckpointsFileEntries { FileEntry = Picture("Checkpoints/ID0000000001/notausgang.png", "Foto Notausgang") });
 		db.Defects.Add(new Defect { No = "D-1003", State = DefectState.New, Scope = company.Id, Checkpoint = companyCheckpoint, TesteeDescription = "Musterstadt AG" });
 		await db.SaveChangesAsync();
 
 		return new ReportData(location.Id, buildingCheck.Id, openMeasure.Id);
 	});
+
+	/// <summary>A small picture in the tenant's documents, without the reduced variant the report makes.</summary>
+	private FileEntry Picture(string storageLocation, string description)
+	{
+		var file = Path.Combine(Documents, "T01", storageLocation);
+		Directory.CreateDirectory(Path.GetDirectoryName(file)!);
+		using (var bitmap = new SkiaSharp.SKBitmap(8, 8))
+		using (var png = SkiaSharp.SKImage.FromBitmap(bitmap).Encode(SkiaSharp.SKEncodedImageFormat.Png, 100))
+			File.WriteAllBytes(file, png.ToArray());
+		return new FileEntry { StorageLocation = storageLocation, Description = description, FileType = "image/png", DisplayFilename = Path.GetFileName(file) };
+	}
 }
 
 public record ReportData(int LocationId, int ChecklistId, int MeasureId);
@@ -119,13 +147,14 @@ public class ReportTests(ReportHost host) : IClassFixture<ReportHost>
 		{ "TotalReport", "building", "GBU-0815" },
 		{ "TotalReport", "payingoffice", "GBU-0816" },
 		{ "TotalReport", "organisation", "GBU-0817" },
-		{ "ChecklistReport", "checklist", "Notausgang frei zugänglich" },
+		{ "ChecklistReport", "checklist", "Foto Notausgang" },
 		{ "ChecklistEdit", "checklist", "Sicherheitsfachkraft" },
 		{ "PayingOfficeReport", "payingoffice", "Tresor vorhanden" },
-		{ "MeasureReport", "", "Fluchtweg räumen und kennzeichnen" },
+		{ "MeasureReport", "", "Foto Fluchtweg" },
 		{ "OpenMeasureList", "", "M-4711" },
 		{ "FinishedMeasureList", "", "M-4712" },
 		{ "ChecklistDefects", "checklist", "D-1001" },
+		{ "ChecklistDefects", "building", "zu Gebäude Rathaus Nord" },
 		{ "ChecklistDefects", "payingoffice", "D-1002" },
 		{ "ChecklistDefects", "organisation", "D-1003" },
 	};
@@ -151,12 +180,11 @@ public class ReportTests(ReportHost host) : IClassFixture<ReportHost>
 		Assert.Equal("application/pdf", answer.Content.Headers.ContentType?.MediaType);
 		using var pdf = PdfDocument.Open(await answer.Content.ReadAsByteArrayAsync());
 		var text = string.Join(" ", pdf.GetPages().Select(p => string.Join(" ", p.GetWords().Select(w => w.Text))));
-		File.WriteAllText($"/tmp/rpt-{reportName}-{origin}.txt", string.Join("\n", pdf.GetPages().Select(p => UglyToad.PdfPig.DocumentLayoutAnalysis.TextExtractor.ContentOrderTextExtractor.GetText(p))));//TMP
 		Assert.Contains(expected, text);
 	}
 
 	[Fact]
-	public async Task Unknown_report_or_missing_item_gives_the_error_answer()
+	public async Task Unknown_report_missing_id_or_wrong_origin_gives_the_error_answer()
 	{
 		await host.Data;
 		var reader = await Reader();
@@ -165,12 +193,16 @@ public class ReportTests(ReportHost host) : IClassFixture<ReportHost>
 		Assert.Equal(HttpStatusCode.BadRequest, unknown.StatusCode);
 		Assert.Equal("Report 'Unbekannt' is not supported", await unknown.Content.ReadAsStringAsync());
 
-		var missing = await Download(reader, new ReportsRepo().GetReportUrl("MeasureReport", 99999));
+		var missing = await Download(reader, "api/Reports/Checklist?reportName=ChecklistEdit");
 		Assert.Equal(HttpStatusCode.NotFound, missing.StatusCode);
+
+		var wrongOrigin = await Download(reader, new ReportsRepo().GetReportUrl("TotalReport", 1, "checklist"));
+		Assert.Equal(HttpStatusCode.BadRequest, wrongOrigin.StatusCode);
+		Assert.Equal("Unknown origin checklist for total report generation", await wrongOrigin.Content.ReadAsStringAsync());
 	}
 
 	[Fact]
-	public async Task Report_needs_a_ticket_and_the_report_role()
+	public async Task Report_needs_a_ticket_and_the_roles_of_the_report()
 	{
 		var url = new ReportsRepo().GetReportUrl("OpenMeasureList");
 
@@ -181,7 +213,11 @@ public class ReportTests(ReportHost host) : IClassFixture<ReportHost>
 		var bearerOnly = await (await Reader()).GetAsync(url);
 		Assert.Equal(HttpStatusCode.Unauthorized, bearerOnly.StatusCode);
 
-		var withoutRole = await host.SignedInClient("ohneMassnahmen", null, UserRoles.ChecklistsRead);
-		Assert.Equal(HttpStatusCode.Forbidden, (await Download(withoutRole, url)).StatusCode);
+		// Roles are checked per report; the defect list asks one more role by origin.
+		var data = await host.Data;
+		var limited = await host.SignedInClient("ohneMassnahmen", null, UserRoles.MasterdataRead, UserRoles.DefectsRead, UserRoles.ChecklistsRead);
+		Assert.Equal(HttpStatusCode.Forbidden, (await Download(limited, url)).StatusCode);
+		Assert.Equal(HttpStatusCode.OK, (await Download(limited, new ReportsRepo().GetReportUrl("ChecklistDefects", data.ChecklistId, "checklist"))).StatusCode);
+		Assert.Equal(HttpStatusCode.Forbidden, (await Download(limited, new ReportsRepo().GetReportUrl("ChecklistDefects", data.LocationId, "building"))).StatusCode);
 	}
 }

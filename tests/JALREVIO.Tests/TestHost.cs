@@ -15,6 +15,9 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using SqlServerStandIn;
 
+// Program.Main sets Serilog's global bootstrap logger, which allows one started host at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace JALREVIO.Tests;
 
 /// <summary>

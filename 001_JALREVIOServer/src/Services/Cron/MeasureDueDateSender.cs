@@ -1,4 +1,5 @@
 using JALREVIO.Server.Data;
+using JALREVIO.Server.Identity;
 using JALREVIO.Server.Services.Emails;
 using JALREVIO.Shared.Entities;
 using Serilog;
@@ -12,13 +13,15 @@ public sealed class MeasureDueDateSender : IRunDaily
     private readonly IEmailer _emailer;
     private readonly IWebHostEnvironment _env;
     private readonly IConfiguration _configuration;
+    private readonly ITenantService _tenantService;
 
-    public MeasureDueDateSender(ApplicationDbContext ctx, IEmailer emailer, IWebHostEnvironment env, IConfiguration configuration)
+    public MeasureDueDateSender(ApplicationDbContext ctx, IEmailer emailer, IWebHostEnvironment env, IConfiguration configuration, ITenantService tenantService)
     {
         _ctx = ctx;
         _emailer = emailer;
         _env = env;
         _configuration = configuration;
+        _tenantService = tenantService;
     }
 
     public async Task Run(DateTime currentDate)
@@ -52,7 +55,9 @@ public sealed class MeasureDueDateSender : IRunDaily
 
         HashSet<string> alreadySent = new(alreadySentKeys);
 
-        string tenant = _ctx.TenantNo;
+        // The cron call is anonymous and carries no tenant claim, so the tenant comes from the
+        // tenant service, as in the signed-in requests that stored the files.
+        string tenant = _tenantService.GetTenantNo ?? "";
         string contentRoot = _env.ContentRootPath;
         // A missing DocumentsPath setting falls back to an empty string.
         string documents = _configuration.GetValue<string?>("DocumentsPath") ?? "";

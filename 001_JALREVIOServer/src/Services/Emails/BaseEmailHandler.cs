@@ -346,7 +346,7 @@ namespace JALREVIO.Server.Services.Emails
 			{
 				EventName = eventName,
 				Recipients = recipients,
-				SentDate = DateTime.Now,
+				SentDate = DateTime.UtcNow,
 				AdditionalInfo = additionalInfo
 			});
 

@@ -87,6 +87,25 @@ namespace JALREVIO.Client.Pages.Identities
             currentUserDeptId = principal.DepartmentId();
         }
 
+        /// <summary>
+        /// A new User instance (loaded data) takes the snapshot for the e-mail error and sets the
+        /// switch from its department; a new user of a department-bound administrator gets that
+        /// department, which the locked drop-down cannot change. The department row is shown once
+        /// departments exist.
+        /// </summary>
+        protected override void OnParametersSet()
+        {
+            if (!ReferenceEquals(User, loadedUser))
+            {
+                loadedUser = User;
+                loadedEmail = User.Email;
+                if (User.Id is null && currentUserDeptId.HasValue)
+                    User.DepartmentId = currentUserDeptId;
+                enableDepartmentChange = User.DepartmentId != null;
+            }
+            enableDepartment = AllDepartments.Any();
+        }
+
         private async Task onSubmit()
         {
             // Validates only rules outside any rule set, so warning rules never block saving here;
