@@ -1,13 +1,19 @@
 using System.Net;
 using System.Net.Http.Json;
+using System.Security.Claims;
+using Bunit;
+using FluentValidation;
 using JALREVIO.Client.Helpers;
+using JALREVIO.Client.Pages.Identities;
 using JALREVIO.Client.Repository;
 using JALREVIO.Server.Identity;
 using JALREVIO.Shared.DTOs;
 using JALREVIO.Shared.Entities;
 using JALREVIO.Shared.Others;
 using Microsoft.AspNetCore.Identity;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Radzen;
 
 namespace JALREVIO.Tests;
 
@@ -15,7 +21,6 @@ namespace JALREVIO.Tests;
 /// J3 change password, J5-J9 administration through the client's repositories over the running
 /// program, then the rules these jobs rest on (roles, department filter, validator rule sets, lockout).
 /// </summary>
-[Collection(nameof(AdministrationTests))]
 public class AdministrationTests(TestHost host) : IClassFixture<TestHost>
 {
 	HttpService Http(HttpClient client) => new(client, new AnonHttpClient(host.CreateClient()));
@@ -178,6 +183,41 @@ public class AdministrationTests(TestHost host) : IClassFixture<TestHost>
 	}
 
 	[Fact]
+	public async Task Department_bound_admin_creates_users_of_his_department_on_the_user_page()
+	{
+		var dept = await Db(async (db, _) => { var d = new Department { Description = "Bereich Ost" }; db.Add(d); await db.SaveChangesAsync(); return d.Id; });
+		var http = Http(await host.SignedInClient("ostadmin", dept, UserRoles.AdminRead, UserRoles.AdminWrite));
+		await using var page = new BunitContext();
+		page.JSInterop.Mode = JSRuntimeMode.Loose;
+		page.AddAuthorization().SetAuthorized("ostadmin").SetRoles(UserRoles.AdminWrite).SetClaims(new Claim("dept_id", dept.ToString()));
+		page.Services.AddSingleton<IHttpService>(http);
+		page.Services.AddSingleton<IIdentityRepo>(new IdentityRepo(http));
+		page.Services.AddSingleton<IValidator<ApplicationUserDTO>, ApplicationUserDTOValidator>();
+		page.Services.AddSingleton<PageHistoryState>();
+		page.Services.AddScoped<UnsavedChangesGuard>();
+		page.Services.AddScoped<JalrevioJs>();
+		page.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
+		page.Services.AddRadzenComponents();
+		var messages = new Messages();
+
+		// The locked department drop-down must already hold the admin's department.
+		var cut = page.Render<UserCreate>(p => p.AddCascadingValue("MessageBox", (IMessageBox)messages));
+		cut.WaitForAssertion(() => Assert.True(cut.FindAll("input").Count > 2));
+		cut.FindAll("input")[0].Change("ostnutzer");
+		await cut.FindAll("button").Single(b => b.TextContent.Contains("Speichern")).ClickAsync(new());
+
+		cut.WaitForAssertion(() => Assert.StartsWith("Der Benutzer wurde erstellt", Assert.Single(messages)));
+		Assert.Equal(dept, (await new IdentityRepo(http).GetAllUsers()).Single(u => u.Name == "ostnutzer").DepartmentId);
+	}
+
+	sealed class Messages : List<string>, IMessageBox
+	{
+		public Task Show(string message, string title = "Hinweis") { Add(message); return Task.CompletedTask; }
+		public Task<bool?> Confirm(string message, string title, ConfirmOptions opts) => Task.FromResult<bool?>(true);
+		public Task ShowImage(JALREVIO.Shared.FileEntries.FileEntry fileEntry) => Task.CompletedTask;
+	}
+
+	[Fact]
 	public async Task Department_bound_user_sees_persons_of_all_departments_but_changes_only_his_own()
 	{
 		var (own, other) = await Db(async (db, _) =>
@@ -215,7 +255,6 @@ public class AdministrationTests(TestHost host) : IClassFixture<TestHost>
 	}
 
 	/// <summary>Own host: the five failed sign-ins count against the login rate limit of 20 a minute.</summary>
-	[Collection(nameof(AdministrationTests))]
 	public class Lockout(TestHost host) : IClassFixture<TestHost>
 	{
 		[Fact]
