@@ -11,6 +11,7 @@ public class LocationIndexDTO
     public string? StreetAddress { get; set; }
     public string? ZipAddress { get; set; }
     public string? CityAddress { get; set; }
+    public string? Address { get; set; }
     public string? DepartmentDescription { get; set; }
     public string? ResponsibleDescription { get; set; }
     public string? Remark { get; set; }

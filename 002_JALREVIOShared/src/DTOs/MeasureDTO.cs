@@ -23,6 +23,8 @@ public class MeasureDTO : IId
     public MeasureProbabilityType? Probability { get; set; }
     public MeasureImpactType? Impact { get; set; }
     public MeasureRiskType? Risk { get; set; }
+    [JsonIgnore]
+    public string RiskDescription => Risk.GetDescription();
 
     public int? Scope { get; set; }
     public string? SubdivisionDescription { get; set; }

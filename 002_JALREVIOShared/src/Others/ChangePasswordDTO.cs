@@ -16,12 +16,12 @@ public class ChangePasswordDTO
 /// <summary>
 /// The rules are in no rule set: the page validates only rules outside rule sets, the server both.
 /// The new password must be given twice alike.
+/// Name has no rule: the page sets it only on submit, and the server compares it with the signed-in user.
 /// </summary>
 public class ChangePasswordDTOValidator : AbstractValidator<ChangePasswordDTO>
 {
     public ChangePasswordDTOValidator()
     {
-        RuleFor(Q=>Q.Name).NotEmpty().WithName("Name");
         RuleFor(Q=>Q.OldPassword).NotEmpty().WithName("Aktuelles Kennwort");
         RuleFor(Q=>Q.Password).NotEmpty().WithName("Neues Kennwort");
         RuleFor(Q=>Q.ConfirmPassword).NotEmpty().Equal(Q=>Q.Password)

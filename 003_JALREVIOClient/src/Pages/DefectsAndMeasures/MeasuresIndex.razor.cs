@@ -190,8 +190,9 @@ namespace JALREVIO.Client.Pages.DefectsAndMeasures
 					IsLoading = true;
 					await repo.Close(item.Id, dto);
 
-                    // The grid is reloaded only after a two-second pause following the close call.
+                    // The list is fetched again and the grid reloaded only after a two-second pause following the close call.
                     await Task.Delay(2000);
+                    items = await repo.GetAll();
 
                     IsLoading = false;
 					await Grid.Reload();

@@ -1,0 +1,235 @@
+using AngleSharp.Dom;
+using Bunit;
+using FluentValidation;
+using JALREVIO.Client.Helpers;
+using JALREVIO.Client.Pages.Checklists;
+using JALREVIO.Client.Pages.DefectsAndMeasures;
+using JALREVIO.Client.Pages.Effectiveness;
+using JALREVIO.Client.Repository;
+using JALREVIO.Shared.DTOs;
+using JALREVIO.Shared.Entities;
+using JALREVIO.Shared.Others;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Radzen;
+
+namespace JALREVIO.Tests;
+
+/// <summary>
+/// J13, J16 and J17 through the wizard pages as the user drives them (bUnit), with the client's real
+/// repositories and HttpService over the running program.
+/// </summary>
+[Collection(nameof(InspectionTests))]
+public class WizardTests(InspectionHost host) : IClassFixture<InspectionHost>
+{
+	[Fact]
+	public async Task J13_checklist_wizard_offers_the_testees_areas_and_saves_the_chosen_one()
+	{
+		var cat = await Catalogue.Seed(host);
+		await host.WithDb(async (db, _) =>
+		{
+			db.AddRange(new LocationsAreas { LocationId = cat.LocationId, AreaId = cat.AreaA, AreaSort = 1, AreaDescription = "Flucht- und Rettungswege" },
+				new LocationsAreas { LocationId = cat.LocationId, AreaId = cat.AreaB, AreaSort = 2, AreaDescription = "Büroarbeitsplätze" });
+			return await db.SaveChangesAsync();
+		});
+		var http = await Catalogue.Http(host, UserRoles.ChecklistsRead, UserRoles.ChecklistsWrite, UserRoles.MasterdataRead, UserRoles.PayingOfficesRead);
+		await using var page = Page(http, UserRoles.ChecklistsWrite);
+		var messages = new Messages();
+		var nav = page.Services.GetRequiredService<NavigationManager>();
+		nav.NavigateTo("checklists/create");
+		var created = nav.Uri;
+		var cut = page.Render<ChecklistCreate>(p => p.AddCascadingValue("MessageBox", (IMessageBox)messages));
+		cut.WaitForState(() => cut.FindComponents<Radzen.Blazor.RadzenDropDown<int>>().Any(d => ((IEnumerable<AreaScope>)d.Instance.Data).Any(x => x.Id == cat.ScopeId)) || messages.Count > 0, TimeSpan.FromSeconds(10));
+		Assert.Empty(messages);
+
+		// Type "Gebäude", then the building: its areas are offered, all ticked.
+		await Pick<int, AreaScope>(cut, x => x.Id == cat.ScopeId);
+		await Pick<int?, LocationSelectDTO>(cut, x => x.Id == cat.LocationId);
+		await cut.Find("button.rz-steps-next").ClickAsync(new());
+		cut.WaitForState(() => cut.FindAll("tr.rz-data-row").Count > 0, TimeSpan.FromSeconds(5));
+		var rows = cut.FindComponent<SelectableItemList<IncludedAreaDTO>>().FindAll("tr.rz-data-row");
+		Assert.Equal(["Flucht- und Rettungswege", "Büroarbeitsplätze"], rows.Select(r => r.TextContent.Trim()));
+		Assert.All(rows, r => Assert.Equal("true", r.QuerySelector(".rz-chkbox")!.GetAttribute("aria-checked")));
+
+		// Only the first area stays ticked; on to the participants and save.
+		await rows[1].QuerySelector(".rz-chkbox")!.ClickAsync(new());
+		await cut.Find("button.rz-steps-next").ClickAsync(new());
+		await cut.FindAll("button").Single(b => b.TextContent.Contains("Speichern")).ClickAsync(new());
+		cut.WaitForState(() => nav.Uri != created || messages.Count > 0, TimeSpan.FromSeconds(10));
+		Assert.Empty(messages);
+
+		var repo = new ChecklistsRepo(http);
+		var saved = await repo.GetCheckpoints((await repo.GetList()).Single(x => x.TesteeDescription == cat.Testee).Id);
+		Assert.Equal([cat.AreaA], saved.Areas.Select(x => x.AreaId));
+		Assert.Equal(["1.1", "1.2"], saved.Checkpoints.Select(x => x.No));
+	}
+
+	[Fact]
+	public async Task J16_close_dialog_fills_the_close_data_and_the_page_defines_the_measure()
+	{
+		var cat = await Catalogue.Seed(host);
+		var http = await Catalogue.Http(host, UserRoles.MeasuresRead, UserRoles.MeasuresWrite, UserRoles.MasterdataRead);
+		var repo = new MeasuresRepo(http);
+		await repo.Create(new MeasureDTO { Measurement = "Fluchtwege freiräumen", TargetDate = DateTime.Today, TesteeDescription = cat.Testee, ResponsibleId = cat.PersonId });
+		var id = (await repo.GetAll()).Single(x => x.TesteeDescription == cat.Testee).Id;
+		await using var page = Page(http, UserRoles.MeasuresRead, UserRoles.MeasuresWrite);
+		var messages = new Messages();
+		var dialogs = page.Render<Radzen.Blazor.RadzenDialog>();
+		var cut = page.Render<MeasuresIndex>(p => p.AddCascadingValue("MessageBox", (IMessageBox)messages));
+		cut.WaitForState(() => cut.Markup.Contains(cat.Testee) || messages.Count > 0, TimeSpan.FromSeconds(10));
+		Assert.Empty(messages);
+
+		// The row's detail holds "Abschließen"; the dialog opens over the page.
+		await cut.FindAll("tr.rz-data-row").Single(r => r.TextContent.Contains(cat.Testee)).QuerySelector(".rz-row-toggler")!.ClickAsync(new());
+		IElement CloseButton() => cut.FindAll("button").Single(b => b.TextContent == "Abschließen");
+		void Opened() => dialogs.WaitForState(() => dialogs.Markup.Contains("value=\"pruefer\""), TimeSpan.FromSeconds(10));
+
+		// Cancelled: nothing is sent.
+		var closing = CloseButton().ClickAsync(new());
+		Opened();
+		await dialogs.FindAll("button").Single(b => b.TextContent == "Abbrechen").ClickAsync(new());
+		await closing.WaitAsync(TimeSpan.FromSeconds(10));
+		Assert.Equal(MeasureState.Initial, (await repo.GetById(id)).State);
+
+		// Filled in and closed: the page sends the dialog's data.
+		closing = CloseButton().ClickAsync(new());
+		Opened();
+		dialogs.Find("textarea").Change("Fluchtweg geräumt");
+		await dialogs.Find("form").SubmitAsync();
+		await closing.WaitAsync(TimeSpan.FromSeconds(10));
+		Assert.Empty(messages);
+		var measure = await repo.GetById(id);
+		Assert.Equal((MeasureState.Defined, "Fluchtweg geräumt", DateTime.Today), (measure.State, measure.FinishedRemark, measure.FinishedDate?.Date));
+	}
+
+	[Fact]
+	public async Task J16_measure_wizard_takes_the_defects_handed_over_and_links_the_ticked_ones()
+	{
+		var cat = await Catalogue.Seed(host);
+		var defects = await DefectsOf(cat);
+		var http = await Catalogue.Http(host, UserRoles.MeasuresRead, UserRoles.MeasuresWrite, UserRoles.MasterdataRead);
+		await using var page = Page(http, UserRoles.MeasuresWrite);
+		var messages = new Messages();
+		// As the defect list hands over its ticked rows.
+		defects.ForEach(x => x.Selected = true);
+		page.Services.GetRequiredService<LocalRepo>()["DefectsToMeasure"] = defects;
+		var nav = page.Services.GetRequiredService<NavigationManager>();
+		var cut = page.Render<MeasureCreate>(p => p.AddCascadingValue("MessageBox", (IMessageBox)messages));
+		cut.WaitForState(() => cut.FindAll("tr.rz-data-row").Count == 2 || messages.Count > 0, TimeSpan.FromSeconds(10));
+		Assert.Empty(messages);
+
+		// Untick the defect of checkpoint 1.2, go to the measure step, take the default text and save.
+		await cut.FindAll("tr.rz-data-row").Single(r => r.TextContent.Contains("Sind die Fluchtwege frei?")).QuerySelector(".rz-chkbox")!.ClickAsync(new());
+		for (var step = 1; step <= 3; step++)
+			await cut.Find("button.rz-steps-next").ClickAsync(new());
+		await cut.FindAll("button").Single(b => b.TextContent == "Vorgabe übernehmen").ClickAsync(new());
+		await cut.FindAll("button").Single(b => b.TextContent.Contains("Speichern")).ClickAsync(new());
+		cut.WaitForState(() => nav.Uri.EndsWith("/measures") || messages.Count > 0, TimeSpan.FromSeconds(10));
+		Assert.Empty(messages);
+
+		var repo = new MeasuresRepo(http);
+		var measure = await repo.GetById((await repo.GetAll()).Single(x => x.TesteeDescription == cat.Testee).Id);
+		Assert.Equal(("Mangel beseitigen", cat.ScopeId), (measure.Measurement, measure.Scope));
+		var states = (await new DefectsRepo(await Catalogue.Http(host, UserRoles.DefectsRead)).GetAll()).Where(x => x.TesteeDescription == cat.Testee);
+		Assert.Equal(["1.1 Measure", "1.2 New"], states.OrderBy(x => x.CheckpointNo).Select(x => $"{x.CheckpointNo} {x.State}"));
+	}
+
+	[Fact]
+	public async Task J17_effectiveness_wizard_takes_the_measures_handed_over_and_checks_the_ticked_ones()
+	{
+		var cat = await Catalogue.Seed(host);
+		var measures = new MeasuresRepo(await Catalogue.Http(host, UserRoles.MeasuresRead, UserRoles.MeasuresWrite));
+		foreach (var defect in await DefectsOf(cat))
+		{
+			defect.Selected = true;
+			await measures.Create(new MeasureDTO { Measurement = $"Maßnahme {defect.CheckpointNo}", TargetDate = DateTime.Today, Scope = cat.ScopeId, TesteeDescription = cat.Testee, DefectDTOs = [defect] });
+		}
+		var closed = (await measures.GetAll()).Where(x => x.TesteeDescription == cat.Testee).OrderBy(x => x.Measurement).ToList();
+		foreach (var m in closed)
+			await measures.Close(m.Id, new MeasureCloseDTO { FinishedDate = DateTime.Today });
+		var http = await Catalogue.Http(host, UserRoles.EffectivenessRead, UserRoles.EffectivenessWrite, UserRoles.MasterdataRead);
+		await using var page = Page(http, UserRoles.EffectivenessWrite);
+		var messages = new Messages();
+		// As the measure list (effectiveness mode) hands over its ticked rows.
+		var picked = (await measures.GetForEffectiveness()).Where(x => x.TesteeDescription == cat.Testee).ToList();
+		picked.ForEach(x => x.Selected = true);
+		page.Services.GetRequiredService<LocalRepo>()["MeasuresToEffectiveness"] = picked;
+		var nav = page.Services.GetRequiredService<NavigationManager>();
+		var cut = page.Render<EffectivenessCreate>(p => p.AddCascadingValue("MessageBox", (IMessageBox)messages));
+		cut.WaitForState(() => cut.FindAll("tr.rz-data-row").Count == 2 || messages.Count > 0, TimeSpan.FromSeconds(10));
+		Assert.Empty(messages);
+
+		// Untick the second measure, note a remark on the general step and save (the confirmation is answered yes).
+		await cut.FindAll("tr.rz-data-row").Single(r => r.TextContent.Contains("Maßnahme 1.2")).QuerySelector(".rz-chkbox")!.ClickAsync(new());
+		await cut.Find("button.rz-steps-next").ClickAsync(new());
+		cut.Find("textarea").Change("Begehung ohne Befund");
+		await cut.FindAll("button").Single(b => b.TextContent.Contains("Speichern")).ClickAsync(new());
+		cut.WaitForState(() => nav.Uri.EndsWith("/effectiveness") || messages.Count > 0, TimeSpan.FromSeconds(10));
+		Assert.Empty(messages);
+
+		var repo = new EffectivenessRepo(http);
+		var check = await repo.GetById((await repo.GetAll()).Single(x => x.MeasuresTesteeDescription == cat.Testee).Id);
+		Assert.Equal(("Begehung ohne Befund", cat.ScopeId), (check.Remark, check.MeasuresScope));
+		var all = await measures.GetAll();
+		Assert.Equal([$"Effective:{check.Id}", "Defined:"], closed.Select(m => all.Single(x => x.Id == m.Id)).Select(m => $"{m.State}:{m.EffectivenessId}"));
+	}
+
+	/// <summary>The defects of a closed checklist over area A with both checkpoints failed.</summary>
+	private async Task<List<DefectDTO>> DefectsOf(Catalogue cat)
+	{
+		var http = await Catalogue.Http(host, UserRoles.ChecklistsRead, UserRoles.ChecklistsWrite, UserRoles.DefectsRead);
+		var checklists = new ChecklistsRepo(http);
+		await checklists.Create(cat.NewChecklist(cat.AreaA));
+		var id = (await checklists.GetList()).Single(x => x.TesteeDescription == cat.Testee).Id;
+		var work = await checklists.GetCheckpoints(id);
+		work.Checkpoints.ForEach(x => x.Response = ResponseType.Fail);
+		await checklists.UpdateCheckpoints(work);
+		await checklists.Close(id);
+		return [.. (await new DefectsRepo(http).GetAll()).Where(x => x.TesteeDescription == cat.Testee)];
+	}
+
+	/// <summary>Picks the item of the page's drop-down over TItem as the user does: a click on its entry.</summary>
+	private static async Task Pick<TValue, TItem>(IRenderedComponent<IComponent> cut, Func<TItem, bool> which)
+	{
+		var dropDown = cut.FindComponents<Radzen.Blazor.RadzenDropDown<TValue>>().Single(d => d.Instance.Data is IEnumerable<TItem>);
+		var index = ((IEnumerable<TItem>)dropDown.Instance.Data).ToList().FindIndex(x => which(x));
+		await dropDown.FindAll("li.rz-dropdown-item")[index].ClickAsync(new());
+	}
+
+	/// <summary>A page context with the client's services as its Program wires them, over the given signed-in HttpService.</summary>
+	private static BunitContext Page(HttpService http, params string[] roles)
+	{
+		var page = new BunitContext();
+		page.JSInterop.Mode = JSRuntimeMode.Loose;
+		page.JSInterop.SetupModule("./js/jalrevio.js").Mode = JSRuntimeMode.Loose;
+		page.AddAuthorization().SetAuthorized("pruefer").SetRoles(roles);
+		var s = page.Services;
+		s.AddRadzenComponents();
+		s.AddSingleton<IHttpService>(http);
+		s.AddScoped<LocalRepo>();
+		// The repositories under all their contracts (some contracts are internal to the client).
+		foreach (var repo in new[] { typeof(ChecklistsRepo), typeof(PersonsRepo), typeof(MemberRolesRepo), typeof(SubdivisionsRepo), typeof(DefectsRepo),
+			typeof(MeasuresRepo), typeof(IdentityRepo), typeof(ReportsRepo), typeof(ExcelExportsRepo), typeof(PayingOfficeRepo), typeof(LocationsRepo),
+			typeof(CompaniesRepo), typeof(EffectivenessRepo), typeof(FileRepo) })
+			foreach (var contract in repo.GetInterfaces())
+				s.AddScoped(contract, repo);
+		s.AddSingleton<IValidator<ChecklistDTO>, ChecklistDTOValidator>();
+		s.AddSingleton<IValidator<MeasureDTO>, MeasureDTOValidator>();
+		s.AddSingleton<IValidator<MeasureCloseDTO>, MeasureCloseDTOValidator>();
+		s.AddSingleton<IValidator<EffectivenessDTO>, EffectivenessDTOValidator>();
+		s.AddSingleton<PageHistoryState>();
+		s.AddScoped<UnsavedChangesGuard>();
+		s.AddScoped<JalrevioJs>();
+		s.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
+		return page;
+	}
+
+	/// <summary>The page's message box: records what would be shown and answers yes.</summary>
+	private sealed class Messages : List<string>, IMessageBox
+	{
+		public Task Show(string message, string title = "Hinweis") { Add(message); return Task.CompletedTask; }
+		public Task<bool?> Confirm(string message, string title, ConfirmOptions opts) => Task.FromResult<bool?>(true);
+		public Task ShowImage(JALREVIO.Shared.FileEntries.FileEntry fileEntry) => Task.CompletedTask;
+	}
+}
