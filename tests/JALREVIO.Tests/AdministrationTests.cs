@@ -187,17 +187,7 @@ public class AdministrationTests(TestHost host) : IClassFixture<TestHost>
 	{
 		var dept = await Db(async (db, _) => { var d = new Department { Description = "Bereich Ost" }; db.Add(d); await db.SaveChangesAsync(); return d.Id; });
 		var http = Http(await host.SignedInClient("ostadmin", dept, UserRoles.AdminRead, UserRoles.AdminWrite));
-		await using var page = new BunitContext();
-		page.JSInterop.Mode = JSRuntimeMode.Loose;
-		page.AddAuthorization().SetAuthorized("ostadmin").SetRoles(UserRoles.AdminWrite).SetClaims(new Claim("dept_id", dept.ToString()));
-		page.Services.AddSingleton<IHttpService>(http);
-		page.Services.AddSingleton<IIdentityRepo>(new IdentityRepo(http));
-		page.Services.AddSingleton<IValidator<ApplicationUserDTO>, ApplicationUserDTOValidator>();
-		page.Services.AddSingleton<PageHistoryState>();
-		page.Services.AddScoped<UnsavedChangesGuard>();
-		page.Services.AddScoped<JalrevioJs>();
-		page.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
-		page.Services.AddRadzenComponents();
+		await using var page = ClientPage.Create(http, "ostadmin", [UserRoles.AdminWrite], new Claim("dept_id", dept.ToString()));
 		var messages = new Messages();
 
 		// The locked department drop-down must already hold the admin's department.
@@ -208,13 +198,6 @@ public class AdministrationTests(TestHost host) : IClassFixture<TestHost>
 
 		cut.WaitForAssertion(() => Assert.StartsWith("Der Benutzer wurde erstellt", Assert.Single(messages)));
 		Assert.Equal(dept, (await new IdentityRepo(http).GetAllUsers()).Single(u => u.Name == "ostnutzer").DepartmentId);
-	}
-
-	sealed class Messages : List<string>, IMessageBox
-	{
-		public Task Show(string message, string title = "Hinweis") { Add(message); return Task.CompletedTask; }
-		public Task<bool?> Confirm(string message, string title, ConfirmOptions opts) => Task.FromResult<bool?>(true);
-		public Task ShowImage(JALREVIO.Shared.FileEntries.FileEntry fileEntry) => Task.CompletedTask;
 	}
 
 	[Fact]

@@ -133,18 +133,7 @@ public class InspectionTests(InspectionHost host) : IClassFixture<InspectionHost
 		await repo.UpdateCheckpoints(work);
 
 		// The page ChecklistWork with the real repositories: open sub-area D (the link in checkpoint 1.2), then save.
-		await using var page = new Bunit.BunitContext();
-		page.JSInterop.Mode = Bunit.JSRuntimeMode.Loose;
-		page.JSInterop.SetupModule("./js/jalrevio.js").Mode = Bunit.JSRuntimeMode.Loose;
-		page.AddAuthorization().SetAuthorized("pruefer").SetRoles(UserRoles.ChecklistsWrite);
-		page.Services.AddRadzenComponents();
-		page.Services.AddSingleton<IHttpService>(http);
-		page.Services.AddSingleton<IChecklistsRepo>(repo);
-		page.Services.AddSingleton<IFileRepo>(new FileRepo(http));
-		page.Services.AddSingleton<PageHistoryState>();
-		page.Services.AddScoped<UnsavedChangesGuard>();
-		page.Services.AddScoped<JalrevioJs>();
-		page.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
+		await using var page = ClientPage.Create(http, "pruefer", [UserRoles.ChecklistsWrite]);
 		var messages = new Messages();
 		var nav = page.Services.GetRequiredService<NavigationManager>();
 		nav.NavigateTo($"checklists/work/{id}");
@@ -162,14 +151,6 @@ public class InspectionTests(InspectionHost host) : IClassFixture<InspectionHost
 		Assert.True(parent.Locked);
 		Assert.Null(parent.Response);
 		Assert.Equal((3, 1, 2), (work.CntAll, work.CntOk, work.CntAllAreas));
-	}
-
-	/// <summary>The page's message box: records what would be shown.</summary>
-	private sealed class Messages : List<string>, IMessageBox
-	{
-		public Task Show(string message, string title = "Hinweis") { Add(message); return Task.CompletedTask; }
-		public Task<bool?> Confirm(string message, string title, Radzen.ConfirmOptions opts) { Add(message); return Task.FromResult<bool?>(true); }
-		public Task ShowImage(FileEntry fileEntry) => Task.CompletedTask;
 	}
 
 	[Fact]

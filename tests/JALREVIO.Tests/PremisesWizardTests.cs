@@ -61,30 +61,6 @@ public class PremisesWizardTests(PremisesTests.Host host) : IClassFixture<Premis
 		return new HttpService(client, new AnonHttpClient(client));
 	}
 
-	/// <summary>A bUnit context with the client's services as Program.cs registers them, over the given connection.</summary>
-	private static BunitContext Context(HttpService http, params string[] roles)
-	{
-		var page = new BunitContext();
-		page.JSInterop.Mode = JSRuntimeMode.Loose;
-		page.JSInterop.SetupModule("./js/jalrevio.js").Mode = JSRuntimeMode.Loose;
-		page.AddAuthorization().SetAuthorized("objektpflege").SetRoles(roles);
-		page.Services.AddRadzenComponents();
-		page.Services.AddSingleton<IHttpService>(http);
-		// Some repository interfaces are internal to the client: each repository is registered under its own interfaces.
-		foreach (var repo in new[] { typeof(LocationsRepo), typeof(PayingOfficeRepo), typeof(CompaniesRepo), typeof(PersonsRepo),
-			typeof(IdentityRepo), typeof(MemberRolesRepo), typeof(FileRepo), typeof(ReportsRepo) })
-			foreach (var contract in repo.GetInterfaces().Where(i => !i.IsGenericType))
-				page.Services.AddScoped(contract, repo);
-		page.Services.AddSingleton<IValidator<LocationDTO>, LocationDTOValidator>();
-		page.Services.AddSingleton<IValidator<PayingOfficeDTO>, PayingOfficeDTOValidator>();
-		page.Services.AddSingleton<IValidator<CompanyDTO>, CompanyDTOValidator>();
-		page.Services.AddSingleton<PageHistoryState>();
-		page.Services.AddScoped<UnsavedChangesGuard>();
-		page.Services.AddScoped<JalrevioJs>();
-		page.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
-		return page;
-	}
-
 	/// <summary>The switch in the row of a wizard step that shows the given text.</summary>
 	private static IElement Switch(IRenderedComponent<IComponent> cut, string text)
 		=> cut.FindAll("div.row").Last(r => r.QuerySelector(".rz-switch") is not null && r.TextContent.Trim() == text).QuerySelector(".rz-switch")!;
@@ -98,7 +74,7 @@ public class PremisesWizardTests(PremisesTests.Host host) : IClassFixture<Premis
 	public async Task J11_location_wizard_locks_a_child_while_its_parent_is_off_and_saves_the_building_with_its_areas()
 	{
 		var http = await Http();
-		await using var page = Context(http, UserRoles.PayingOfficesWrite, UserRoles.MasterdataWrite);
+		await using var page = ClientPage.Create(http, "objektpflege", [UserRoles.PayingOfficesWrite, UserRoles.MasterdataWrite]);
 		var messages = new Messages();
 		page.Services.GetRequiredService<NavigationManager>().NavigateTo("locations/create");
 		var cut = page.Render<LocationCreate>(p => p.AddCascadingValue("MessageBox", (IMessageBox)messages));
@@ -139,7 +115,7 @@ public class PremisesWizardTests(PremisesTests.Host host) : IClassFixture<Premis
 	{
 		var http = await Http();
 		var location = await new LocationsRepo(http).Create(new LocationDTO { Description = "Filiale Rathausplatz", HasPayingOffice = true });
-		await using var page = Context(http, UserRoles.PayingOfficesWrite, UserRoles.MasterdataWrite);
+		await using var page = ClientPage.Create(http, "objektpflege", [UserRoles.PayingOfficesWrite, UserRoles.MasterdataWrite]);
 		var messages = new Messages();
 		var nav = page.Services.GetRequiredService<NavigationManager>();
 		nav.NavigateTo($"payingoffices/locationedit/{location.Id}");
@@ -177,7 +153,7 @@ public class PremisesWizardTests(PremisesTests.Host host) : IClassFixture<Premis
 	public async Task J10_company_wizard_saves_the_chosen_categories_and_not_without_a_name()
 	{
 		var http = await Http();
-		await using var page = Context(http, UserRoles.MasterdataWrite);
+		await using var page = ClientPage.Create(http, "objektpflege", [UserRoles.MasterdataWrite]);
 		var messages = new Messages();
 		var nav = page.Services.GetRequiredService<NavigationManager>();
 		nav.NavigateTo("companies");
@@ -203,11 +179,4 @@ public class PremisesWizardTests(PremisesTests.Host host) : IClassFixture<Premis
 		Assert.Equal([20, 21, 22], saved.IncludedAreas.Select(x => x.Id).Order());
 	}
 
-	/// <summary>The page's message box: records what would be shown.</summary>
-	private sealed class Messages : List<string>, IMessageBox
-	{
-		public Task Show(string message, string title = "Hinweis") { Add(message); return Task.CompletedTask; }
-		public Task<bool?> Confirm(string message, string title, ConfirmOptions opts) { Add(message); return Task.FromResult<bool?>(true); }
-		public Task ShowImage(FileEntry fileEntry) => Task.CompletedTask;
-	}
 }

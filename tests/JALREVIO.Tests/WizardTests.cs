@@ -34,7 +34,7 @@ public class WizardTests(InspectionHost host) : IClassFixture<InspectionHost>
 			return await db.SaveChangesAsync();
 		});
 		var http = await Catalogue.Http(host, UserRoles.ChecklistsRead, UserRoles.ChecklistsWrite, UserRoles.MasterdataRead, UserRoles.PayingOfficesRead);
-		await using var page = Page(http, UserRoles.ChecklistsWrite);
+		await using var page = ClientPage.Create(http, "pruefer", [UserRoles.ChecklistsWrite]);
 		var messages = new Messages();
 		var nav = page.Services.GetRequiredService<NavigationManager>();
 		nav.NavigateTo("checklists/create");
@@ -73,7 +73,7 @@ public class WizardTests(InspectionHost host) : IClassFixture<InspectionHost>
 		var repo = new MeasuresRepo(http);
 		await repo.Create(new MeasureDTO { Measurement = "Fluchtwege freiräumen", TargetDate = DateTime.Today, TesteeDescription = cat.Testee, ResponsibleId = cat.PersonId });
 		var id = (await repo.GetAll()).Single(x => x.TesteeDescription == cat.Testee).Id;
-		await using var page = Page(http, UserRoles.MeasuresRead, UserRoles.MeasuresWrite);
+		await using var page = ClientPage.Create(http, "pruefer", [UserRoles.MeasuresRead, UserRoles.MeasuresWrite]);
 		var messages = new Messages();
 		var dialogs = page.Render<Radzen.Blazor.RadzenDialog>();
 		var cut = page.Render<MeasuresIndex>(p => p.AddCascadingValue("MessageBox", (IMessageBox)messages));
@@ -109,7 +109,7 @@ public class WizardTests(InspectionHost host) : IClassFixture<InspectionHost>
 		var cat = await Catalogue.Seed(host);
 		var defects = await DefectsOf(cat);
 		var http = await Catalogue.Http(host, UserRoles.MeasuresRead, UserRoles.MeasuresWrite, UserRoles.MasterdataRead);
-		await using var page = Page(http, UserRoles.MeasuresWrite);
+		await using var page = ClientPage.Create(http, "pruefer", [UserRoles.MeasuresWrite]);
 		var messages = new Messages();
 		// As the defect list hands over its ticked rows.
 		defects.ForEach(x => x.Selected = true);
@@ -149,7 +149,7 @@ public class WizardTests(InspectionHost host) : IClassFixture<InspectionHost>
 		foreach (var m in closed)
 			await measures.Close(m.Id, new MeasureCloseDTO { FinishedDate = DateTime.Today });
 		var http = await Catalogue.Http(host, UserRoles.EffectivenessRead, UserRoles.EffectivenessWrite, UserRoles.MasterdataRead);
-		await using var page = Page(http, UserRoles.EffectivenessWrite);
+		await using var page = ClientPage.Create(http, "pruefer", [UserRoles.EffectivenessWrite]);
 		var messages = new Messages();
 		// As the measure list (effectiveness mode) hands over its ticked rows.
 		var picked = (await measures.GetForEffectiveness()).Where(x => x.TesteeDescription == cat.Testee).ToList();
@@ -197,39 +197,4 @@ public class WizardTests(InspectionHost host) : IClassFixture<InspectionHost>
 		await dropDown.FindAll("li.rz-dropdown-item")[index].ClickAsync(new());
 	}
 
-	/// <summary>A page context with the client's services as its Program wires them, over the given signed-in HttpService.</summary>
-	private static BunitContext Page(HttpService http, params string[] roles)
-	{
-		var page = new BunitContext();
-		page.JSInterop.Mode = JSRuntimeMode.Loose;
-		page.JSInterop.SetupModule("./js/jalrevio.js").Mode = JSRuntimeMode.Loose;
-		page.AddAuthorization().SetAuthorized("pruefer").SetRoles(roles);
-		var s = page.Services;
-		s.AddRadzenComponents();
-		s.AddSingleton<IHttpService>(http);
-		s.AddScoped<LocalRepo>();
-		// The repositories under all their contracts (some contracts are internal to the client).
-		foreach (var repo in new[] { typeof(ChecklistsRepo), typeof(PersonsRepo), typeof(MemberRolesRepo), typeof(SubdivisionsRepo), typeof(DefectsRepo),
-			typeof(MeasuresRepo), typeof(IdentityRepo), typeof(ReportsRepo), typeof(ExcelExportsRepo), typeof(PayingOfficeRepo), typeof(LocationsRepo),
-			typeof(CompaniesRepo), typeof(EffectivenessRepo), typeof(FileRepo) })
-			foreach (var contract in repo.GetInterfaces())
-				s.AddScoped(contract, repo);
-		s.AddSingleton<IValidator<ChecklistDTO>, ChecklistDTOValidator>();
-		s.AddSingleton<IValidator<MeasureDTO>, MeasureDTOValidator>();
-		s.AddSingleton<IValidator<MeasureCloseDTO>, MeasureCloseDTOValidator>();
-		s.AddSingleton<IValidator<EffectivenessDTO>, EffectivenessDTOValidator>();
-		s.AddSingleton<PageHistoryState>();
-		s.AddScoped<UnsavedChangesGuard>();
-		s.AddScoped<JalrevioJs>();
-		s.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
-		return page;
-	}
-
-	/// <summary>The page's message box: records what would be shown and answers yes.</summary>
-	private sealed class Messages : List<string>, IMessageBox
-	{
-		public Task Show(string message, string title = "Hinweis") { Add(message); return Task.CompletedTask; }
-		public Task<bool?> Confirm(string message, string title, ConfirmOptions opts) => Task.FromResult<bool?>(true);
-		public Task ShowImage(JALREVIO.Shared.FileEntries.FileEntry fileEntry) => Task.CompletedTask;
-	}
 }
