@@ -26,23 +26,35 @@ internal static partial class TSql
 
 	/// <summary>
 	/// isnull(a, b) becomes SQLite's ifnull(a, b) (isnull is a keyword in SQLite's grammar, so no function of
-	/// that name can be called); SET IDENTITY_INSERT x ON|OFF is dropped, since SQLite stores explicit ids anyway.
+	/// that name can be called); SET IDENTITY_INSERT x ON|OFF is dropped, since SQLite stores explicit ids anyway;
+	/// a + next to a string literal joins strings in T-SQL and becomes SQLite's ||.
 	/// Returns "" when nothing is left to run.
 	/// </summary>
 	public static string Rewrite(string sql)
 	{
 		var masked = Mask(sql);
 		var text = new StringBuilder(sql);
-		foreach (Match m in IsNullCall().Matches(masked))
+		var edits = IsNullCall().Matches(masked).Select(m => (m.Index, m.Length, Value: "ifnull"))
+			.Concat(IdentityInsert().Matches(masked).Select(m => (m.Index, m.Length, Value: "")))
+			.Concat(Enumerable.Range(0, masked.Length)
+				.Where(i => masked[i] == '+' && (NextToLiteral(sql, masked, i, -1) || NextToLiteral(sql, masked, i, 1)))
+				.Select(i => (Index: i, Length: 1, Value: "||")));
+		foreach (var (index, length, value) in edits.OrderByDescending(e => e.Index))
 		{
-			text.Remove(m.Index, m.Length).Insert(m.Index, "ifnull");
-		}
-		foreach (Match m in IdentityInsert().Matches(masked).Reverse())
-		{
-			text.Remove(m.Index, m.Length);
+			text.Remove(index, length).Insert(index, value);
 		}
 		var result = text.ToString();
 		return result.All(c => char.IsWhiteSpace(c) || c == ';') ? "" : result;
+	}
+
+	/// <summary>
+	/// Whether the first character that is no white space, going from position i in the given direction, is the
+	/// quote of a string literal (a quote that the mask blanked).
+	/// </summary>
+	private static bool NextToLiteral(string sql, string masked, int i, int step)
+	{
+		do i += step; while (i >= 0 && i < sql.Length && char.IsWhiteSpace(sql[i]));
+		return i >= 0 && i < sql.Length && sql[i] == '\'' && masked[i] != '\'';
 	}
 
 	/// <summary>

@@ -64,14 +64,18 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 					new Area { Id = 20, Version = "01.03", No = "20", Description = "Betriebsärztliche Betreuung", Scope = 2, Sort = 5 },
 					new Area { Id = 21, Version = "01.03", No = "21", Description = "Erste Hilfe", Scope = 2, Sort = 6 },
 					new Area { Id = 31, Version = "01.03", No = "31", Description = "Schalterraum", Scope = 3, Sort = 7 },
-					new Area { Id = 32, Version = "01.03", No = "32", Description = "Cash-Center", Scope = 3, Sort = 8 });
+					new Area { Id = 32, Version = "01.03", No = "32", Description = "Cash-Center", Scope = 3, Sort = 8 },
+					new Area { Id = 33, Version = "01.03", No = "33", Description = "SB-Bereich", Scope = 3, Sort = 9 },
+					new Area { Id = 34, Version = "01.03", No = "34", Description = "Geldautomat", Scope = 3, Sort = 10 });
 				db.Categories.AddRange(
 					new Category { Id = 100, Version = "01.03", Description = "Brandmeldeanlage", Type = CategoryTypes.FireProtection, ForLocations = true, AreaId = 10 },
 					new Category { Id = 101, Version = "01.03", Description = "Aufzug", Type = CategoryTypes.Facility, ForLocations = true, AreaId = 12 },
 					new Category { Id = 200, Version = "01.03", Description = "Betriebsarzt", Type = CategoryTypes.Function, ForCompanies = true, AreaId = 20 });
 				db.PayingOfficePropertyCatalog.AddRange(
 					new PayingOfficeProperty { Id = 300, Version = "01.03", No = "1", Type = PayingOfficePropertyTypes.Fixed, Description = "Schalter", AreaId = 31, Sort = 1 },
-					new PayingOfficeProperty { Id = 301, Version = "01.03", No = "32", Type = PayingOfficePropertyTypes.Option, Description = "Cash-Center", AreaId = 32, Sort = 2 });
+					new PayingOfficeProperty { Id = 301, Version = "01.03", No = "32", Type = PayingOfficePropertyTypes.Option, Description = "Cash-Center", AreaId = 32, Sort = 2 },
+					new PayingOfficeProperty { Id = 302, Version = "01.03", No = "2.1", Type = PayingOfficePropertyTypes.Option, Description = "SB-Bereich", AreaId = 33, Sort = 3 },
+					new PayingOfficeProperty { Id = 303, Version = "01.03", No = "2.1.1", Parents = "2.1", Type = PayingOfficePropertyTypes.Option, Description = "Geldautomat", AreaId = 34, Sort = 4 });
 				return await db.SaveChangesAsync();
 			});
 			return await SignedInClient("Objektpflege", null, "MasterdataRead", "MasterdataWrite", "PayingOfficesRead", "PayingOfficesWrite");
@@ -179,10 +183,10 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 		// Edit by building: with no office yet the building's data and the catalogue come back.
 		var po = await repo.GetByLocationId(second.Id);
 		Assert.Equal((0, "Filiale Rathaus"), (po.Id, po.Description));
-		Assert.Equal([300, 301], po.Properties.Select(p => p.Id).Order());
+		Assert.Equal([300, 301, 302, 303], po.Properties.Select(p => p.Id).Order());
 		await repo.Create(po);
 		await repo.Create(await repo.GetByLocationId(first.Id));
-		Assert.Equal([300, 301], (await repo.GetEmpty()).Properties.Select(p => p.Id).Order());
+		Assert.Equal([300, 301, 302, 303], (await repo.GetEmpty()).Properties.Select(p => p.Id).Order());
 
 		var list = await repo.GetList();
 		var item = list.Single(x => x.LocationId == first.Id);
@@ -250,6 +254,27 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 		company.CompaniesCategories = [new CompaniesCategories { CompanyId = 1, CategoryId = 200 }];
 		await companies.Update(company);
 		Assert.Equal(new[] { 20, 21 }, Ids((await companies.GetById(1)).IncludedAreas));
+	}
+
+	[Fact]
+	public async Task Paying_office_gets_the_area_of_a_selected_child_property_only_under_its_selected_parent()
+	{
+		var client = await host.Writer();
+		var repo = new PayingOfficeRepo(Service(client));
+		var loc = await NewLocation(client, "Filiale Markt");
+		async Task<int[]> Save(bool parent, bool child)
+		{
+			var po = await repo.GetByLocationId(loc.Id);
+			po.Properties.Single(p => p.Id == 302).Selected = parent;
+			po.Properties.Single(p => p.Id == 303).Selected = child;
+			if (po.Id == 0) await repo.Create(po); else await repo.Update(po);
+			var id = (await repo.GetByLocationId(loc.Id)).Id;
+			return await host.WithDb(async (db, _) => await db.PayingOfficesAreas.Where(x => x.PayingOfficeId == id).Select(x => x.AreaId).Order().ToArrayAsync());
+		}
+
+		Assert.Equal(new[] { 31, 32 }, await Save(parent: false, child: true));
+		Assert.Equal(new[] { 31, 32, 33, 34 }, await Save(parent: true, child: true));
+		Assert.Equal(new[] { 31, 32, 33 }, await Save(parent: true, child: false));
 	}
 
 	[Fact]
