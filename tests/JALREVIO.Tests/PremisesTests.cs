@@ -65,8 +65,8 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 					new Area { Id = 21, Version = "01.03", No = "21", Description = "Erste Hilfe", Scope = 2, Sort = 6 },
 					new Area { Id = 31, Version = "01.03", No = "31", Description = "Schalterraum", Scope = 3, Sort = 7 },
 					new Area { Id = 32, Version = "01.03", No = "32", Description = "Cash-Center", Scope = 3, Sort = 8 },
-					new Area { Id = 33, Version = "01.03", No = "33", Description = "SB-Bereich", Scope = 3, Sort = 9 },
-					new Area { Id = 34, Version = "01.03", No = "34", Description = "Geldautomat", Scope = 3, Sort = 10 });
+					new Area { Id = 35, Version = "01.03", No = "35", Description = "SB-Zone", Scope = 3, Sort = 9 },
+					new Area { Id = 36, Version = "01.03", No = "36", Description = "Geldautomat", Scope = 3, Sort = 10 });
 				db.Categories.AddRange(
 					new Category { Id = 100, Version = "01.03", Description = "Brandmeldeanlage", Type = CategoryTypes.FireProtection, ForLocations = true, AreaId = 10 },
 					new Category { Id = 101, Version = "01.03", Description = "Aufzug", Type = CategoryTypes.Facility, ForLocations = true, AreaId = 12 },
@@ -74,8 +74,8 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 				db.PayingOfficePropertyCatalog.AddRange(
 					new PayingOfficeProperty { Id = 300, Version = "01.03", No = "1", Type = PayingOfficePropertyTypes.Fixed, Description = "Schalter", AreaId = 31, Sort = 1 },
 					new PayingOfficeProperty { Id = 301, Version = "01.03", No = "32", Type = PayingOfficePropertyTypes.Option, Description = "Cash-Center", AreaId = 32, Sort = 2 },
-					new PayingOfficeProperty { Id = 302, Version = "01.03", No = "2.1", Type = PayingOfficePropertyTypes.Option, Description = "SB-Bereich", AreaId = 33, Sort = 3 },
-					new PayingOfficeProperty { Id = 303, Version = "01.03", No = "2.1.1", Parents = "2.1", Type = PayingOfficePropertyTypes.Option, Description = "Geldautomat", AreaId = 34, Sort = 4 });
+					new PayingOfficeProperty { Id = 302, Version = "01.03", No = "2.1", Type = PayingOfficePropertyTypes.Option, Description = "SB-Zone", AreaId = 35, Sort = 3 },
+					new PayingOfficeProperty { Id = 303, Version = "01.03", No = "2.1.1", Parents = "2.1", Type = PayingOfficePropertyTypes.Option, Description = "Geldautomat", AreaId = 36, Sort = 4 });
 				return await db.SaveChangesAsync();
 			});
 			return await SignedInClient("Objektpflege", null, "MasterdataRead", "MasterdataWrite", "PayingOfficesRead", "PayingOfficesWrite");
@@ -273,8 +273,8 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 		}
 
 		Assert.Equal(new[] { 31, 32 }, await Save(parent: false, child: true));
-		Assert.Equal(new[] { 31, 32, 33, 34 }, await Save(parent: true, child: true));
-		Assert.Equal(new[] { 31, 32, 33 }, await Save(parent: true, child: false));
+		Assert.Equal(new[] { 31, 32, 35, 36 }, await Save(parent: true, child: true));
+		Assert.Equal(new[] { 31, 32, 35 }, await Save(parent: true, child: false));
 	}
 
 	[Fact]
