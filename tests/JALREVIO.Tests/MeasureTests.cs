@@ -28,7 +28,7 @@ public class MeasureTests(InspectionHost host) : IClassFixture<InspectionHost>
 	}
 
 	/// <summary>What the create page sends for the defects picked on the defect list.</summary>
-	private static MeasureDTO NewMeasure(Catalogue cat, List<DefectDTO> picked)
+	internal static MeasureDTO NewMeasure(Catalogue cat, List<DefectDTO> picked)
 	{
 		picked.ForEach(x => x.Selected = true);
 		return new MeasureDTO
@@ -138,7 +138,7 @@ public class MeasureTests(InspectionHost host) : IClassFixture<InspectionHost>
 		return [.. (await repo.GetForEffectiveness()).Where(x => x.TesteeDescription == cat.Testee).OrderBy(x => x.Id)];
 	}
 
-	private static EffectivenessDTO NewCheck(Catalogue cat, List<MeasureDTO> picked)
+	internal static EffectivenessDTO NewCheck(Catalogue cat, List<MeasureDTO> picked)
 	{
 		picked.ForEach(x => x.Selected = true);
 		return new EffectivenessDTO

@@ -175,6 +175,69 @@ public class WizardTests(InspectionHost host) : IClassFixture<InspectionHost>
 		Assert.Equal([$"Effective:{check.Id}", "Defined:"], closed.Select(m => all.Single(x => x.Id == m.Id)).Select(m => $"{m.State}:{m.EffectivenessId}"));
 	}
 
+	[Fact]
+	public async Task J16_measure_list_deletes_an_open_measure_and_offers_no_delete_for_a_closed_one()
+	{
+		var cat = await Catalogue.Seed(host);
+		var http = await Catalogue.Http(host, UserRoles.MeasuresRead, UserRoles.MeasuresWrite, UserRoles.DefectsRead);
+		var repo = new MeasuresRepo(http);
+		await repo.Create(MeasureTests.NewMeasure(cat, await DefectsOf(cat)));
+		await repo.Create(new MeasureDTO { Measurement = "Erledigt", TargetDate = DateTime.Today, TesteeDescription = cat.Testee, ResponsibleId = cat.PersonId });
+		var done = (await repo.GetAll()).Single(x => x.TesteeDescription == cat.Testee && x.Measurement == "Erledigt");
+		await repo.Close(done.Id, new MeasureCloseDTO { FinishedDate = DateTime.Today });
+		await using var page = ClientPage.Create(http, "pruefer", [UserRoles.MeasuresRead, UserRoles.MeasuresWrite]);
+		var messages = new Messages();
+		var cut = page.Render<MeasuresIndex>(p => p.AddCascadingValue("MessageBox", (IMessageBox)messages));
+		cut.WaitForState(() => cut.Markup.Contains(cat.Testee) || messages.Count > 0, TimeSpan.FromSeconds(10));
+		Assert.Empty(messages);
+
+		var closed = await ListDeleteButton(cut, "Erledigt");
+		Assert.True(closed.HasAttribute("disabled"));
+		await (await ListDeleteButton(cut, "Fluchtwege freiräumen")).ClickAsync(new());
+		cut.WaitForState(() => !cut.Markup.Contains("Fluchtwege freiräumen") || messages.Count > 0, TimeSpan.FromSeconds(10));
+		Assert.Empty(messages);
+		Assert.Equal(["Erledigt"], (await repo.GetAll()).Where(x => x.TesteeDescription == cat.Testee).Select(x => x.Measurement));
+		Assert.All((await new DefectsRepo(http).GetAll()).Where(x => x.TesteeDescription == cat.Testee), x => Assert.Equal(DefectState.New, x.State));
+	}
+
+	[Fact]
+	public async Task J17_effectiveness_list_deletes_an_open_check_and_offers_no_delete_for_a_finished_one()
+	{
+		var cat = await Catalogue.Seed(host);
+		var measures = new MeasuresRepo(await Catalogue.Http(host, UserRoles.MeasuresRead, UserRoles.MeasuresWrite));
+		await measures.Create(new MeasureDTO { Measurement = "Erledigt", TargetDate = DateTime.Today, TesteeDescription = cat.Testee, ResponsibleId = cat.PersonId });
+		var measure = (await measures.GetAll()).Single(x => x.TesteeDescription == cat.Testee);
+		await measures.Close(measure.Id, new MeasureCloseDTO { FinishedDate = DateTime.Today });
+		var http = await Catalogue.Http(host, UserRoles.EffectivenessRead, UserRoles.EffectivenessWrite);
+		var repo = new EffectivenessRepo(http);
+		await repo.Create(MeasureTests.NewCheck(cat, [.. (await measures.GetForEffectiveness()).Where(x => x.Id == measure.Id)]));
+		var finished = await repo.GetById((await repo.GetAll()).Single(x => x.MeasuresTesteeDescription == cat.Testee).Id);
+		finished.MeasureDTOs.ForEach(x => x.Selected = true);
+		finished.State = EffectivenessState.Effective;
+		await repo.Update(finished);
+		await repo.Create(MeasureTests.NewCheck(cat, []));
+		var open = (await repo.GetAll()).Single(x => x.MeasuresTesteeDescription == cat.Testee && x.State == EffectivenessState.New);
+		await using var page = ClientPage.Create(http, "pruefer", [UserRoles.EffectivenessRead, UserRoles.EffectivenessWrite]);
+		var messages = new Messages();
+		var cut = page.Render<EffectivenessIndex>(p => p.AddCascadingValue("MessageBox", (IMessageBox)messages));
+		cut.WaitForState(() => cut.Markup.Contains(open.No) || messages.Count > 0, TimeSpan.FromSeconds(10));
+		Assert.Empty(messages);
+
+		Assert.True((await ListDeleteButton(cut, finished.No)).HasAttribute("disabled"));
+		await (await ListDeleteButton(cut, open.No)).ClickAsync(new());
+		cut.WaitForState(() => !cut.Markup.Contains(open.No) || messages.Count > 0, TimeSpan.FromSeconds(10));
+		Assert.Empty(messages);
+		Assert.Equal([finished.Id], (await repo.GetAll()).Where(x => x.MeasuresTesteeDescription == cat.Testee).Select(x => x.Id));
+	}
+
+	/// <summary>Opens the details of the list row holding the text and gives its "Löschen" button.</summary>
+	private static async Task<IElement> ListDeleteButton(IRenderedComponent<IComponent> cut, string text)
+	{
+		IElement Row() => cut.FindAll("tr.rz-data-row").Single(r => r.TextContent.Contains(text));
+		await Row().QuerySelector(".rz-row-toggler")!.ClickAsync(new());
+		return Row().NextElementSibling!.QuerySelectorAll("button").Single(b => b.TextContent == "Löschen");
+	}
+
 	/// <summary>The defects of a closed checklist over area A with both checkpoints failed.</summary>
 	private async Task<List<DefectDTO>> DefectsOf(Catalogue cat)
 	{

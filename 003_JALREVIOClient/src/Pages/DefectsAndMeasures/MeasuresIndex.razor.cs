@@ -414,6 +414,7 @@ namespace JALREVIO.Client.Pages.DefectsAndMeasures
                     // only. Close is disabled for them.
                     AddRowButton(buttons, 0, isEditable(measure) ? "Ändern" : "Anzeigen", () => onEditRow(measure));
                     AddRowButton(buttons, 1, "Abschließen", () => onCloseRow(measure), !isEditable(measure));
+                    AddRowButton(buttons, 2, "Löschen", () => onDeleteRow(measure), !isEditable(measure));
                 }));
                 builder.AddComponentParameter(15, "NotAuthorized", (RenderFragment<AuthenticationState>)(context => buttons =>
                 {
