@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using JALREVIO.Server.Data;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
@@ -25,5 +26,9 @@ public class MigrationTests
 		Assert.Contains("EffectivenessWrite", script);
 		Assert.Contains("MeasurePastDueEmail", script);
 		Assert.Contains("'organisation'", script);
+		// Every seeded question names the requirement that its checkpoints and defects show.
+		var questions = Regex.Matches(script, @"EXEC dbo\.sp_upsert_question [^;]*;");
+		Assert.NotEmpty(questions);
+		Assert.All(questions, q => Assert.Contains("@Description = N'", q.Value));
 	}
 }

@@ -897,8 +897,6 @@ SET IDENTITY_INSERT AreaScopes OFF;");
             Details zur Umsetzung:
             {{ FinishedRemark }}
 
-            Zur Maßnahme: {{ DeepLink }}
-
             Mit freundlichen Grüßen
 
             JALREVIO Benachrichtigungsdienst
