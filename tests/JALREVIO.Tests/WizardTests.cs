@@ -191,10 +191,10 @@ public class WizardTests(InspectionHost host) : IClassFixture<InspectionHost>
 		cut.WaitForState(() => cut.Markup.Contains(cat.Testee) || messages.Count > 0, TimeSpan.FromSeconds(10));
 		Assert.Empty(messages);
 
-		var closed = await ListDeleteButton(cut, "Erledigt");
+		var closed = await ListDeleteButton(cut, cat.Testee, "Erledigt");
 		Assert.True(closed.HasAttribute("disabled"));
-		await (await ListDeleteButton(cut, "Fluchtwege freiräumen")).ClickAsync(new());
-		cut.WaitForState(() => !cut.Markup.Contains("Fluchtwege freiräumen") || messages.Count > 0, TimeSpan.FromSeconds(10));
+		await (await ListDeleteButton(cut, cat.Testee, "Fluchtwege freiräumen")).ClickAsync(new());
+		cut.WaitForState(() => ListRows(cut, cat.Testee, "Fluchtwege freiräumen").Count == 0 || messages.Count > 0, TimeSpan.FromSeconds(10));
 		Assert.Empty(messages);
 		Assert.Equal(["Erledigt"], (await repo.GetAll()).Where(x => x.TesteeDescription == cat.Testee).Select(x => x.Measurement));
 		Assert.All((await new DefectsRepo(http).GetAll()).Where(x => x.TesteeDescription == cat.Testee), x => Assert.Equal(DefectState.New, x.State));
@@ -223,19 +223,22 @@ public class WizardTests(InspectionHost host) : IClassFixture<InspectionHost>
 		cut.WaitForState(() => cut.Markup.Contains(open.No) || messages.Count > 0, TimeSpan.FromSeconds(10));
 		Assert.Empty(messages);
 
-		Assert.True((await ListDeleteButton(cut, finished.No)).HasAttribute("disabled"));
-		await (await ListDeleteButton(cut, open.No)).ClickAsync(new());
+		Assert.True((await ListDeleteButton(cut, cat.Testee, finished.No)).HasAttribute("disabled"));
+		await (await ListDeleteButton(cut, cat.Testee, open.No)).ClickAsync(new());
 		cut.WaitForState(() => !cut.Markup.Contains(open.No) || messages.Count > 0, TimeSpan.FromSeconds(10));
 		Assert.Empty(messages);
 		Assert.Equal([finished.Id], (await repo.GetAll()).Where(x => x.MeasuresTesteeDescription == cat.Testee).Select(x => x.Id));
 	}
 
+	/// <summary>The list rows of the test's testee holding the text (other tests' rows share this host).</summary>
+	private static List<IElement> ListRows(IRenderedComponent<IComponent> cut, string testee, string text)
+		=> [.. cut.FindAll("tr.rz-data-row").Where(r => r.TextContent.Contains(testee) && r.TextContent.Contains(text))];
+
 	/// <summary>Opens the details of the list row holding the text and gives its "Löschen" button.</summary>
-	private static async Task<IElement> ListDeleteButton(IRenderedComponent<IComponent> cut, string text)
+	private static async Task<IElement> ListDeleteButton(IRenderedComponent<IComponent> cut, string testee, string text)
 	{
-		IElement Row() => cut.FindAll("tr.rz-data-row").Single(r => r.TextContent.Contains(text));
-		await Row().QuerySelector(".rz-row-toggler")!.ClickAsync(new());
-		return Row().NextElementSibling!.QuerySelectorAll("button").Single(b => b.TextContent == "Löschen");
+		await ListRows(cut, testee, text).Single().QuerySelector(".rz-row-toggler")!.ClickAsync(new());
+		return ListRows(cut, testee, text).Single().NextElementSibling!.QuerySelectorAll("button").Single(b => b.TextContent == "Löschen");
 	}
 
 	/// <summary>The defects of a closed checklist over area A with both checkpoints failed.</summary>
