@@ -20,6 +20,7 @@ public class CompaniesController : ControllerBase
     private readonly ApplicationDbContext _ctx;
     private readonly IMapper _mapper;
     private readonly FileService _fileService;
+    private readonly List<Action> _fileDeletionsAfterCommit = new();
 
     public CompaniesController(IWebHostEnvironment env, ApplicationDbContext context, IMapper mapper, IConfiguration config)
     {
@@ -110,9 +111,9 @@ public class CompaniesController : ControllerBase
                 .FirstOrDefaultAsync();
 
             // Second department check against the stored row: the DTO's department alone could be
-            // changed by the caller. When no row exists, companyDB is null, so a user bound to a
-            // department is refused on first insert.
-            if (_ctx.DepartmentId != null && _ctx.DepartmentId != companyDB?.DepartmentId)
+            // changed by the caller. When no row exists, the first check above already binds the
+            // new record to the user's department.
+            if (companyDB != null && _ctx.DepartmentId != null && _ctx.DepartmentId != companyDB.DepartmentId)
             {
                 Log.Error("Denied: User {user} with dept id {userDepartment} updating data from dept id {dataDepartment}", _ctx.UserIdent, _ctx.DepartmentId, companyDTO.DepartmentId);
                 return Forbid();
@@ -157,6 +158,7 @@ public class CompaniesController : ControllerBase
             await GenerateIncludedAreas(id);
             Log.Debug("Updated included areas");
             ta.Commit();
+            foreach (var deleteFile in _fileDeletionsAfterCommit) deleteFile();
             Log.Debug("After commit");
 
             return NoContent();
@@ -267,7 +269,8 @@ public class CompaniesController : ControllerBase
             {
                 if (entry.FileEntry.UsageCounter <= 1)
                 {
-                    _fileService.Delete(entry.FileEntry);
+                    var fileEntry = entry.FileEntry;
+                    _fileDeletionsAfterCommit.Add(() => _fileService.Delete(fileEntry));
                     _ctx.Entry(entry.FileEntry).State = EntityState.Deleted;
                 }
                 else
