@@ -135,14 +135,16 @@ namespace JALREVIO.Server.Controllers
 
                 _ctx.Effectiveness.Add(effectiveness);
 
+                // Saving first gives the item its Id, which its attachments' folder and
+                // UpdateMeasures need.
+                await _ctx.SaveChangesAsync();
+
                 var measureFileEntryIds = await GetMeasureFileEntryIds(measuresIds);
                 if (!UpsertAttachments(effectivenessDTO, effectiveness, measureFileEntryIds))
                 {
                     return BadRequest();
                 }
 
-                // Saving first gives the item its Id, which UpdateMeasures writes into the
-                // measures.
                 await _ctx.SaveChangesAsync();
 
                 Serilog.Log.Debug("Inserted effectiveness item {id}, updating measures", effectiveness.Id);
