@@ -198,6 +198,9 @@ public class MeasuresController : ControllerBase
              && measure.ExecutorId   is > 0
              && measure.ResponsibleId is > 0) measure.State = MeasureState.Responsible;
             _ctx.Measures.Add(measure);
+            // Saving first generates measure.Id. The attachments' folder, UpdateDefects and the
+            // e-mail reload need that id.
+            await _ctx.SaveChangesAsync();
 
             // A measure may reuse an existing file entry only if it belongs to one of the defects
             // it will be linked to. This set is the allow-list for that check.
@@ -206,8 +209,6 @@ public class MeasuresController : ControllerBase
             // committing and nothing is stored.
             if (!UpsertAttachments(measureDTO, measure, reusableFileEntryIds)) return BadRequest();
 
-            // Saving first generates measure.Id. UpdateDefects needs that id, and so does the
-            // e-mail reload.
             await _ctx.SaveChangesAsync();
 
             Log.Debug("Inserted Measure, updating defects");
@@ -390,6 +391,7 @@ public class MeasuresController : ControllerBase
             // An empty list unlinks every defect still held by this measure and returns it to New
             // before the measure row goes away.
             await UpdateDefects(id, Array.Empty<int>());
+            await DeleteStaleAttachments(id, new List<MeasuresFileEntries>());
             Log.Debug("Updated defects, deleting measure");
 
             _ctx.Measures.Remove(measure);
