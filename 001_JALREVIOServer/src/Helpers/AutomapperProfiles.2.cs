@@ -69,7 +69,7 @@ namespace JALREVIO.Server.Helpers
                 .ForMember(x => x.Remark, src => src.MapFrom(up => up.Remark));
 
             CreateMap<PayingOffice, PayingOfficeDTO>()
-                .ForMember(x => x.Properties, src => src.MapFrom(up => up.Properties.OrderBy(y => y.PayingOfficeProperty.Area).ThenBy(y => y.PayingOfficeProperty.Id)));
+                .ForMember(x => x.Properties, src => src.MapFrom(up => up.Properties.OrderBy(y => y.PayingOfficeProperty.Area.Id).ThenBy(y => y.PayingOfficeProperty.Id)));
 
             CreateMap<PayingOffice, PayingOfficeListDTO>()
                 .ForMember(x => x.AvailableAreas, src => src.MapFrom(up => up.PayingOfficesAreas.OrderBy(x => x.Area.Description).Select(x => x.Area.Description).ToList()))
