@@ -13,7 +13,7 @@ namespace JALREVIO.Server.Helpers
     /// All profile maps are set up in the constructor, and AutoMapper reads them once when it
     /// builds its configuration.
     /// </summary>
-    public class AutomapperProfiles : Profile
+    public partial class AutomapperProfiles : Profile
     {
         public AutomapperProfiles()
         {
