@@ -126,7 +126,7 @@ namespace JALREVIO.Server.Services.Emails
                 {
                     // The Variant1 storage location is preferred when set; files that no longer
                     // exist on disk are skipped silently instead of failing the send.
-                    var attachmentFilePath = context.FileService.GetAbsoluteFilename(file.Variant1StorageLocation ?? file.StorageLocation);
+                    var attachmentFilePath = context.FileService?.GetAbsoluteFilename(file.Variant1StorageLocation ?? file.StorageLocation);
                     if (File.Exists(attachmentFilePath))
                     {
                         attachments.Add((attachmentFilePath, file.FileType));
