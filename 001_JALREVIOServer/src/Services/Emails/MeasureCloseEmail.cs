@@ -172,7 +172,7 @@ public sealed class MeasureCloseEmail : BaseEmailHandler, IHandleEmails
             {
                 // The first variant's storage location takes precedence over the original file
                 // when it is set.
-                string filePath = context.FileService.GetAbsoluteFilename(attachment.Variant1StorageLocation ?? attachment.StorageLocation);
+                string filePath = context.FileService?.GetAbsoluteFilename(attachment.Variant1StorageLocation ?? attachment.StorageLocation) ?? string.Empty;
                 // Files missing on disk are skipped silently, so the attachment count logged below
                 // can exceed what is actually attached.
                 if (File.Exists(filePath))
