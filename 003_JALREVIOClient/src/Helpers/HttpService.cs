@@ -102,8 +102,8 @@ public class HttpService : IHttpService
     {
         var jsonBytes = CreateCompressedJson(data);
         using var request = CreatePostRequest(url, jsonBytes);
-        // This uses the authenticated client, not the anonymous one used by GetAnon.
-        var responseHttp = await _httpClient.SendAsync(request);
+        // This uses the anonymous client, the same one used by GetAnon.
+        var responseHttp = await _anonHttpClient.HttpClient.SendAsync(request);
         await responseHttp.EnsureSuccessStatusCodeAsync();
         return new HttpResponseWrapper<TResult>(await Deserialize<TResult>(responseHttp, _defaultSerializerOptions), true, responseHttp);
     }
