@@ -14,7 +14,7 @@ using JALREVIO.Client.Shared;
 namespace JALREVIO.Client.Pages.Identities
 {
     [Authorize]
-    [AuthorizeRoles("AdminRead", "AdminRead")]
+    [AuthorizeRoles("AdminRead", "AdminWrite")]
     [Route("/users")]
     public partial class UserIndex : BasePageComponent
     {
