@@ -166,7 +166,15 @@ public partial class LocationWizard : ComponentBase, IFormComponent
 			LocationDTO.DisplayStep = step;
 			return;
 		}
-		if (step > 0) { LocationDTO.DisplayStep = 0; }
+		if (step > 0)
+		{
+			LocationDTO.DisplayStep = 0;
+			if (!validator.Validate(options => { options.IncludeRuleSets("Tab0"); }))
+			{
+				steps.SelectedIndex = 0;
+				return;
+			}
+		}
 		// Going beyond step 1 requires the Tab1 rules to pass. Read-only mode skips this check.
 		if (step > 1)
 		{
