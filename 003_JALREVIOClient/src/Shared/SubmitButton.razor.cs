@@ -47,8 +47,8 @@ namespace JALREVIO.Client.Shared
 
         private void HandleValidationStateChanged(object? sender, ValidationStateChangedEventArgs e)
         {
-            // Enabled only when the model is valid and the form has been modified.
-            _disabled = !IsModelValid(((EditContext)sender!).Model) || !((EditContext)sender!).IsModified();
+            // Enabled when always enabled, or when the model is valid and the form has been modified.
+            _disabled = !AlwaysEnabled && (!IsModelValid(((EditContext)sender!).Model) || !((EditContext)sender!).IsModified());
             InvokeAsync(StateHasChanged);
         }
 
@@ -62,7 +62,7 @@ namespace JALREVIO.Client.Shared
         /// </summary>
         public void RecalcDisable()
         {
-            _disabled = !IsModelValid(FormEditContext.Model) || !FormEditContext.IsModified();
+            _disabled = !AlwaysEnabled && (!IsModelValid(FormEditContext.Model) || !FormEditContext.IsModified());
             InvokeAsync(StateHasChanged);
         }
 
