@@ -29,12 +29,12 @@ namespace JALREVIO.Client.Shared
 
             foreach (var entry in Glossary)
             {
-                // Already-tagged segments are also searched, so a later word inside an earlier
-                // tagged word splits it. Example: with "Daten" tagged, entry "Dat" splits it into
-                // "Dat" and "en".
+                // Already-tagged segments are skipped, so a later word inside an earlier
+                // tagged word leaves it intact.
                 for (var i = 0; i < parts.Count; i++)
                 {
-                    var (text, _) = parts[i];
+                    var (text, desc) = parts[i];
+                    if (desc != null) continue;
                     // Contains and IndexOf use ordinal, case-sensitive matching; an empty Word
                     // matches at index 0 and adds an empty tagged segment.
                     if (!text.Contains(entry.Word)) continue;
@@ -47,7 +47,7 @@ namespace JALREVIO.Client.Shared
                     if (idx > 0)
                         replacement.Add((before, null));
 
-                    replacement.Add((entry.Word, entry.Description));
+                    replacement.Add((entry.Word, entry.Description ?? ""));
 
                     if (idx + entry.Word.Length < text.Length)
                         replacement.Add((after, null));
