@@ -22,6 +22,7 @@ namespace JALREVIO.Server.Controllers
         private readonly ApplicationDbContext _ctx;
         private readonly IMapper _mapper;
         private readonly FileService _fileService;
+        private readonly List<Action> _fileDeletionsAfterCommit = new();
 
         public ChecklistsController(IWebHostEnvironment env,ApplicationDbContext context, IMapper mapper, IConfiguration config)
         {
@@ -676,7 +677,8 @@ namespace JALREVIO.Server.Controllers
                         {
                             if (cfe.FileEntry.UsageCounter <= 1)
                             {
-                                _fileService.Delete(cfe.FileEntry);
+                                var fileEntry = cfe.FileEntry;
+                                _fileDeletionsAfterCommit.Add(() => _fileService.Delete(fileEntry));
                                 _ctx.Entry(cfe.FileEntry).State = EntityState.Deleted;
                             }
                             else
@@ -691,6 +693,7 @@ namespace JALREVIO.Server.Controllers
 
                 await _ctx.SaveChangesAsync();
                 ta.Commit();
+                foreach (var deleteFile in _fileDeletionsAfterCommit) deleteFile();
                 return NoContent();
             }
             catch (Exception)

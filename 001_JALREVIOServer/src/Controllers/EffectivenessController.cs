@@ -24,6 +24,7 @@ namespace JALREVIO.Server.Controllers
         private readonly IMapper _mapper;
         private readonly IEmailer _emailer;
         private readonly FileService _fileService;
+        private readonly List<Action> _fileDeletionsAfterCommit = new();
 
         public EffectivenessController(IWebHostEnvironment env, ApplicationDbContext context, IMapper mapper, IConfiguration config, IEmailer emailer)
         {
@@ -270,6 +271,7 @@ namespace JALREVIO.Server.Controllers
                 }
 
                 transaction.Commit();
+                foreach (var deleteFile in _fileDeletionsAfterCommit) deleteFile();
 
                 Serilog.Log.Debug("After commit");
 
@@ -445,7 +447,8 @@ namespace JALREVIO.Server.Controllers
                 {
                     if (effectivenessFileEntry.FileEntry.UsageCounter <= 1)
                     {
-                        _fileService.Delete(effectivenessFileEntry.FileEntry);
+                        var fileEntry = effectivenessFileEntry.FileEntry;
+                        _fileDeletionsAfterCommit.Add(() => _fileService.Delete(fileEntry));
                         _ctx.Entry(effectivenessFileEntry.FileEntry).State = EntityState.Deleted;
                     }
                     else
@@ -486,6 +489,7 @@ namespace JALREVIO.Server.Controllers
 
                 // sets effectivenessId on measure to null and state from effective to defined
                 await UpdateMeasures(id, Array.Empty<int>());
+                await DeleteStaleAttachments(id, new List<EffectivenessFileEntries>());
 
                 _ctx.Effectiveness.Remove(effectiveness);
 
@@ -494,6 +498,7 @@ namespace JALREVIO.Server.Controllers
                 Serilog.Log.Debug("Deleted effectiveness");
 
                 transaction.Commit();
+                foreach (var deleteFile in _fileDeletionsAfterCommit) deleteFile();
 
                 Serilog.Log.Debug("After commit");
 

@@ -26,6 +26,7 @@ namespace JALREVIO.Server.Controllers
         private readonly ApplicationDbContext _ctx;
         private readonly IMapper _mapper;
         private readonly FileService _fileService;
+        private readonly List<Action> _fileDeletionsAfterCommit = new();
 
         public LocationsController(IWebHostEnvironment env, ApplicationDbContext context, IMapper mapper, IConfiguration config)
         {
@@ -175,6 +176,8 @@ namespace JALREVIO.Server.Controllers
                 loc.Version = _ctx.DataVersion;
 
                 _ctx.Locations.Add(loc);
+                // Saving first gives the location its Id, which its attachments' folder needs.
+                await _ctx.SaveChangesAsync();
 
                 if (!UpsertAttachments(locDTO, loc))
                 {
@@ -314,6 +317,7 @@ namespace JALREVIO.Server.Controllers
                 Log.Debug("Cascaded PayingOffices");
 
                 transaction.Commit();
+                foreach (var deleteFile in _fileDeletionsAfterCommit) deleteFile();
 
                 Log.Debug("After commit");
 
@@ -383,8 +387,10 @@ namespace JALREVIO.Server.Controllers
 
                 Log.Debug("Deleting location");
 
+                await DeleteStaleAttachments(id, new List<LocationsFileEntries>());
                 _ctx.Locations.Remove(location);
                 await _ctx.SaveChangesAsync();
+                foreach (var deleteFile in _fileDeletionsAfterCommit) deleteFile();
 
                 Log.Debug("Deleted location");
 
@@ -473,7 +479,8 @@ namespace JALREVIO.Server.Controllers
                     // file.
                     if (locationFileEntry.FileEntry.UsageCounter <= 1)
                     {
-                        _fileService.Delete(locationFileEntry.FileEntry);
+                        var fileEntry = locationFileEntry.FileEntry;
+                        _fileDeletionsAfterCommit.Add(() => _fileService.Delete(fileEntry));
                         _ctx.Entry<FileEntry>(locationFileEntry.FileEntry).State = EntityState.Deleted;
                     }
                     else

@@ -27,6 +27,7 @@ public class MeasuresController : ControllerBase
     private readonly ApplicationDbContext _ctx;
     private readonly IMapper _mapper;
     private readonly FileService _fileService;
+    private readonly List<Action> _fileDeletionsAfterCommit = new();
     private readonly IEmailer _emailer;
 
     public MeasuresController(IWebHostEnvironment env, ApplicationDbContext context, IMapper mapper, IConfiguration config, IEmailer emailer)
@@ -333,6 +334,7 @@ public class MeasuresController : ControllerBase
             Log.Debug("Updated defects");
 
             ta.Commit();
+            foreach (var deleteFile in _fileDeletionsAfterCommit) deleteFile();
             Log.Debug("After commit");
 
             try
@@ -400,6 +402,7 @@ public class MeasuresController : ControllerBase
             Log.Debug("Deleted measure");
 
             ta.Commit();
+            foreach (var deleteFile in _fileDeletionsAfterCommit) deleteFile();
             Log.Debug("After commit");
 
             return NoContent();
@@ -637,7 +640,8 @@ public class MeasuresController : ControllerBase
             // deleted. Otherwise only the counter drops.
             if (measureFileEntry.FileEntry.UsageCounter <= 1)
             {
-                _fileService.Delete(measureFileEntry.FileEntry);
+                var fileEntry = measureFileEntry.FileEntry;
+                _fileDeletionsAfterCommit.Add(() => _fileService.Delete(fileEntry));
                 _ctx.Entry(measureFileEntry.FileEntry).State = EntityState.Deleted;
             }
             else
