@@ -129,7 +129,7 @@ public sealed class MeasurePastDueEmail : BaseEmailHandler, IHandleEmails
             // disk are left out silently.
             foreach (AttachmentDTO entry in measureDto.Attachments)
             {
-                var path = context.FileService.GetAbsoluteFilename(entry.Variant1StorageLocation ?? entry.StorageLocation);
+                var path = context.FileService?.GetAbsoluteFilename(entry.Variant1StorageLocation ?? entry.StorageLocation);
 
                 if (System.IO.File.Exists(path))
                 {
