@@ -40,15 +40,19 @@ public partial class ExtendablePersonDropDown
 
     private Person person = new Person();
     private int? currValue;
+    private bool currDisabled;
+    private List<Person>? currData;
     private bool shouldRender = true;
     private RadzenDropDown<int?> dropDown = default!;
 
     protected override Task OnParametersSetAsync()
     {
-        // Renders again only when the parent passes a different Value, so unrelated parent
-        // re-renders leave the open drop-down and its filter alone.
-        shouldRender = (Value != currValue);
+        // Renders again only when the parent passes a different Value, Disabled or Data, so
+        // unrelated parent re-renders leave the open drop-down and its filter alone.
+        shouldRender = (Value != currValue || Disabled != currDisabled || !ReferenceEquals(Data, currData));
         currValue = Value;
+        currDisabled = Disabled;
+        currData = Data;
         return base.OnParametersSetAsync();
     }
 
