@@ -2,7 +2,9 @@ using System.Net;
 using JALREVIO.Client.Repository;
 using JALREVIO.Shared.DTOs;
 using JALREVIO.Shared.Entities;
+using JALREVIO.Shared.FileEntries;
 using JALREVIO.Shared.Others;
+using Microsoft.EntityFrameworkCore;
 
 namespace JALREVIO.Tests;
 
@@ -71,12 +73,18 @@ public class MeasureTests(InspectionHost host) : IClassFixture<InspectionHost>
 	{
 		var cat = await Catalogue.Seed(host);
 		var repo = await Measures();
-		await repo.Create(NewMeasure(cat, await DefectsOf(cat)));
+		var created = NewMeasure(cat, await DefectsOf(cat));
+		var upload = await new FileRepo(await Catalogue.Http(host, UserRoles.MeasuresRead, UserRoles.MeasuresWrite)).SendFile(new TestFile("Foto.pdf", "application/pdf", [1, 2, 3]));
+		created.MeasuresFileEntries = [new MeasuresFileEntries { FileEntry = new FileEntry { DisplayFilename = upload.DisplayFilename, StorageLocation = upload.StorageLocation, FileType = upload.FileType } }];
+		await repo.Create(created);
 
 		var listed = Assert.Single(await repo.GetAll(), x => x.TesteeDescription == cat.Testee);
 		Assert.StartsWith("MSN-", listed.No);
 		var measure = await repo.GetById(listed.Id);
 		Assert.Equal(2, measure.DefectDTOs.Count);
+		// The new measure's attachment lies in the measure's own folder.
+		var attachment = Assert.Single(measure.MeasuresFileEntries).FileEntry;
+		Assert.StartsWith(Path.Combine("Measures", $"ID{listed.Id:0000000000}"), attachment.StorageLocation);
 		measure.Remark = "mit Hausmeister abgestimmt";
 		measure.DefectDTOs.ForEach(x => x.Selected = true);
 		await repo.Update(measure);
@@ -84,6 +92,8 @@ public class MeasureTests(InspectionHost host) : IClassFixture<InspectionHost>
 
 		await repo.Delete(listed.Id);
 		Assert.DoesNotContain(await repo.GetAll(), x => x.Id == listed.Id);
+		// Its attachment, used by no one else, goes with it.
+		Assert.False(await host.WithDb((db, _) => db.FileEntries.AnyAsync(x => x.Id == attachment.Id)));
 
 		// Without a description of the measure the validator refuses it.
 		var empty = NewMeasure(cat, []);
