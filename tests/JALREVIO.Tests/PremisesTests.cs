@@ -7,6 +7,7 @@ using JALREVIO.Client.Repository;
 using JALREVIO.Shared.DTOs;
 using JALREVIO.Shared.Entities;
 using JALREVIO.Shared.FileEntries;
+using JALREVIO.Shared.Others;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.TestHost;
@@ -145,6 +146,26 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 
 		saved.Description = "";
 		Assert.Equal(HttpStatusCode.BadRequest, (await client.PutAsJsonAsync("api/Companies/1", saved, TestHost.Json)).StatusCode);
+	}
+
+	[Fact]
+	public async Task J10_department_bound_user_saves_the_empty_company_record_offered_for_the_department()
+	{
+		await using var fresh = new TestHost();
+		var department = await fresh.WithDb(async (db, _) =>
+		{
+			var north = new Department { Description = "Nord" };
+			db.Departments.Add(north);
+			await db.SaveChangesAsync();
+			return north.Id;
+		});
+		var repo = new CompaniesRepo(Service(await fresh.SignedInClient("stammdaten", department, UserRoles.MasterdataRead, UserRoles.MasterdataWrite)));
+		var company = await repo.GetById(1);
+		Assert.Equal(department, company.DepartmentId);
+
+		company.Description = "Stadtsparkasse Nord";
+		await repo.Update(company);
+		Assert.Equal("Stadtsparkasse Nord", (await repo.GetById(1)).Description);
 	}
 
 	[Fact]
