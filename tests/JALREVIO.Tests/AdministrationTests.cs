@@ -18,8 +18,8 @@ using Radzen;
 namespace JALREVIO.Tests;
 
 /// <summary>
-/// J3 change password, J5-J9 administration through the client's repositories over the running
-/// program, then the rules these jobs rest on (roles, department filter, validator rule sets, lockout).
+/// Change password, departments, users, persons, member roles and subdivisions through the client's
+/// repositories over the running program, then the rules these jobs rest on (roles, department filter, validator rule sets, lockout).
 /// </summary>
 public class AdministrationTests(TestHost host) : IClassFixture<TestHost>
 {
@@ -32,7 +32,7 @@ public class AdministrationTests(TestHost host) : IClassFixture<TestHost>
 		=> host.WithDb((db, sp) => action(db, sp.GetRequiredService<UserManager<ApplicationUser>>()));
 
 	[Fact]
-	public async Task J3_change_password_only_for_oneself_then_sign_in_with_the_new_one()
+	public async Task Change_password_only_for_oneself_then_sign_in_with_the_new_one()
 	{
 		var ident = new IdentityRepo(Http(await host.SignedInClient("kpeters", null)));
 		var change = new ChangePasswordDTO { Name = "kpeters", OldPassword = TestHost.AdminPassword, Password = "Neu-Kennwort1", ConfirmPassword = "Neu-Kennwort1" };
@@ -47,7 +47,7 @@ public class AdministrationTests(TestHost host) : IClassFixture<TestHost>
 	}
 
 	[Fact]
-	public async Task J5_departments_create_list_edit_delete_and_a_duplicate_is_refused()
+	public async Task Departments_create_list_edit_delete_and_a_duplicate_is_refused()
 	{
 		var ident = new IdentityRepo(Http(await host.SignIn("Admin", TestHost.AdminPassword)));
 
@@ -63,7 +63,7 @@ public class AdministrationTests(TestHost host) : IClassFixture<TestHost>
 	}
 
 	[Fact]
-	public async Task J6_users_create_edit_reset_delete_and_a_taken_name_is_refused()
+	public async Task Users_create_edit_reset_delete_and_a_taken_name_is_refused()
 	{
 		var ident = new IdentityRepo(Http(await host.SignIn("Admin", TestHost.AdminPassword)));
 		var user = new ApplicationUserDTO { Name = "mmueller", Email = " m.mueller@example.com ", Rights = { UserRoles.MasterdataRead } };
@@ -86,7 +86,7 @@ public class AdministrationTests(TestHost host) : IClassFixture<TestHost>
 	}
 
 	[Fact]
-	public async Task J7_person_added_from_the_drop_down_dialog_then_edited_and_deleted()
+	public async Task Person_added_from_the_drop_down_dialog_then_edited_and_deleted()
 	{
 		// The drop-down's add dialog (ExtendablePersonDropDown) sits in checklist forms: it loads
 		// departments and member roles, creates the person and selects the returned id.
@@ -111,7 +111,7 @@ public class AdministrationTests(TestHost host) : IClassFixture<TestHost>
 	}
 
 	[Fact]
-	public async Task J8_member_roles_create_edit_delete_and_a_create_with_an_id_is_refused()
+	public async Task Member_roles_create_edit_delete_and_a_create_with_an_id_is_refused()
 	{
 		var roles = new MemberRolesRepo(Http(await host.SignedInClient("rollen", null, UserRoles.MasterdataRead, UserRoles.MasterdataWrite)));
 
@@ -126,7 +126,7 @@ public class AdministrationTests(TestHost host) : IClassFixture<TestHost>
 	}
 
 	[Fact]
-	public async Task J9_subdivisions_create_edit_delete_and_a_repeated_delete_is_reported()
+	public async Task Subdivisions_create_edit_delete_and_a_repeated_delete_is_reported()
 	{
 		var subdivisions = new SubdivisionsRepo(Http(await host.SignedInClient("teilbereiche", null, UserRoles.MasterdataRead, UserRoles.MasterdataWrite)));
 

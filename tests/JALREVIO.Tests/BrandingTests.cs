@@ -10,7 +10,7 @@ public class WeltaniaHost : TestHost
 	public WeltaniaHost() => Settings["Branding"] = "WELTANIA";
 }
 
-/// <summary>J4 start screen: branding, tenant description and the not-found page as the server gives them.</summary>
+/// <summary>Start screen: branding, tenant description and the not-found page as the server gives them.</summary>
 public class BrandingTests(TestHost host, WeltaniaHost weltania) : IClassFixture<TestHost>, IClassFixture<WeltaniaHost>
 {
 	[Fact]

@@ -4,7 +4,7 @@ using JALREVIO.Shared.Others;
 
 namespace JALREVIO.Tests;
 
-/// <summary>J3 sign-in and sign-out through the client's own AuthService over the running program.</summary>
+/// <summary>Sign-in and sign-out through the client's own AuthService over the running program.</summary>
 public class ClientServerTests(TestHost host) : IClassFixture<TestHost>
 {
 	[Fact]

@@ -17,7 +17,7 @@ using Radzen;
 namespace JALREVIO.Tests;
 
 /// <summary>
-/// J13 checklists and J14 checklist work through the client's own repositories over the running program.
+/// Checklists and checklist work through the client's own repositories over the running program.
 /// </summary>
 [Collection(nameof(InspectionTests))]
 public class InspectionTests(InspectionHost host) : IClassFixture<InspectionHost>

@@ -14,7 +14,7 @@ using netDumbster.smtp;
 
 namespace JALREVIO.Tests;
 
-/// <summary>J16 e-mails on measure change and close, J21 the daily past-due job, through the running program.</summary>
+/// <summary>E-mails on measure change and close, the daily past-due job, through the running program.</summary>
 public class MailTests(MailTests.MailTestHost host, MailTests.RejectingHost rejecting, TestHost plain)
 	: IClassFixture<MailTests.MailTestHost>, IClassFixture<MailTests.RejectingHost>, IClassFixture<TestHost>
 {
@@ -127,7 +127,7 @@ public class MailTests(MailTests.MailTestHost host, MailTests.RejectingHost reje
 	private static MimeMessage Mail(SmtpMessage message) => MimeMessage.Load(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(message.Data)));
 
 	[Fact]
-	public async Task J16_saving_and_closing_a_measure_mails_the_chosen_persons_with_template_and_attachment()
+	public async Task Saving_and_closing_a_measure_mails_the_chosen_persons_with_template_and_attachment()
 	{
 		var (client, anna, _, carla) = await Start(host, "Bearbeiter");
 		host.Smtp.ClearReceivedEmail();
@@ -172,7 +172,7 @@ public class MailTests(MailTests.MailTestHost host, MailTests.RejectingHost reje
 	}
 
 	[Fact]
-	public async Task J16_a_rejected_recipient_is_kept_on_person_and_account_and_answered_with_550()
+	public async Task A_rejected_recipient_is_kept_on_person_and_account_and_answered_with_550()
 	{
 		// the signed-in editor's account has the rejected address too
 		var (client, anna, bernd, _) = await Start(rejecting, "abgelehnt");
@@ -192,7 +192,7 @@ public class MailTests(MailTests.MailTestHost host, MailTests.RejectingHost reje
 	}
 
 	[Fact]
-	public async Task J21_cron_daily_mails_each_past_due_measure_once_and_is_throttled()
+	public async Task Cron_daily_mails_each_past_due_measure_once_and_is_throttled()
 	{
 		var (client, anna, _, carla) = await Start(host, "Planer");
 		var upload = await Upload(client, "Prüfbericht.pdf");

@@ -9,7 +9,7 @@ using Microsoft.EntityFrameworkCore;
 namespace JALREVIO.Tests;
 
 /// <summary>
-/// J15 defects, J16 measures, J17 effectiveness checks and J20 Excel exports through the client's own
+/// Defects, measures, effectiveness checks and Excel exports through the client's own
 /// repositories over the running program. Defects come from closing a checklist, as in the program.
 /// </summary>
 [Collection(nameof(InspectionTests))]

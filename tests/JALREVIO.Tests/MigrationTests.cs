@@ -7,7 +7,7 @@ using Microsoft.Extensions.Configuration;
 
 namespace JALREVIO.Tests;
 
-/// <summary>J22: the migration chain from an empty SQL Server database to the current model.</summary>
+/// <summary>The migration chain from an empty SQL Server database to the current model.</summary>
 public class MigrationTests
 {
 	[Fact]

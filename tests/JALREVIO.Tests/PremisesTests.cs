@@ -22,7 +22,7 @@ using SkiaSharp;
 
 namespace JALREVIO.Tests;
 
-/// <summary>J10 company, J11 buildings, J12 paying offices, J18 attachments, through the running program.</summary>
+/// <summary>Company, buildings, paying offices and attachments, through the running program.</summary>
 public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTests.Host>
 {
 	/// <summary>Test host with its own documents folder, a small catalogue and a user for these jobs.</summary>
@@ -126,7 +126,7 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 	private static int[] Ids(IEnumerable<IncludedAreaDTO> areas) => areas.Select(a => a.Id).Order().ToArray();
 
 	[Fact]
-	public async Task J10_company_edit_saves_categories_and_attachments_and_refuses_an_empty_name()
+	public async Task Company_edit_saves_categories_and_attachments_and_refuses_an_empty_name()
 	{
 		var client = await host.Writer();
 		var repo = new CompaniesRepo(Service(client));
@@ -149,7 +149,7 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 	}
 
 	[Fact]
-	public async Task J10_department_bound_user_saves_the_empty_company_record_offered_for_the_department()
+	public async Task Department_bound_user_saves_the_empty_company_record_offered_for_the_department()
 	{
 		await using var fresh = new TestHost();
 		var department = await fresh.WithDb(async (db, _) =>
@@ -169,7 +169,7 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 	}
 
 	[Fact]
-	public async Task J11_building_is_created_listed_edited_and_deleted_and_a_nameless_one_is_refused()
+	public async Task Building_is_created_listed_edited_and_deleted_and_a_nameless_one_is_refused()
 	{
 		var client = await host.Writer();
 		var repo = new LocationsRepo(Service(client));
@@ -194,7 +194,7 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 	}
 
 	[Fact]
-	public async Task J12_paying_office_is_created_by_building_listed_edited_and_deleted_from_the_list()
+	public async Task Paying_office_is_created_by_building_listed_edited_and_deleted_from_the_list()
 	{
 		var client = await host.Writer();
 		var repo = new PayingOfficeRepo(Service(client));
@@ -225,7 +225,7 @@ public class PremisesTests(PremisesTests.Host host) : IClassFixture<PremisesTest
 	}
 
 	[Fact]
-	public async Task J18_image_is_uploaded_shown_as_small_jpeg_and_downloaded_with_a_ticket()
+	public async Task Image_is_uploaded_shown_as_small_jpeg_and_downloaded_with_a_ticket()
 	{
 		var client = await host.Writer();
 		var http = Service(client);

@@ -16,7 +16,7 @@ using Radzen;
 namespace JALREVIO.Tests;
 
 /// <summary>
-/// The wizards of J11 (building), J12 (paying office) and J10 (company) as pages (bUnit) with the real repositories
+/// The building, paying office and company wizards as pages (bUnit) with the real repositories
 /// over the running program, on the catalogue of <see cref="PremisesTests.Host"/>.
 /// </summary>
 public class PremisesWizardTests(PremisesTests.Host host) : IClassFixture<PremisesTests.Host>
@@ -71,7 +71,7 @@ public class PremisesWizardTests(PremisesTests.Host host) : IClassFixture<Premis
 		=> await cut.FindAll("button").Single(b => b.TextContent.Contains("Speichern")).ClickAsync(new());
 
 	[Fact]
-	public async Task J11_location_wizard_locks_a_child_while_its_parent_is_off_and_saves_the_building_with_its_areas()
+	public async Task Location_wizard_locks_a_child_while_its_parent_is_off_and_saves_the_building_with_its_areas()
 	{
 		var http = await Http();
 		await using var page = ClientPage.Create(http, "objektpflege", [UserRoles.PayingOfficesWrite, UserRoles.MasterdataWrite]);
@@ -111,7 +111,7 @@ public class PremisesWizardTests(PremisesTests.Host host) : IClassFixture<Premis
 	}
 
 	[Fact]
-	public async Task J12_paying_office_wizard_shows_the_properties_of_each_tab_and_the_questions_of_their_areas_and_saves_the_choice()
+	public async Task Paying_office_wizard_shows_the_properties_of_each_tab_and_the_questions_of_their_areas_and_saves_the_choice()
 	{
 		var http = await Http();
 		var location = await new LocationsRepo(http).Create(new LocationDTO { Description = "Filiale Rathausplatz", HasPayingOffice = true });
@@ -150,7 +150,7 @@ public class PremisesWizardTests(PremisesTests.Host host) : IClassFixture<Premis
 	}
 
 	[Fact]
-	public async Task J10_company_wizard_saves_the_chosen_categories_and_not_without_a_name()
+	public async Task Company_wizard_saves_the_chosen_categories_and_not_without_a_name()
 	{
 		var http = await Http();
 		await using var page = ClientPage.Create(http, "objektpflege", [UserRoles.MasterdataWrite]);

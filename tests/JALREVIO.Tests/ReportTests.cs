@@ -118,7 +118,7 @@ public class ReportHost : TestHost
 
 public record ReportData(int LocationId, int ChecklistId, int MeasureId);
 
-/// <summary>J19 PDF reports: the client's report addresses with a download ticket, through the running program.</summary>
+/// <summary>PDF reports: the client's report addresses with a download ticket, through the running program.</summary>
 public class ReportTests(ReportHost host) : IClassFixture<ReportHost>
 {
 	static ReportTests()

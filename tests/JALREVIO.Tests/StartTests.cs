@@ -7,7 +7,7 @@ using Microsoft.Extensions.Configuration;
 
 namespace JALREVIO.Tests;
 
-/// <summary>J1 start, J2 licence, J3 sign-in basics through the running program.</summary>
+/// <summary>Start, licence and sign-in basics through the running program.</summary>
 public class StartTests(TestHost host) : IClassFixture<TestHost>
 {
 	[Fact]

@@ -17,14 +17,14 @@ using Radzen;
 namespace JALREVIO.Tests;
 
 /// <summary>
-/// J13, J16 and J17 through the wizard pages as the user drives them (bUnit), with the client's real
-/// repositories and HttpService over the running program.
+/// Checklists, measures and effectiveness checks through the wizard pages as the user drives them (bUnit),
+/// with the client's real repositories and HttpService over the running program.
 /// </summary>
 [Collection(nameof(InspectionTests))]
 public class WizardTests(InspectionHost host) : IClassFixture<InspectionHost>
 {
 	[Fact]
-	public async Task J13_checklist_wizard_offers_the_testees_areas_and_saves_the_chosen_one()
+	public async Task Checklist_wizard_offers_the_testees_areas_and_saves_the_chosen_one()
 	{
 		var cat = await Catalogue.Seed(host);
 		await host.WithDb(async (db, _) =>
@@ -66,7 +66,7 @@ public class WizardTests(InspectionHost host) : IClassFixture<InspectionHost>
 	}
 
 	[Fact]
-	public async Task J16_close_dialog_fills_the_close_data_and_the_page_defines_the_measure()
+	public async Task Close_dialog_fills_the_close_data_and_the_page_defines_the_measure()
 	{
 		var cat = await Catalogue.Seed(host);
 		var http = await Catalogue.Http(host, UserRoles.MeasuresRead, UserRoles.MeasuresWrite, UserRoles.MasterdataRead);
@@ -104,7 +104,7 @@ public class WizardTests(InspectionHost host) : IClassFixture<InspectionHost>
 	}
 
 	[Fact]
-	public async Task J16_measure_wizard_takes_the_defects_handed_over_and_links_the_ticked_ones()
+	public async Task Measure_wizard_takes_the_defects_handed_over_and_links_the_ticked_ones()
 	{
 		var cat = await Catalogue.Seed(host);
 		var defects = await DefectsOf(cat);
@@ -136,7 +136,7 @@ public class WizardTests(InspectionHost host) : IClassFixture<InspectionHost>
 	}
 
 	[Fact]
-	public async Task J17_effectiveness_wizard_takes_the_measures_handed_over_and_checks_the_ticked_ones()
+	public async Task Effectiveness_wizard_takes_the_measures_handed_over_and_checks_the_ticked_ones()
 	{
 		var cat = await Catalogue.Seed(host);
 		var measures = new MeasuresRepo(await Catalogue.Http(host, UserRoles.MeasuresRead, UserRoles.MeasuresWrite));
@@ -176,7 +176,7 @@ public class WizardTests(InspectionHost host) : IClassFixture<InspectionHost>
 	}
 
 	[Fact]
-	public async Task J16_measure_list_deletes_an_open_measure_and_offers_no_delete_for_a_closed_one()
+	public async Task Measure_list_deletes_an_open_measure_and_offers_no_delete_for_a_closed_one()
 	{
 		var cat = await Catalogue.Seed(host);
 		var http = await Catalogue.Http(host, UserRoles.MeasuresRead, UserRoles.MeasuresWrite, UserRoles.DefectsRead);
@@ -201,7 +201,7 @@ public class WizardTests(InspectionHost host) : IClassFixture<InspectionHost>
 	}
 
 	[Fact]
-	public async Task J17_effectiveness_list_deletes_an_open_check_and_offers_no_delete_for_a_finished_one()
+	public async Task Effectiveness_list_deletes_an_open_check_and_offers_no_delete_for_a_finished_one()
 	{
 		var cat = await Catalogue.Seed(host);
 		var measures = new MeasuresRepo(await Catalogue.Http(host, UserRoles.MeasuresRead, UserRoles.MeasuresWrite));
