@@ -1,4 +1,4 @@
-// JS module behind Helpers/JalrevioJs.2.cs (imported as ./js/jalrevio.js).
+// JS module behind Helpers/JalrevioJs.cs (imported as ./js/jalrevio.js).
 
 // Lets the browser download through a plain link; the url already carries the download ticket.
 export function triggerFileDownload(fileName, url) {
