@@ -1,6 +1,6 @@
 /// <summary>
 /// Version texts for the UI, reports and logs. Plain constants that follow the server's
-/// AssemblyVersion (001_JALREVIOServer/src/Version.cs, 1.4.0.5); change both together.
+/// AssemblyVersion (JALREVIO.Server/src/Version.cs, 1.4.0.5); change both together.
 /// Global namespace, because the callers import no Shared namespace.
 /// </summary>
 public static class AppVersion
