@@ -22,7 +22,7 @@ namespace JALREVIO.Server.Controllers
         private readonly ApplicationDbContext _ctx;
         private readonly IMapper _mapper;
         private readonly FileService _fileService;
-        private readonly List<Action> _fileDeletionsAfterCommit = new();
+        private readonly List<FileEntry> _fileEntriesToDeleteAfterCommit = new();
 
         public ChecklistsController(IWebHostEnvironment env,ApplicationDbContext context, IMapper mapper, IConfiguration config)
         {
@@ -677,8 +677,7 @@ namespace JALREVIO.Server.Controllers
                         {
                             if (cfe.FileEntry.UsageCounter <= 1)
                             {
-                                var fileEntry = cfe.FileEntry;
-                                _fileDeletionsAfterCommit.Add(() => _fileService.Delete(fileEntry));
+                                _fileEntriesToDeleteAfterCommit.Add(cfe.FileEntry);
                                 _ctx.Entry(cfe.FileEntry).State = EntityState.Deleted;
                             }
                             else
@@ -693,7 +692,7 @@ namespace JALREVIO.Server.Controllers
 
                 await _ctx.SaveChangesAsync();
                 ta.Commit();
-                foreach (var deleteFile in _fileDeletionsAfterCommit) deleteFile();
+                foreach (var fileEntry in _fileEntriesToDeleteAfterCommit) _fileService.Delete(fileEntry);
                 return NoContent();
             }
             catch (Exception)

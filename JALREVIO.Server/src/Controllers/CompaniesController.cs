@@ -20,7 +20,7 @@ public class CompaniesController : ControllerBase
     private readonly ApplicationDbContext _ctx;
     private readonly IMapper _mapper;
     private readonly FileService _fileService;
-    private readonly List<Action> _fileDeletionsAfterCommit = new();
+    private readonly List<FileEntry> _fileEntriesToDeleteAfterCommit = new();
 
     public CompaniesController(IWebHostEnvironment env, ApplicationDbContext context, IMapper mapper, IConfiguration config)
     {
@@ -158,7 +158,7 @@ public class CompaniesController : ControllerBase
             await GenerateIncludedAreas(id);
             Log.Debug("Updated included areas");
             ta.Commit();
-            foreach (var deleteFile in _fileDeletionsAfterCommit) deleteFile();
+            foreach (var fileEntry in _fileEntriesToDeleteAfterCommit) _fileService.Delete(fileEntry);
             Log.Debug("After commit");
 
             return NoContent();
@@ -269,8 +269,7 @@ public class CompaniesController : ControllerBase
             {
                 if (entry.FileEntry.UsageCounter <= 1)
                 {
-                    var fileEntry = entry.FileEntry;
-                    _fileDeletionsAfterCommit.Add(() => _fileService.Delete(fileEntry));
+                    _fileEntriesToDeleteAfterCommit.Add(entry.FileEntry);
                     _ctx.Entry(entry.FileEntry).State = EntityState.Deleted;
                 }
                 else

@@ -24,7 +24,7 @@ namespace JALREVIO.Server.Controllers
         private readonly IMapper _mapper;
         private readonly IEmailer _emailer;
         private readonly FileService _fileService;
-        private readonly List<Action> _fileDeletionsAfterCommit = new();
+        private readonly List<FileEntry> _fileEntriesToDeleteAfterCommit = new();
 
         public EffectivenessController(IWebHostEnvironment env, ApplicationDbContext context, IMapper mapper, IConfiguration config, IEmailer emailer)
         {
@@ -271,7 +271,7 @@ namespace JALREVIO.Server.Controllers
                 }
 
                 transaction.Commit();
-                foreach (var deleteFile in _fileDeletionsAfterCommit) deleteFile();
+                foreach (var fileEntry in _fileEntriesToDeleteAfterCommit) _fileService.Delete(fileEntry);
 
                 Serilog.Log.Debug("After commit");
 
@@ -447,8 +447,7 @@ namespace JALREVIO.Server.Controllers
                 {
                     if (effectivenessFileEntry.FileEntry.UsageCounter <= 1)
                     {
-                        var fileEntry = effectivenessFileEntry.FileEntry;
-                        _fileDeletionsAfterCommit.Add(() => _fileService.Delete(fileEntry));
+                        _fileEntriesToDeleteAfterCommit.Add(effectivenessFileEntry.FileEntry);
                         _ctx.Entry(effectivenessFileEntry.FileEntry).State = EntityState.Deleted;
                     }
                     else
@@ -498,7 +497,7 @@ namespace JALREVIO.Server.Controllers
                 Serilog.Log.Debug("Deleted effectiveness");
 
                 transaction.Commit();
-                foreach (var deleteFile in _fileDeletionsAfterCommit) deleteFile();
+                foreach (var fileEntry in _fileEntriesToDeleteAfterCommit) _fileService.Delete(fileEntry);
 
                 Serilog.Log.Debug("After commit");
 

@@ -26,7 +26,7 @@ namespace JALREVIO.Server.Controllers
         private readonly ApplicationDbContext _ctx;
         private readonly IMapper _mapper;
         private readonly FileService _fileService;
-        private readonly List<Action> _fileDeletionsAfterCommit = new();
+        private readonly List<FileEntry> _fileEntriesToDeleteAfterCommit = new();
 
         public LocationsController(IWebHostEnvironment env, ApplicationDbContext context, IMapper mapper, IConfiguration config)
         {
@@ -317,7 +317,7 @@ namespace JALREVIO.Server.Controllers
                 Log.Debug("Cascaded PayingOffices");
 
                 transaction.Commit();
-                foreach (var deleteFile in _fileDeletionsAfterCommit) deleteFile();
+                foreach (var fileEntry in _fileEntriesToDeleteAfterCommit) _fileService.Delete(fileEntry);
 
                 Log.Debug("After commit");
 
@@ -390,7 +390,7 @@ namespace JALREVIO.Server.Controllers
                 await DeleteStaleAttachments(id, new List<LocationsFileEntries>());
                 _ctx.Locations.Remove(location);
                 await _ctx.SaveChangesAsync();
-                foreach (var deleteFile in _fileDeletionsAfterCommit) deleteFile();
+                foreach (var fileEntry in _fileEntriesToDeleteAfterCommit) _fileService.Delete(fileEntry);
 
                 Log.Debug("Deleted location");
 
@@ -479,8 +479,7 @@ namespace JALREVIO.Server.Controllers
                     // file.
                     if (locationFileEntry.FileEntry.UsageCounter <= 1)
                     {
-                        var fileEntry = locationFileEntry.FileEntry;
-                        _fileDeletionsAfterCommit.Add(() => _fileService.Delete(fileEntry));
+                        _fileEntriesToDeleteAfterCommit.Add(locationFileEntry.FileEntry);
                         _ctx.Entry<FileEntry>(locationFileEntry.FileEntry).State = EntityState.Deleted;
                     }
                     else

@@ -27,7 +27,7 @@ public class MeasuresController : ControllerBase
     private readonly ApplicationDbContext _ctx;
     private readonly IMapper _mapper;
     private readonly FileService _fileService;
-    private readonly List<Action> _fileDeletionsAfterCommit = new();
+    private readonly List<FileEntry> _fileEntriesToDeleteAfterCommit = new();
     private readonly IEmailer _emailer;
 
     public MeasuresController(IWebHostEnvironment env, ApplicationDbContext context, IMapper mapper, IConfiguration config, IEmailer emailer)
@@ -334,7 +334,7 @@ public class MeasuresController : ControllerBase
             Log.Debug("Updated defects");
 
             ta.Commit();
-            foreach (var deleteFile in _fileDeletionsAfterCommit) deleteFile();
+            foreach (var fileEntry in _fileEntriesToDeleteAfterCommit) _fileService.Delete(fileEntry);
             Log.Debug("After commit");
 
             try
@@ -402,7 +402,7 @@ public class MeasuresController : ControllerBase
             Log.Debug("Deleted measure");
 
             ta.Commit();
-            foreach (var deleteFile in _fileDeletionsAfterCommit) deleteFile();
+            foreach (var fileEntry in _fileEntriesToDeleteAfterCommit) _fileService.Delete(fileEntry);
             Log.Debug("After commit");
 
             return NoContent();
@@ -640,8 +640,7 @@ public class MeasuresController : ControllerBase
             // deleted. Otherwise only the counter drops.
             if (measureFileEntry.FileEntry.UsageCounter <= 1)
             {
-                var fileEntry = measureFileEntry.FileEntry;
-                _fileDeletionsAfterCommit.Add(() => _fileService.Delete(fileEntry));
+                _fileEntriesToDeleteAfterCommit.Add(measureFileEntry.FileEntry);
                 _ctx.Entry(measureFileEntry.FileEntry).State = EntityState.Deleted;
             }
             else
