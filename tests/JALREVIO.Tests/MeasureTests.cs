@@ -225,7 +225,15 @@ public class MeasureTests(InspectionHost host) : IClassFixture<InspectionHost>
 	{
 		var cat = await Catalogue.Seed(host);
 		var closed = await ClosedMeasures(cat, await Measures());
-		await new EffectivenessRepo(await Catalogue.Http(host, UserRoles.EffectivenessWrite)).Create(NewCheck(cat, closed));
+		var checks = new EffectivenessRepo(await Catalogue.Http(host, UserRoles.EffectivenessRead, UserRoles.EffectivenessWrite));
+		await checks.Create(NewCheck(cat, closed));
+		// Not effective: the follow-up measure gets another person as executor than as responsible.
+		var check = await checks.GetById((await checks.GetAll()).Single(x => x.MeasuresTesteeDescription == cat.Testee).Id);
+		var executorId = await host.WithDb(async (db, _) => { var p = new Person { Lastname = "Schmidt", Firstname = "Jan" }; db.Add(p); await db.SaveChangesAsync(); return p.Id; });
+		check.MeasureDTOs.ForEach(x => x.Selected = true);
+		(check.State, check.ResultingMeasurement, check.ResultingMeasureResponsibleId, check.ResultingMeasureExecutorId)
+			= (EffectivenessState.Defined, "Fluchtwegkennzeichnung erneuern", cat.PersonId, executorId);
+		await checks.Update(check);
 
 		var repo = new ExcelExportsRepo(await Catalogue.Http(host, UserRoles.PayingOfficesRead, UserRoles.ChecklistsRead, UserRoles.DefectsRead,
 			UserRoles.MeasuresRead, UserRoles.EffectivenessRead, UserRoles.AdminRead));
@@ -235,6 +243,13 @@ public class MeasureTests(InspectionHost host) : IClassFixture<InspectionHost>
 			Assert.EndsWith(".xlsx", file.Name);
 			using var workbook = new ClosedXML.Excel.XLWorkbook(new MemoryStream(file.Content!));
 			Assert.True(workbook.Worksheets.First().RowsUsed().Count() > 1, export);
+			if (export == "EffectivenessExport")
+			{
+				var sheet = workbook.Worksheets.First();
+				var row = sheet.RowsUsed().Single(r => r.Cell(1).GetString() == check.No);
+				string Cell(string header) => row.Cell(sheet.Row(1).CellsUsed().Single(c => c.GetString() == header).Address.ColumnNumber).GetString();
+				Assert.Equal(("Schmidt", "Müller"), (Cell("Ausführend").Split(',')[0], Cell("Verantwortlich").Split(',')[0]));
+			}
 		}
 
 		// The class-level PayingOfficesRead is required beside the action's own role.

@@ -569,8 +569,8 @@ namespace JALREVIO.Server.Controllers
                     e.ResultingMeasureNo,
                     e.ResultingMeasurement,
                     e.ResultingMeasureState.ToString(),
-                    e.ResultingMeasureResponsibleDescription,
                     e.ResultingMeasureExecutorDescription,
+                    e.ResultingMeasureResponsibleDescription,
                     e.ResultingMeasureTargetDate);
             }
 
