@@ -77,6 +77,11 @@ public class AdministrationTests(TestHost host) : IClassFixture<TestHost>
 		stored.Rights = [UserRoles.MasterdataRead, UserRoles.MasterdataWrite];
 		await ident.EditUser(stored);
 		Assert.Equal([UserRoles.MasterdataRead, UserRoles.MasterdataWrite], (await ident.GetUserById(stored.Id!)).Rights);
+		// Lowered step by step as in the form's drop-down: to read only, then to none.
+		stored.MasterdataRight = RightsSettings.Read;
+		stored.MasterdataRight = RightsSettings.None;
+		await ident.EditUser(stored);
+		Assert.Empty((await ident.GetUserById(stored.Id!)).Rights);
 
 		var newPassword = await ident.ResetPassword(stored.Id!);
 		await host.SignIn("mmueller", newPassword);

@@ -43,20 +43,19 @@ public class ApplicationUserDTO
         set {
 
 
-          // The setters call Add without checking, so setting the same level twice adds a
-          // duplicate entry. Remove deletes only one occurrence, so after duplicates a right can
-          // survive a downgrade.
+          // A right is added only when it is missing, so each stands once and Remove takes it away
+          // on a downgrade.
           if (value == RightsSettings.Read)
           {
-            Rights.Add("AdminRead");
+            if (!Rights.Contains("AdminRead")) Rights.Add("AdminRead");
             Rights.Remove("AdminWrite");
           }
             else if (value == RightsSettings.ReadWrite)
           {
             // ReadWrite always adds the Read right too, so the Write right never stands alone after a
             // set.
-            Rights.Add("AdminRead");
-            Rights.Add("AdminWrite");
+            if (!Rights.Contains("AdminRead")) Rights.Add("AdminRead");
+            if (!Rights.Contains("AdminWrite")) Rights.Add("AdminWrite");
           }
             else
           {
@@ -83,13 +82,13 @@ public class ApplicationUserDTO
 
           if (value == RightsSettings.Read)
           {
-            Rights.Add("MasterdataRead");
+            if (!Rights.Contains("MasterdataRead")) Rights.Add("MasterdataRead");
             Rights.Remove("MasterdataWrite");
           }
             else if (value == RightsSettings.ReadWrite)
           {
-            Rights.Add("MasterdataRead");
-            Rights.Add("MasterdataWrite");
+            if (!Rights.Contains("MasterdataRead")) Rights.Add("MasterdataRead");
+            if (!Rights.Contains("MasterdataWrite")) Rights.Add("MasterdataWrite");
           }
             else
           {
@@ -113,13 +112,13 @@ public class ApplicationUserDTO
         set {
           if (value == RightsSettings.Read)
           {
-            Rights.Add("PayingOfficesRead");
+            if (!Rights.Contains("PayingOfficesRead")) Rights.Add("PayingOfficesRead");
             Rights.Remove("PayingOfficesWrite");
           }
             else if (value == RightsSettings.ReadWrite)
           {
-            Rights.Add("PayingOfficesRead");
-            Rights.Add("PayingOfficesWrite");
+            if (!Rights.Contains("PayingOfficesRead")) Rights.Add("PayingOfficesRead");
+            if (!Rights.Contains("PayingOfficesWrite")) Rights.Add("PayingOfficesWrite");
           }
             else
           {
@@ -145,13 +144,13 @@ public class ApplicationUserDTO
 
           if (value == RightsSettings.Read)
           {
-            Rights.Add("ChecklistsRead");
+            if (!Rights.Contains("ChecklistsRead")) Rights.Add("ChecklistsRead");
             Rights.Remove("ChecklistsWrite");
           }
             else if (value == RightsSettings.ReadWrite)
           {
-            Rights.Add("ChecklistsRead");
-            Rights.Add("ChecklistsWrite");
+            if (!Rights.Contains("ChecklistsRead")) Rights.Add("ChecklistsRead");
+            if (!Rights.Contains("ChecklistsWrite")) Rights.Add("ChecklistsWrite");
           }
             else
           {
@@ -177,13 +176,13 @@ public class ApplicationUserDTO
 
           if (value == RightsSettings.Read)
           {
-            Rights.Add("DefectsRead");
+            if (!Rights.Contains("DefectsRead")) Rights.Add("DefectsRead");
             Rights.Remove("DefectsWrite");
           }
             else if (value == RightsSettings.ReadWrite)
           {
-            Rights.Add("DefectsRead");
-            Rights.Add("DefectsWrite");
+            if (!Rights.Contains("DefectsRead")) Rights.Add("DefectsRead");
+            if (!Rights.Contains("DefectsWrite")) Rights.Add("DefectsWrite");
           }
             else
           {
@@ -212,13 +211,13 @@ public class ApplicationUserDTO
 
           if (value == RightsSettings.Read)
           {
-            Rights.Add("MeasuresRead");
+            if (!Rights.Contains("MeasuresRead")) Rights.Add("MeasuresRead");
             Rights.Remove("MeasuresWrite");
           }
             else if (value == RightsSettings.ReadWrite)
           {
-            Rights.Add("MeasuresRead");
-            Rights.Add("MeasuresWrite");
+            if (!Rights.Contains("MeasuresRead")) Rights.Add("MeasuresRead");
+            if (!Rights.Contains("MeasuresWrite")) Rights.Add("MeasuresWrite");
           }
             else
           {
@@ -244,13 +243,13 @@ public class ApplicationUserDTO
 
           if (value == RightsSettings.Read)
           {
-            Rights.Add("EffectivenessRead");
+            if (!Rights.Contains("EffectivenessRead")) Rights.Add("EffectivenessRead");
             Rights.Remove("EffectivenessWrite");
           }
             else if (value == RightsSettings.ReadWrite)
           {
-            Rights.Add("EffectivenessRead");
-            Rights.Add("EffectivenessWrite");
+            if (!Rights.Contains("EffectivenessRead")) Rights.Add("EffectivenessRead");
+            if (!Rights.Contains("EffectivenessWrite")) Rights.Add("EffectivenessWrite");
           }
             else
           {
