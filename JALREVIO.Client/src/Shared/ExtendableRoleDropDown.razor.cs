@@ -109,11 +109,11 @@ public class ExtendableRoleDropDown : ComponentBase
             // non-null, mutable Data list it shares with this component.
             Data!.Insert(0, created);
             Value = created.Id;
-            // Runs before ValueChanged, so form validation sees the field as changed even while
-            // the parent has not yet stored the new id.
+            await ValueChanged.InvokeAsync(created.Id);
+            // Runs after the parent has stored the new id, as in onChange, so validation of the
+            // named field sees it.
             if (!string.IsNullOrEmpty(ValueFieldName))
                 FormEditContext?.NotifyFieldChanged(FormEditContext.Field(ValueFieldName));
-            await ValueChanged.InvokeAsync(created.Id);
         }
         catch (Exception)
         {

@@ -114,10 +114,11 @@ public class ExtendableSubdivisionDropDown : ComponentBase
             // non-null, mutable Data list it shares with this component.
             Data!.Insert(0, created);
             Value = created.Id;
-            // Here the field is marked changed before ValueChanged runs, unlike in onChange.
+            await ValueChanged.InvokeAsync(created.Id);
+            // Runs after the parent has stored the new id, as in onChange, so validation of the
+            // named field sees it.
             if (!string.IsNullOrEmpty(ValueFieldName))
                 FormEditContext?.NotifyFieldChanged(FormEditContext.Field(ValueFieldName));
-            await ValueChanged.InvokeAsync(created.Id);
         }
         catch (Exception)
         {
