@@ -77,7 +77,7 @@ public class AdministrationTests(TestHost host) : IClassFixture<TestHost>
 		stored.Rights = [UserRoles.MasterdataRead, UserRoles.MasterdataWrite];
 		await ident.EditUser(stored);
 		Assert.Equal([UserRoles.MasterdataRead, UserRoles.MasterdataWrite], (await ident.GetUserById(stored.Id!)).Rights);
-		// Lowered step by step as in the form's drop-down: to read only, then to none.
+		// Lowered step by step as with the form's radio buttons: to read only, then to none.
 		stored.MasterdataRight = RightsSettings.Read;
 		stored.MasterdataRight = RightsSettings.None;
 		await ident.EditUser(stored);
